@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds references to the previous and next arrow objects.
+/// </summary>
+public class ConstellationArrowsUIController : MonoBehaviour
+{
+
+	public GameObject PrevArrow;
+	public GameObject NextArrow;
+}
