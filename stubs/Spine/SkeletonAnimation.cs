@@ -1,0 +1,23 @@
+// Stand-in for spine-unity's SkeletonAnimation (Spine runtime for Unity): a component whose animation state advances with the frame loop; renders nothing.
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+    public class SkeletonAnimation : MonoBehaviour
+    {
+        /// <summary>Each component's state, kept outside its fields so that a copy made by Instantiate gets its own.</summary>
+        private static readonly ConditionalWeakTable<SkeletonAnimation, AnimationState> _states = new ConditionalWeakTable<SkeletonAnimation, AnimationState>();
+
+        /// <summary>The animation state of this skeleton.</summary>
+        public AnimationState state
+        {
+            get { return _states.GetValue(this, _ => new AnimationState()); }
+        }
+
+        void Update()
+        {
+            state.Update();
+        }
+    }
+}
