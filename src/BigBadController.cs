@@ -200,7 +200,7 @@ public class BigBadController : PureController, ITimeTracking
 			// Selection, camera and panel are reset before the model is removed so the view stops
 			// pointing at the tree.
 			CameraManager.Instance.ZoomOut();
-			GameContext.Instance.ViewBus.OnChangePanel.PublishIfValid("Game");
+			GameContext.Instance.ViewBus.OnChangePanel.PublishIfValid("Game", false);
 
 			/// remove from model list
 			_worldModel.BigBads.Remove(bigBad);
@@ -219,7 +219,7 @@ public class BigBadController : PureController, ITimeTracking
 		{
 			SelectableController.Instance.Deselect();
 			CameraManager.Instance.ZoomOut();
-			GameContext.Instance.ViewBus.OnChangePanel.PublishIfValid("Game");
+			GameContext.Instance.ViewBus.OnChangePanel.PublishIfValid("Game", false);
 
 
 			/// find next target

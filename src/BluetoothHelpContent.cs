@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using HanazukiEncode;
 
 public class BluetoothHelpContent : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using HanazukiEncode;
 
 /// <summary>
 /// Shows nine numbered bluetooth help steps, stacks them once their heights are known, then slides

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Text;
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine.Networking;
-using UnityEngine.SocialPlatforms;
 
 public static class CSVUtility
 {

@@ -22,7 +22,7 @@ public class CollectibleUnlockPanel : ConstellationPanel
 	public void Dismiss()
 	{
 		GameContext.Instance.EventBus.OnRemoveConstellations.Publish();
-		GameContext.Instance.ViewBus.OnChangePanel.PublishIfValid("Game");
+		GameContext.Instance.ViewBus.OnChangePanel.PublishIfValid("Game", false);
 		
         if (mOutfitUnlocked && mRalratec != null)
 		{

@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Polenter.SharpSerializer;
 using System.Collections.Generic;
-using SnappyUI;
 
 /// <summary>
 /// Horizontal strip of collected items: plush column(s) on the left, collectibles laid out two per

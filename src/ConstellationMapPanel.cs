@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Ramjet;
 
 /// <summary>
 /// Turns touches on the 3D constellation view into select, drag and release events.

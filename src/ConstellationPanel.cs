@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Ramjet;
 
 /// <summary>
 /// Star-map dialog: per-mood treasure meters, mood item picker, swipe input fed to the

@@ -13,7 +13,7 @@ public class ConstellationUIController : ViewBehaviour
 	public GameObject constellationOtherButtonPrefab;
 	public ConstellationManager constellationManager;
 		
-	private List<ConstellationInfo> constellationInfoList;
+	private List<CollectionConstellation> constellationInfoList;
 	private List<ConstellationMeterButton> buttonList;
 	private ConstellationMapModel model;
 
@@ -134,7 +134,7 @@ public class ConstellationUIController : ViewBehaviour
 
 	private void onOtherButtonClick (string id)
 	{
-		_viewBus.OnChangePanel.PublishIfValid("ConstellationOtherPanel");
+		_viewBus.OnChangePanel.PublishIfValid("ConstellationOtherPanel", true);
 	}
 
 	private ConstellationMeterButton GetButtonById (string id)

@@ -56,7 +56,7 @@ public class EffectDispatcher : MonoBehaviour
     public void Trigger(EffectConfig effectEvent, Transform targetTransform)
     {
         // Any action other than Trigger is treated as a cancel.
-        if (effectEvent.Action == EffectAction.Trigger)
+        if (effectEvent.Action == EffectConfig.EventAction.START)
         {
             Dispatch(effectEvent.Prefab, targetTransform);
         }

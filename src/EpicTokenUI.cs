@@ -208,7 +208,7 @@ public class EpicTokenUI : ResourceUI
 
     void ShowArrow()
     {
-        ItemsTray.Instance.ShowArrow();
+        ItemsTray.Instance.ShowArrow(0);
     }
 
 

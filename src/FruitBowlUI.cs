@@ -92,6 +92,6 @@ public class FruitBowlUI : ResourceUI {
 
 	public void SetCalloutShowing(bool showing)
 	{
-		_callOut.SetShowing(showing);
+		_callOut.SetShowing(showing, GameConstants.Instance.HUDTransitionTime);
 	}
 }

@@ -20,7 +20,7 @@ public class GlobalPromptController : ViewBehaviour {
 		HeadsUpDisplay.Instance.SetMode(HeadsUpDisplay.Mode.None);
 		MessageText.text = message;
 		mOnDismissCallback = callback;
-		_viewBus.OnChangePanel.PublishIfValid("GlobalPrompt");
+		_viewBus.OnChangePanel.PublishIfValid("GlobalPrompt", true);
 		SFXManager.Instance.Play("Prompt", "UI");
 	}
 

@@ -1,5 +1,4 @@
 using System;
-using SharedModule.SharedCode.Scripts.UI.EventHandling;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -152,10 +152,10 @@ public class HintUIChickenPlantLogic : HintUILogic
 
     private DoubleHintRequest CreateDoubleRequest(float timeout)
     {
-        HintUILogic.SingleHintRequest request1 = new HintUILogic.SingleHintRequest(_hintAnchor, HintType.GEM, Mood, timeout, Gems, true);
-        HintUILogic.SingleHintRequest request2 = new HintUILogic.SingleHintRequest (_hintAnchor2, HintType.FRUIT, Mood, timeout, Fruits, true);
+        SingleHintRequest request1 = new SingleHintRequest(_hintAnchor, HintType.GEM, Mood, timeout, Gems, true);
+        SingleHintRequest request2 = new SingleHintRequest (_hintAnchor2, HintType.FRUIT, Mood, timeout, Fruits, true);
 
-        return new HintUILogic.DoubleHintRequest(request1, request2);
+        return new DoubleHintRequest(request1, request2);
     }
 
     private void CreateWants()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Hospital.SharedApi;
 
 /// <summary>
 /// Base for hint bubbles: Update runs Logic only while active; cooldowns use seconds since app

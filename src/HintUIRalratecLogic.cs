@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Hospital.SharedApi;
 
 /// <summary>
 /// Hint logic for one creature: holds its current request (fruit, pet, dress-up, hide-and-seek) and

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Hospital.SharedApi;
 
 /// <summary>
 /// Asks for tree care with a GOOP bubble when a tree exists and its health is below the shared

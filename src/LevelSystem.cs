@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CartoonFX;
 using Spine.Unity;
 
 public class LevelSystem
@@ -76,7 +75,7 @@ public class LevelSystem
             Progess += experience;
         }
         // Saves on every path past the null check, including the capped case.
-        Controllers.Save.SaveController.SaveWorldBackup();
+        SaveController.SaveWorldBackup();
     }
 
     public int LevelRequirements(int level)

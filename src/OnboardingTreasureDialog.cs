@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Hazuki;
-using Prime31;
 
 /// <summary>
 /// Onboarding step that scripts the treasure-to-tree sequence: three text prompts after a delay,

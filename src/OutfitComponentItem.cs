@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using DalraVik.Utility;
 
 /// <summary>
 /// Wrapper class for letting the Outfit component system know about the Game Object for a

@@ -274,7 +274,7 @@ public class PanelView : Panel
                 {
 					Debug.Log("Set panel start");
 					currentTargetPanel = startPanel.name;
-                    this.SetPanel(startPanel.name);
+                    this.SetPanel(startPanel.name, false);
                     return false;
                 }
             }
@@ -298,7 +298,7 @@ public class PanelView : Panel
                 {
 
 					currentTargetPanel = startPanel.name;
-                    this.SetPanel(startPanel.name);
+                    this.SetPanel(startPanel.name, false);
                     return false;
                 }
             }

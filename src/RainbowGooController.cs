@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Selrivia.Events;
-using Hanazuki.Tween;
 
 public class RainbowGooController : PureController
 {

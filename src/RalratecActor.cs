@@ -14,7 +14,7 @@ public class RalratecActor : ViewBehaviour, RalratecStateMachineCallbacks, Selec
 
 	#region stuff
 
-    public enum TrackingObject { Nothing, Fruit, Other };
+    public enum TrackingObject { None, Fruit, Other };
 
 	[SerializeField]
 	private PlayMakerFSM _stateMachine;
@@ -669,7 +669,7 @@ public class RalratecActor : ViewBehaviour, RalratecStateMachineCallbacks, Selec
 	{
 		_trackingFinger = false;
 		_headTargetRotation = Quaternion.identity;
-		_stateMachine.FsmVariables.GetFsmEnum("trackedObjectType").Value = TrackingObject.Nothing;
+		_stateMachine.FsmVariables.GetFsmEnum("trackedObjectType").Value = TrackingObject.None;
     }
 
 	//use screen position to set the head transform related to the head transfrom local position

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Hanazuki.Tween.Tweens;
 using Selrivia.Events;
 
 public class RalratecTestSceneInit : ViewBehaviour

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-public enum ScannableCategory { Treasure, DreamPlushie, RalratecPlushie, Constellation, LittleDreamerOutfit };
+public enum ScannableCategory { Treasure, DreamPlushie, RalratecPlushie, Constellation, LittleDreamerOutfit, Plush, Collectible };
 
 public abstract class Scannable : ScriptableObject {
 	public string scanCode;

@@ -1,4 +1,3 @@
-using Hazuki;
 using UnityEngine;
 using UnityEngine.UI;
 

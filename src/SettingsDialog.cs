@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Hazuki;
 
 public class SettingsDialog : HanazukiDialog
 {

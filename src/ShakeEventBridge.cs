@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Hanazuki;
 using Selrivia.Events;
 
 // this class links view events to the ShakeManager

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Hazuki;
 
 /// <summary>
 /// Title screen: logo and flare intro, play and other buttons, settings after onboarding, and a

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Hanazuki.Tween;
 
 public class TreasureController : PureController
 {

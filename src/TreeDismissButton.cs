@@ -16,7 +16,7 @@ public class TreeDismissButton : HudElement
             if (CameraManager.Instance.LockedOnObject is TreeTile)
             {
                 Mood mood = (CameraManager.Instance.LockedOnObject as TreeTile).Mood;
-                WorldTreasureInventory treasures = GameContext.Instance.WorldModel.TreasureInventory;
+                TreasureInventoryModel treasures = GameContext.Instance.WorldModel.TreasureInventory;
                 return treasures.CountUnplantedTreasures(mood) == 0;
             }
             else if (CameraManager.Instance.LockedOnObject is UltimateTile)

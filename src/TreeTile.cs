@@ -527,7 +527,7 @@ public class TreeTile : Tile, Selectable
 		TreeModel model = TileModel as TreeModel;
 		// An empty plot with no unplanted treasure shows a help hint for 5 seconds.
 		if (model.Level == 0 && GameContext.Instance.WorldModel.TreasureInventory.UnplantedTreasures.Count < 1) {
-			SingleHintRequest request = new SingleHintRequest(_hintAnchor, HintUILogic.HintType.HELP, model.Mood, 5.0f, 0);
+			SingleHintRequest request = new SingleHintRequest(_hintAnchor, HintUILogic.HintType.HELP, model.Mood, 5.0f, 0, false);
 			GameContext.Instance.ViewBus.OnSingleHintRequest.Publish(request);
 		}
 	}

@@ -1,9 +1,7 @@
-// Stand-in for UnityEngine.AnimationClip (Unity engine): a named clip and its length; holds no curves.
+// Stand-in for UnityEngine.AnimationClip (Unity engine): a named clip; holds no curves.
 namespace UnityEngine
 {
     public class AnimationClip : Object
     {
-        /// <summary>Seconds.</summary>
-        public float length { get; set; }
     }
 }

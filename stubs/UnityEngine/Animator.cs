@@ -47,25 +47,15 @@ namespace UnityEngine
         }
 
         public void SetTrigger(string name) { SetParameter(StringToHash(name), true); }
-        public void SetTrigger(int id) { SetParameter(id, true); }
-        public void ResetTrigger(string name) { SetParameter(StringToHash(name), false); }
-        public void ResetTrigger(int id) { SetParameter(id, false); }
 
         public void SetBool(string name, bool value) { SetParameter(StringToHash(name), value); }
         public void SetBool(int id, bool value) { SetParameter(id, value); }
         /// <summary>Also tells whether a trigger is set, as in Unity.</summary>
         public bool GetBool(string name) { return GetParameter<bool>(StringToHash(name)); }
-        public bool GetBool(int id) { return GetParameter<bool>(id); }
 
         public void SetInteger(string name, int value) { SetParameter(StringToHash(name), value); }
         public void SetInteger(int id, int value) { SetParameter(id, value); }
         public int GetInteger(string name) { return GetParameter<int>(StringToHash(name)); }
-        public int GetInteger(int id) { return GetParameter<int>(id); }
-
-        public void SetFloat(string name, float value) { SetParameter(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { SetParameter(id, value); }
-        public float GetFloat(string name) { return GetParameter<float>(StringToHash(name)); }
-        public float GetFloat(int id) { return GetParameter<float>(id); }
 
         /// <summary>
         /// Enters the state on the layer (-1 means the first layer) at normalizedTime; with no

@@ -62,10 +62,6 @@ namespace UnityEngine
 
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-        public static bool isPlaying { get { return true; } }
-
-        public static bool isEditor { get { return false; } }
-
         /// <summary>Asks the frame loop to stop: at the end of the frame OnApplicationQuit is sent and the scene destroyed.</summary>
         public static void Quit() { Engine.RequestQuit(); }
     }

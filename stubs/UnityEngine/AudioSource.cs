@@ -9,6 +9,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
+        public bool mute { get; set; }
 
         /// <summary>
         /// True from Play until Stop, or until the clip's length has passed when it has a length and

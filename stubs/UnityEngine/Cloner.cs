@@ -42,7 +42,8 @@ namespace UnityEngine
             {
                 GameObject.s_BuildingTemplate = building;
             }
-            if (!building && ((object)parent == null || parent.m_GameObject.m_InScene)) Engine.AddToScene(root);
+            if (!building && Engine.HoldingScene) Engine.Hold(root);
+            else if (!building && ((object)parent == null || parent.m_GameObject.m_InScene)) Engine.AddToScene(root);
             return original is GameObject ? root : map[original];
         }
 

@@ -118,6 +118,36 @@ namespace UnityEngine
             PlayerPrefs.ClearCache();
         }
 
+        /// <summary>For the host: builds the scene. Objects made by build (and their components) wait, as a loading scene's
+        /// objects do, until build has returned and set their fields; then all are put in the scene and woken
+        /// (Awake/OnEnable), each object in the order it was made. Start comes with the next Step.</summary>
+        public static void BuildScene(Action build)
+        {
+            List<GameObject> created = new List<GameObject>();
+            s_Held = created;
+            try { build(); }
+            finally { s_Held = null; }
+            List<GameObject> tops = new List<GameObject>();
+            foreach (GameObject go in created)
+            {
+                if (go.m_Destroyed || go.m_InScene) continue;
+                GameObject top = go;
+                while ((object)top.m_Transform.m_Parent != null && !top.m_Transform.m_Parent.m_GameObject.m_InScene)
+                    top = top.m_Transform.m_Parent.m_GameObject;
+                if (tops.Contains(top)) continue;
+                tops.Add(top);
+                Register(top);
+            }
+            foreach (GameObject top in tops) RefreshLive(top);
+        }
+
+        // Non-null while BuildScene runs: the objects it has made so far.
+        static List<GameObject> s_Held;
+
+        internal static bool HoldingScene { get { return s_Held != null; } }
+
+        internal static void Hold(GameObject go) { s_Held.Add(go); }
+
         internal static void RequestQuit() { s_QuitRequested = true; }
 
         // ---- scene bookkeeping ----
@@ -382,6 +412,7 @@ namespace UnityEngine
                     more = top.MoveNext();
                     if (more) yielded = top.Current;
                     if (more && yielded is CustomYieldInstruction custom && !custom.keepWaiting) continue;
+                    if (more && yielded is Coroutine finished && finished.m_Done) continue;
                 }
                 catch (Exception e)
                 {

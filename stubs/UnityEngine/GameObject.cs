@@ -25,10 +25,11 @@ namespace UnityEngine
         public GameObject(string name)
         {
             m_Name = name ?? "";
-            m_InScene = !s_BuildingTemplate;
+            m_InScene = !s_BuildingTemplate && !Engine.HoldingScene;
             m_Transform = new Transform();
             Attach(m_Transform);
             if (m_InScene) Engine.AddRoot(this);
+            else if (!s_BuildingTemplate) Engine.Hold(this);
         }
 
         public GameObject(string name, params Type[] components) : this(name)

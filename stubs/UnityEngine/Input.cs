@@ -15,40 +15,26 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Mouse0 = 323, Mouse1, Mouse2
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
     }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
     {
         static readonly bool[] s_Held = new bool[3];
-        static readonly bool[] s_Down = new bool[3];
-        static readonly bool[] s_Up = new bool[3];
         static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
         static Touch[] s_Touches = new Touch[0];
 
         public static Vector3 mousePosition { get; private set; }
 
-        public static bool multiTouchEnabled { get; set; } = true;
-
         public static bool GetMouseButton(int button) { return s_Held[button]; }
-        public static bool GetMouseButtonDown(int button) { return s_Down[button]; }
-        public static bool GetMouseButtonUp(int button) { return s_Up[button]; }
 
         public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 
@@ -56,12 +42,10 @@ namespace UnityEngine
 
         public static Touch GetTouch(int index) { return s_Touches[index]; }
 
-        /// <summary>For the host and tests: moves the pointer and presses or releases the (left) button; the down/up edge lasts one frame.</summary>
+        /// <summary>For the host and tests: moves the pointer and holds or releases the (left) button.</summary>
         public static void SetMouse(Vector2 position, bool down)
         {
             mousePosition = new Vector3(position.x, position.y, 0f);
-            if (down && !s_Held[0]) s_Down[0] = true;
-            if (!down && s_Held[0]) s_Up[0] = true;
             s_Held[0] = down;
         }
 
@@ -71,11 +55,7 @@ namespace UnityEngine
         /// <summary>For the host and tests: the touches of the next frame (kept until changed).</summary>
         public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
 
-        internal static void EndFrame()
-        {
-            for (int i = 0; i < 3; i++) s_Down[i] = s_Up[i] = false;
-            s_KeysDown.Clear();
-        }
+        internal static void EndFrame() { s_KeysDown.Clear(); }
 
         internal static void Reset()
         {

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        static readonly int MainTexId = Shader.PropertyToID("_MainTex");
         static readonly int ColorId = Shader.PropertyToID("_Color");
 
         // Property values by Shader.PropertyToID id; a copy made by Instantiate gets its own table on
@@ -44,8 +43,8 @@ namespace UnityEngine
 
         public Vector2 mainTextureOffset
         {
-            get { return GetTextureOffset(MainTexId); }
-            set { SetTextureOffset(MainTexId, value); }
+            get { return GetTextureOffset("_MainTex"); }
+            set { SetTextureOffset("_MainTex", value); }
         }
 
         /// <summary>Whether the property has a value on this material (there is no shader to ask).</summary>
@@ -65,11 +64,39 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { Set(Shader.PropertyToID(name), value); }
         public Texture GetTexture(string name) { return Get<Texture>(Shader.PropertyToID(name)); }
 
-        // A texture's offset is kept beside it, under the negated id of the texture property.
-        public void SetTextureOffset(string name, Vector2 value) { SetTextureOffset(Shader.PropertyToID(name), value); }
-        public Vector2 GetTextureOffset(string name) { return GetTextureOffset(Shader.PropertyToID(name)); }
-        void SetTextureOffset(int nameID, Vector2 value) { Set(-nameID, value); }
-        Vector2 GetTextureOffset(int nameID) { return Get<Vector2>(-nameID); }
+        // A texture's scale and offset are kept as Unity keeps them: in the Vector4 "<name>_ST",
+        // scale in x and y, offset in z and w; scale (1, 1) and offset (0, 0) until set.
+        public void SetTextureOffset(string name, Vector2 value)
+        {
+            Vector4 st = TextureST(name);
+            Set(Shader.PropertyToID(name + "_ST"), new Vector4(st.x, st.y, value.x, value.y));
+        }
+
+        public Vector2 GetTextureOffset(string name)
+        {
+            Vector4 st = TextureST(name);
+            return new Vector2(st.z, st.w);
+        }
+
+        public void SetTextureScale(string name, Vector2 value)
+        {
+            Vector4 st = TextureST(name);
+            Set(Shader.PropertyToID(name + "_ST"), new Vector4(value.x, value.y, st.z, st.w));
+        }
+
+        public Vector2 GetTextureScale(string name)
+        {
+            Vector4 st = TextureST(name);
+            return new Vector2(st.x, st.y);
+        }
+
+        Vector4 TextureST(string name)
+        {
+            object value;
+            if (_values != null && _values.TryGetValue(Shader.PropertyToID(name + "_ST"), out value))
+                return (Vector4)value;
+            return new Vector4(1f, 1f, 0f, 0f);
+        }
 
         void Set(int id, object value)
         {

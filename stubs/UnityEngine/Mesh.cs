@@ -75,6 +75,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The triangles of a submesh; the stand-in keeps every triangle in submesh 0.</summary>
+        public int[] GetTriangles(int submesh)
+        {
+            return submesh == 0 ? triangles : new int[0];
+        }
+
         /// <summary>Box around all vertices (empty box at the origin when there are none).</summary>
         public void RecalculateBounds()
         {

@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Renderer (Unity engine): keeps its materials and flags, draws nothing.
+using System.Runtime.CompilerServices;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -6,9 +7,10 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] _materials = new Material[0];
-        // True once the materials are this renderer's own copies (Unity instantiates them on first
-        // use of material/materials).
-        bool _instanced;
+        // Identity of the renderer whose own copies the materials are (Unity copies them on first use
+        // of material/materials); 0 while they are the shared ones. A copy of the renderer made by
+        // Instantiate does not own them, so it makes its own copies in turn.
+        int _instancedBy;
 
         public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
@@ -17,13 +19,13 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return _materials.Length > 0 ? _materials[0] : null; }
-            set { _materials = new Material[] { value }; _instanced = false; }
+            set { _materials = new Material[] { value }; _instancedBy = 0; }
         }
 
         public Material[] sharedMaterials
         {
             get { return (Material[])_materials.Clone(); }
-            set { _materials = value == null ? new Material[0] : (Material[])value.Clone(); _instanced = false; }
+            set { _materials = value == null ? new Material[0] : (Material[])value.Clone(); _instancedBy = 0; }
         }
 
         /// <summary>The renderer's own copy of its first material; a blank one when it has none.</summary>
@@ -31,15 +33,14 @@ namespace UnityEngine
         {
             get
             {
+                Instance();
                 if (_materials.Length == 0 || _materials[0] == null)
                 {
-                    Material blank = new Material();
-                    blank.name = "Default-Material (Instance)";
                     Material[] copy = _materials.Length == 0 ? new Material[1] : (Material[])_materials.Clone();
-                    copy[0] = blank;
+                    copy[0] = new Material();
+                    copy[0].name = "Default-Material (Instance)";
                     _materials = copy;
                 }
-                Instance();
                 return _materials[0];
             }
             set
@@ -55,12 +56,12 @@ namespace UnityEngine
         public Material[] materials
         {
             get { Instance(); return (Material[])_materials.Clone(); }
-            set { _materials = value == null ? new Material[0] : (Material[])value.Clone(); _instanced = true; }
+            set { _materials = value == null ? new Material[0] : (Material[])value.Clone(); _instancedBy = RuntimeHelpers.GetHashCode(this); }
         }
 
         void Instance()
         {
-            if (_instanced)
+            if (_instancedBy == RuntimeHelpers.GetHashCode(this))
                 return;
             Material[] copy = new Material[_materials.Length];
             for (int i = 0; i < copy.Length; i++)
@@ -72,7 +73,7 @@ namespace UnityEngine
                 }
             }
             _materials = copy;
-            _instanced = true;
+            _instancedBy = RuntimeHelpers.GetHashCode(this);
         }
     }
 }

@@ -9,10 +9,8 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         /// <summary>Scaled seconds since the start.</summary>
         public static float time { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        /// <summary>Unscaled seconds since the start, as counted by the frame loop.</summary>
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        /// <summary>Unscaled seconds since the start, as counted by the frame loop (FrameDeltaTime a frame).</summary>
+        public static float realtimeSinceStartup { get; private set; }
         /// <summary>Scaled seconds since the scene was loaded (the one scene is loaded at start).</summary>
         public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; internal set; }
@@ -26,15 +24,14 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_TimeScale = 1f;
-            deltaTime = time = unscaledDeltaTime = unscaledTime = 0f;
+            deltaTime = time = realtimeSinceStartup = 0f;
             frameCount = 0;
         }
 
         internal static void Advance(float frameSeconds)
         {
             frameCount++;
-            unscaledDeltaTime = frameSeconds;
-            unscaledTime += frameSeconds;
+            realtimeSinceStartup += frameSeconds;
             deltaTime = frameSeconds * s_TimeScale;
             time += deltaTime;
         }

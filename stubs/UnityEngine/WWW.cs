@@ -17,13 +17,8 @@ namespace UnityEngine
         /// <summary>Starts downloading url at once.</summary>
         public WWW(string url)
         {
-            this.url = url;
             _request = Task.Run(() => Fetch(url));
         }
-
-        public string url { get; private set; }
-
-        public bool isDone { get { return _request.IsCompleted; } }
 
         public override bool keepWaiting { get { return !_request.IsCompleted; } }
 

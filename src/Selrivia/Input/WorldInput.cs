@@ -392,7 +392,7 @@ namespace Selrivia.Input
 				case TapLimitTypes.GROUND_TILE:
 					if (tile is GroundTile)
 					{
-						if (CameraManager.Instance.CurrentMode == CameraManager.Mode.Orbit)
+						if (CameraManager.Instance.CurrentMode == CameraManager.Mode.ZoomedOut)
 						{
 							CameraManager.Instance.ZoomIn(tile, true);
 						}
@@ -522,7 +522,7 @@ namespace Selrivia.Input
 					}
 					else if (tile is GroundTile)
 					{
-						if (CameraManager.Instance.CurrentMode == CameraManager.Mode.Orbit)
+						if (CameraManager.Instance.CurrentMode == CameraManager.Mode.ZoomedOut)
 						{
 							CameraManager.Instance.ZoomIn(tile, true);
 						}

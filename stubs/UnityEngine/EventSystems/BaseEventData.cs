@@ -6,9 +6,5 @@ namespace UnityEngine.EventSystems
         protected readonly EventSystem m_EventSystem;
 
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-        public void Reset() { used = false; }
     }
 }

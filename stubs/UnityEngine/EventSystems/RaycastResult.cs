@@ -7,7 +7,5 @@ namespace UnityEngine.EventSystems
         public float distance;
         public Vector3 worldPosition;
         public Vector2 screenPosition;
-
-        public bool isValid { get { return gameObject != null; } }
     }
 }
