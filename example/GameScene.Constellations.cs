@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class GameScene
+    {
+        static void BuildConstellations()
+        {
+        }
+    }
+}
