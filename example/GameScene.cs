@@ -13,14 +13,16 @@ namespace Example
         {
             World world = null;
 
+            // The world comes first, so its Update (which starts the session on the first frame) runs
+            // before the other scripts', as the game's script order has it.
             Engine.BuildScene(() =>
             {
+                world = BuildWorld();
                 BuildAudio();
                 BuildUserInterface();
                 BuildDevices();
                 BuildServices();
                 BuildConstellations();
-                world = BuildWorld();
             });
 
             return world;

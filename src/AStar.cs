@@ -118,7 +118,8 @@ public class AStar
 	}
 
 	/// <summary>
-	/// Positions of the found tiles' object anchors, where a walker stands, from start to target.
+	/// Positions of the found tiles' object anchors, where a walker stands, from the first step
+	/// after the start tile (where the walker already stands) to the target.
 	/// </summary>
 	public List<Vector3> GetPath()
 	{
@@ -177,9 +178,9 @@ public class AStar
 		}
 		_tilePath.Reverse();
 
-		foreach (GroundTile tile in _tilePath)
+		for (int i = 1; i < _tilePath.Count; i++)
 		{
-			_path.Add(tile.GetObjectAnchor().position);
+			_path.Add(_tilePath[i].GetObjectAnchor().position);
 		}
 	}
 

@@ -97,7 +97,8 @@ public class ConstellationManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The map of all constellations replaces the one showing.
+	/// The map of all constellations replaces the one showing; from the world (the HUD's button),
+	/// the panel opens over it too, and its close button leads back.
 	/// </summary>
 	void OnConstellationsEnter()
 	{
@@ -107,6 +108,7 @@ public class ConstellationManager : MonoBehaviour
 		_map = Instantiate(_mapPrefab);
 		_map.transform.SetParent(transform, false);
 		_map.Init(GameContext.Instance.WorldModel, HZPureEventBus.Instance, _camera);
+		OpenPanel(null);
 	}
 
 	/// <summary>

@@ -37,6 +37,12 @@ public class GiveTreasureOnClick : MonoBehaviour, IPointerClickHandler
 
 	public void OnPointerClick(PointerEventData eventData)
 	{
+		// One treasure per visit: later taps wait for the next time the screen opens.
+		if (!_clicked)
+		{
+			_clicked = true;
+			StartCoroutine(DelayedClick());
+		}
 	}
 
 	public IEnumerator DelayedClick()

@@ -18,9 +18,10 @@ public enum Mood
     Other,
     BigBad,
 
-    // The names below share a value declared above, so every loop over the values skips them
-    // with MixyMarvellous, Other and BigBad. ToString gives the first name declared for a value,
-    // so Neutral reads "Other" and Count reads "BigBad".
+    // The names below share a value declared above, so a loop over Enum.GetValues meets those
+    // values again (once per name) and skips them with MixyMarvellous, Other and Count.
+    // ToString gives the first name declared for a value, so Neutral reads "Other" and Count
+    // reads "BigBad".
     Count = BigBad,
     NUM_MOODS = Count,
     InvalidColorMoodPickerMoodBoundary = MixyMarvellous,

@@ -113,7 +113,7 @@ public class SplashDialog : HanazukiDialog
         }
         else if (!hasSwitchedToThemeMusic && !isHiding)
         {
-            MusicManager.Instance.Play(Mood.Neutral.ToString());
+            MusicManager.Instance.Play("Neutral");
             hasSwitchedToThemeMusic = true;
         }
 
@@ -166,7 +166,7 @@ public class SplashDialog : HanazukiDialog
         if (!hasSwitchedToThemeMusic)
         {
             // Start theme music if we didn't already
-            MusicManager.Instance.Play(Mood.Neutral.ToString());
+            MusicManager.Instance.Play("Neutral");
         }
 
         if (GameContext.Instance.WorldModel.SelectedMood.HasValue && playClicked)

@@ -14,7 +14,7 @@ public static class TimeKeeper
     /// </summary>
     private const float PassInterval = 1f;
 
-    private static readonly List<WeakReference<ITimeTracking>> _tracked = new List<WeakReference<ITimeTracking>>();
+    private static List<WeakReference<ITimeTracking>> _tracked = new List<WeakReference<ITimeTracking>>();
     private static DateTime _lastPass;
     private static bool _passingPlayTime;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Localytics analytics SDK (LocalyticsUnity): records tagged events and profile attributes in memory, sends nothing.
+// Stand-in for the Localytics analytics SDK (LocalyticsUnity): records tagged events and profile attributes in memory (and logs each tag), sends nothing.
 using System.Collections.Generic;
 
 namespace LocalyticsUnity
@@ -38,6 +38,7 @@ namespace LocalyticsUnity
         /// <summary>Records the event with a copy of its attributes.</summary>
         public static void TagEvent(string eventName, Dictionary<string, string> attributes, long customerValueIncrease)
         {
+            UnityEngine.Debug.Log("Localytics: " + eventName + (attributes == null ? "" : " " + string.Join(", ", attributes)));
             lock (TaggedEvents)
             {
                 TaggedEvents.Add(new TaggedEvent

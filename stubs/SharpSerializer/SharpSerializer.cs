@@ -69,7 +69,7 @@ namespace Polenter.Serialization
             }
         }
 
-        /// <summary>Reads back the graph saved in the file.</summary>
+        /// <summary>Reads back the graph saved in the file; an empty or cut-off file throws.</summary>
         public object Deserialize(string filename)
         {
             lock (_lock)
@@ -77,7 +77,7 @@ namespace Polenter.Serialization
                 using (StreamReader file = File.OpenText(filename))
                 using (JsonTextReader reader = new JsonTextReader(file))
                 {
-                    return _serializer.Deserialize(reader, typeof(object));
+                    return _serializer.Deserialize(reader, typeof(object)) ?? throw new InvalidDataException("No saved graph in " + filename);
                 }
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for Spine's AnimationState and TrackEntry (Spine runtime): keeps the animation set on each track and reports it complete; draws nothing.
+// Stand-in for the 2D skeletal animation plug-in's AnimationState and TrackEntry: keeps the animation set on each track and reports it complete; draws nothing.
 using System.Collections.Generic;
 
 namespace Spine

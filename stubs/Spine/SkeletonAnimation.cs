@@ -1,4 +1,4 @@
-// Stand-in for spine-unity's SkeletonAnimation (Spine runtime for Unity): a component whose animation state advances with the frame loop; renders nothing.
+// Stand-in for the 2D skeletal animation plug-in's SkeletonAnimation component: its animation state advances with the frame loop; renders nothing.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 

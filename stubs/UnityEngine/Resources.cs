@@ -34,7 +34,7 @@ namespace UnityEngine
             Array.Sort(files, StringComparer.Ordinal);
             foreach (string file in files)
             {
-                if (Path.GetFileNameWithoutExtension(file) != stem) continue;
+                if (!string.Equals(Path.GetFileNameWithoutExtension(file), stem, StringComparison.OrdinalIgnoreCase)) continue; // names match in any case, as in Unity
                 Object asset = LoadFile(file, systemTypeInstance);
                 if (asset != null) return asset;
             }

@@ -84,6 +84,9 @@ namespace UnityEngine
             Vector3 pos = position;
             Quaternion rot = rotation;
             Vector3 scale = lossyScale;
+            // A UI rectangle keeps its place relative to its anchors, as the engine does.
+            RectTransform rect = this as RectTransform;
+            Vector3 anchored = (object)rect != null ? rect.anchoredPosition3D : Vector3.zero;
             if ((object)m_Parent != null) m_Parent.m_Children.Remove(this);
             m_Parent = parent;
             if ((object)parent != null) parent.m_Children.Add(this);
@@ -93,6 +96,10 @@ namespace UnityEngine
                 rotation = rot;
                 Vector3 ps = (object)parent == null ? Vector3.one : parent.lossyScale;
                 m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            else if ((object)rect != null)
+            {
+                rect.anchoredPosition3D = anchored;
             }
             Engine.RefreshLive(m_GameObject);
         }

@@ -17,7 +17,16 @@ namespace UnityEngine
         /// <summary>Starts downloading url at once.</summary>
         public WWW(string url)
         {
-            _request = Task.Run(() => Fetch(url));
+            _request = Task.Run(() => Fetch(OnThisMachine(url)));
+        }
+
+        /// <summary>The YouTube Data API host is served on this machine: YOUTUBE_API_BASE (default http://127.0.0.1:8765) takes its place.</summary>
+        static string OnThisMachine(string url)
+        {
+            const string api = "https://www.googleapis.com/";
+            if (!url.StartsWith(api, StringComparison.OrdinalIgnoreCase)) return url;
+            string local = Environment.GetEnvironmentVariable("YOUTUBE_API_BASE");
+            return (string.IsNullOrEmpty(local) ? "http://127.0.0.1:8765" : local.TrimEnd('/')) + "/" + url.Substring(api.Length);
         }
 
         public override bool keepWaiting { get { return !_request.IsCompleted; } }

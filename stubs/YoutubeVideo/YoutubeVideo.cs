@@ -1,15 +1,15 @@
-// Stand-in for the YouTube video-URL plug-in (YoutubeVideo): gives the URL of a video at this machine's local video server instead of resolving YouTube's stream.
+// Stand-in for the YouTube video-URL plug-in (YoutubeVideo): gives the URL of the video at this machine's local video server (YOUTUBE_API_BASE) instead of resolving YouTube's stream.
 using System;
 
 public class YoutubeVideo
 {
-    /// <summary>Environment variable holding the server's base URL (ending in '/').</summary>
-    public const string BaseUrlVariable = "YOUTUBE_VIDEO_BASE";
+    /// <summary>Environment variable holding the local server's base URL, as WWW reads it.</summary>
+    public const string BaseUrlVariable = "YOUTUBE_API_BASE";
 
-    public const string DefaultBaseUrl = "http://127.0.0.1:8765/videos/";
+    public const string DefaultBaseUrl = "http://127.0.0.1:8765";
 
     /// <summary>
-    /// The playable URL of the video: base + id + "?quality=" + quality, e.g.
+    /// The playable URL of the video: base + "/videos/" + id + "?quality=" + quality, e.g.
     /// http://127.0.0.1:8765/videos/abc123?quality=720.
     /// </summary>
     public string RequestVideo(string videoId, int quality)
@@ -19,6 +19,6 @@ public class YoutubeVideo
         {
             baseUrl = DefaultBaseUrl;
         }
-        return baseUrl + Uri.EscapeDataString(videoId) + "?quality=" + quality;
+        return baseUrl.TrimEnd('/') + "/videos/" + Uri.EscapeDataString(videoId) + "?quality=" + quality;
     }
 }

@@ -43,6 +43,9 @@ namespace UnityEngine
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
             Vector2 local;
+            // A rectangle scaled to nothing covers no point.
+            Vector3 scale = rect.lossyScale;
+            if (scale.x == 0f || scale.y == 0f) return false;
             return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local) && rect.rect.Contains(local);
         }
 

@@ -1,0 +1,163 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The camera scanner and the mood bracelet, on their stand-ins: codes put before the
+    /// zapcodescan camera while the scan dialog is open, and the bracelet's four-byte
+    /// notifications.
+    /// </summary>
+    public class DeviceTests : IDisposable
+    {
+        /// <summary>The zapcodescan stand-in's setting: the file of codes before the camera.</summary>
+        [DllImport("zapcodescan")]
+        static extern void zs_setCameraFile(string path);
+
+        static void PutBeforeCamera(params string[] codes)
+        {
+            string file = Path.Combine(TestGame.SaveDir, "camera.txt");
+            File.WriteAllLines(file, codes);
+            zs_setCameraFile(file);
+        }
+
+        /// <summary>Nothing is left before the camera for the tests that follow.</summary>
+        public void Dispose()
+        {
+            zs_setCameraFile(null);
+        }
+
+        /// <summary>Starts the game and opens the scan dialog, as the constellation panel's scan button does.</summary>
+        static WorldModel StartScanning(params string[] codes)
+        {
+            TestGame.Start(frames: 30);
+            PutBeforeCamera(codes);
+            DialogManager.PushDialog("ScanZapCode");
+            return GameContext.Instance.WorldModel;
+        }
+
+        [Fact]
+        public void ACodeBeforeTheCameraWhileScanningGivesItsTreasure()
+        {
+            WorldModel world = StartScanning("1000003");
+            TestGame.Frames(150);
+
+            Assert.Contains("1000003", world.TreasureInventory.ScannedTreasureIds);
+            Assert.Contains(world.TreasureInventory.UnplantedTreasures, t => t.Id == "1000003" && t.Mood == Mood.SadScoops);
+            Assert.Equal(GameContext.ScanReward.TREASURE, GameContext.Instance.ScanType);
+            Assert.Equal("TreasureRecieved", DialogManager.Current.Name);
+        }
+
+        [Fact]
+        public void ACodeIsRewardedOnlyOnceItHasBeenSteadyForTheThreshold()
+        {
+            // The scan controller's threshold is 2 s; the dialog asks for the camera 0.6 s after it opens.
+            WorldModel world = StartScanning("4000001");
+            TestGame.Frames(60);
+            Assert.DoesNotContain("4000001", world.CollectedInventory.ScannedCollected);
+
+            TestGame.Frames(30);
+            Assert.Contains("4000001", world.CollectedInventory.ScannedCollected);
+            Assert.Contains("MoonRock", world.CollectedInventory.Collected);
+        }
+
+        [Fact]
+        public void ACodeThatLeavesTheCameraStartsItsTimingAgain()
+        {
+            WorldModel world = StartScanning("2000001");
+            TestGame.Frames(60);
+            PutBeforeCamera();
+            TestGame.Frames(15);
+            PutBeforeCamera("2000001");
+            TestGame.Frames(45);
+            Assert.DoesNotContain("2000001", world.CollectedInventory.ScannedCollected);
+
+            TestGame.Frames(45);
+            Assert.Contains("GlimmerGlamPlush", world.CollectedInventory.Collected);
+        }
+
+        [Fact]
+        public void AnUnknownCodeGivesNoReward()
+        {
+            WorldModel world = StartScanning("999");
+            int unplanted = world.TreasureInventory.UnplantedTreasures.Count;
+            TestGame.Frames(150);
+
+            Assert.Null(GameContext.Instance.LastScan);
+            Assert.Empty(world.TreasureInventory.ScannedTreasureIds);
+            Assert.Empty(world.CollectedInventory.ScannedCollected);
+            Assert.Equal(unplanted, world.TreasureInventory.UnplantedTreasures.Count);
+            Assert.Equal("ScanZapCode", DialogManager.Current.Name);
+        }
+
+        [Fact]
+        public void ACodeAlreadyScannedIsNotRewardedAgain()
+        {
+            WorldModel world = StartScanning("3000001");
+            world.CollectedInventory.ScannedCollected.Add("3000001");
+            TestGame.Frames(150);
+
+            Assert.Equal(GameContext.ScanReward.ERROR, GameContext.Instance.ScanType);
+            Assert.DoesNotContain("ld_outfit_starry", world.CollectedInventory.Collected);
+        }
+
+        static void Tap(string path)
+        {
+            EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find(path).gameObject);
+        }
+
+        /// <summary>
+        /// Starts the game and connects the bracelet as a new player does: Play on the title
+        /// leads to the bracelet dialog (no answer yet), where Connect finds and joins it.
+        /// </summary>
+        static void ConnectBracelet()
+        {
+            BluetoothLEHardwareInterface.DeInitialize(null);
+            TestGame.Start(frames: 30);
+            Tap("Buttons/PlayButton");
+            TestGame.Frames(60);
+            Assert.Equal("ConnectBracelet", DialogManager.Current.Name);
+            Tap("IntroPanel/ConnectButton");
+            TestGame.Frames(120);
+            Assert.Equal(BraceletManager.State.Connected, BraceletManager.Instance.CurrentState);
+        }
+
+        [Fact]
+        public void ATreasureAttachedToTheBraceletSelectsItsMood()
+        {
+            ConnectBracelet();
+            Mood? selected = null;
+            GameContext.Instance.EventBus.OnMoodSelected.Subscribe(m => selected = m);
+
+            // Colour 8 (blue) on the first reader.
+            Assert.True(BluetoothLEHardwareInterface.SimulateNotification(new byte[] { 8, 0, 0, 0xAA }));
+            TestGame.Frames(2);
+
+            Assert.Equal(Mood.SadScoops, selected);
+            Assert.Equal(Mood.SadScoops, GameContext.Instance.WorldModel.SelectedMood);
+            Assert.Equal(Mood.SadScoops, BraceletManager.Instance.Treasure1.Mood);
+        }
+
+        [Fact]
+        public void ATreasureRemovedFromTheBraceletSelectsNoMood()
+        {
+            ConnectBracelet();
+            BraceletManager.LED? detached = null;
+            HZViewEventBus.Instance.OnTreasureDetached.Subscribe(led => detached = led);
+            BluetoothLEHardwareInterface.SimulateNotification(new byte[] { 11, 0, 0, 0xBB });
+            TestGame.Frames(2);
+            Mood? before = GameContext.Instance.WorldModel.SelectedMood;
+
+            // Colour 0 ("None") on the second reader: the treasure came off.
+            BluetoothLEHardwareInterface.SimulateNotification(new byte[] { 0, 0, 0, 0xBB });
+            TestGame.Frames(2);
+
+            Assert.Equal(BraceletManager.LED.LED2, detached);
+            Assert.Equal(before, GameContext.Instance.WorldModel.SelectedMood);
+            Assert.Equal(Mood.Other, BraceletManager.Instance.Treasure2.Mood);
+        }
+    }
+}

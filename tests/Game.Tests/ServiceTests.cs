@@ -1,0 +1,193 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using LocalyticsUnity;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+using YouTubeServer;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The services: text from the two copy files in the language chosen, the videos list from the
+    /// local YouTube Data API replacement, analytics recorded, the privacy page, notifications.
+    /// </summary>
+    public class ServiceTests
+    {
+        // The game, onboarded, on the title screen (the videos and settings buttons show then).
+        static void StartOnboarded(SystemLanguage language)
+        {
+            Application.systemLanguage = language;
+            TestGame.Start(frames: 1);
+            GameContext.Instance.WorldModel.HasBeenOnboarded = true;
+            TestGame.Frames(30);
+        }
+
+        static void Tap(GameObject target)
+        {
+            Assert.True(target.activeInHierarchy, target.name);
+            EventSystem.current.Click(target);
+        }
+
+        static T Find<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        // Frames run faster than the local server answers, so each frame also gives it a moment.
+        static void RunUntil(Func<bool> done, int maxFrames = 900)
+        {
+            for (int i = 0; i < maxFrames && !done(); i++)
+            {
+                Engine.Step();
+                Thread.Sleep(1);
+            }
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void VideosListLoadsFromLocalServerAndATappedVideoStartsAndIsTagged()
+        {
+            try
+            {
+                StartOnboarded(SystemLanguage.French);
+                Tap(Find<SplashDialog>().VideosButton);
+
+                YouTubeDialog dialog = Find<YouTubeDialog>();
+                RunUntil(() => dialog.GetComponentsInChildren<YoutubeContent>().Length == 4);
+
+                YoutubeContent[] items = dialog.GetComponentsInChildren<YoutubeContent>();
+                Assert.Equal(new[] { "Ep#1 The First Treasure", "Ep#2 The Big Bad", "Ralratec Song", "Chicken Plant Surprise" },
+                    items.Select(c => c.Headline.text));
+                Assert.Contains(LocalYouTubeServer.EnsureRunning().Requests, r => r.Contains("playlistId=PLmoongarden_French"));
+                Assert.Equal(640, items[0].Thumb.sprite.texture.width);
+                Assert.Equal("ÉPISODES", dialog.UI.EpisodesButton.Label.text);
+
+                int tags = Localytics.TaggedEvents.Count;
+                EventSystem.current.Click(items[2].gameObject);
+                RunUntil(() => Handheld.lastMoviePlayed != null && Handheld.lastMoviePlayed.Contains("mg-clip1"));
+
+                Assert.Equal(Environment.GetEnvironmentVariable("YOUTUBE_API_BASE") + "/videos/mg-clip1?quality=720", Handheld.lastMoviePlayed);
+                Localytics.TaggedEvent tag = Localytics.TaggedEvents.Skip(tags).Single(e => e.Name == "Video View");
+                Assert.Equal("mg-clip1", tag.Attributes["Video ID"]);
+                Assert.Equal(1, GameContext.Instance.WorldModel.TotalVideoViews);
+                Assert.Null(Engine.LastException);
+            }
+            finally
+            {
+                Application.systemLanguage = SystemLanguage.English;
+            }
+        }
+
+        [Fact]
+        public void LanguageChosenGivesSettingsTextFromTheCopyFile()
+        {
+            try
+            {
+                StartOnboarded(SystemLanguage.German);
+                Tap(Find<SplashDialog>().SettingsButton);
+                TestGame.Frames(5);
+
+                SettingsDialog settings = Find<SettingsDialog>();
+                Assert.Equal("BENACHRICHTIGUNGEN AN", settings.NotificationsButton.GetComponentInChildren<Text>().text);
+                Assert.Equal("ARMBAND VERBINDEN", settings.BraceletButtonLabel.text);
+                Assert.Equal("German", LocalizationManager.instance.CurrentLanguage);
+            }
+            finally
+            {
+                Application.systemLanguage = SystemLanguage.English;
+            }
+        }
+
+        [Fact]
+        public void TappedLanguageRelabelsUILocalizerTextAndIsKeptForTheNextStart()
+        {
+            TestGame.Start(frames: 2);
+            GameObject languages = new GameObject("Languages", typeof(RectTransform), typeof(ToggleGroup));
+            languages.AddComponent<LanguageButtonManager>().languageButtonPrefab = Resources.Load<SetLanguageOnToggle>("UI/Services/LanguageButton");
+            GameObject title = new GameObject("Title", typeof(RectTransform), typeof(Text));
+            title.AddComponent<UILocalizer>().key = "settings_title";
+            TestGame.Frames(1);
+            Assert.Equal("Settings", title.GetComponent<Text>().text);
+
+            Text[] labels = languages.GetComponentsInChildren<Text>();
+            Assert.Equal(new[] { "English", "Japanese", "Spanish", "German", "French" }, labels.Select(l => l.text));
+            Tap(labels[4].transform.parent.gameObject);
+            Assert.Equal("Paramètres", title.GetComponent<Text>().text);
+
+            Engine.Quit();
+            TestGame.Start(TestGame.SaveDir, frames: 2);
+            Assert.Equal("French", LocalizationManager.instance.CurrentLanguage);
+        }
+
+        [Fact]
+        public void PrivacyPolicyOpensTheLanguagesPageAndNotificationsToggleIsKept()
+        {
+            StartOnboarded(SystemLanguage.English);
+            Tap(Find<SplashDialog>().SettingsButton);
+            TestGame.Frames(30);
+
+            SettingsDialog settings = Find<SettingsDialog>();
+            Tap(settings.transform.Find("Panels/PrivacyButton").gameObject);
+            string url = UniWebView.LastShownUrl;
+            Assert.Equal("file://" + Application.streamingAssetsPath + "/PrivacyPolicy/English.html", url);
+            Assert.Contains("<h1>Privacy Policy</h1>", File.ReadAllText(new Uri(url).LocalPath));
+            Assert.True(UniWebView.LastShown.RequestClose());
+
+            bool before = UTNotifications.Manager.Instance.NotificationsEnabled();
+            Tap(settings.NotificationsButton.gameObject);
+            TestGame.Frames(2);
+            Assert.Equal(!before, UTNotifications.Manager.Instance.NotificationsEnabled());
+            UTNotifications.Manager.Instance.SetNotificationsEnabled(true);
+        }
+
+        [Fact]
+        public void PlaylistRequestWithoutApiKeyEndsTheLoadWithAnError()
+        {
+            TestGame.Start(frames: 2);
+            YoutubeManager manager = YoutubeManager.Instance;
+            bool completed = false;
+            manager.SetCallbacks(() => completed = true, null, null);
+            manager._appID = string.Empty;
+
+            manager.GetPlaylistVideos();
+            RunUntil(() => completed);
+
+            Assert.True(manager.Error);
+            Assert.Equal("Video url returned no videos", manager.ErrorStr);
+            Assert.Empty(manager.VideoData);
+        }
+
+        [Fact]
+        public void LocalizationCsvKeepsQuotedCommasQuotesAndNewlinesInOneCell()
+        {
+            string file = Path.Combine(TestGame.NewSaveDir(), "quoted.csv");
+            File.WriteAllText(file, "Key,English\r\nhello,\"Hi, \"\"you\"\"\nthere\"\r\nlast,end");
+            string[][] cells = null;
+            IEnumerator read = CSVUtility.ReadCSVRoutine(file, c => cells = c);
+            while (read.MoveNext()) { }
+
+            Assert.Equal(3, cells.Length);
+            Assert.Equal(new[] { "hello", "Hi, \"you\"\nthere" }, cells[1]);
+            Assert.Equal(new[] { "last", "end" }, cells[2]);
+        }
+
+        [Fact]
+        public void MissingKeysShowThemselvesOrAMarkerAndKeepRequiredLabels()
+        {
+            TestGame.Start(frames: 2);
+            Assert.Equal("no_such_key", LocalizationManager.instance.GetLocalizedString("no_such_key"));
+            Assert.Equal("#Missing Key#", Translator.Instance.GetCopy("no_such_key"));
+
+            GameObject label = new GameObject("Label");
+            label.AddComponent<Text>().text = "kept";
+            label.AddComponent<UILocalizer>().key = "no_such_key";
+            TestGame.Frames(1);
+            Assert.Equal("kept", label.GetComponent<Text>().text);
+        }
+    }
+}
