@@ -26,6 +26,9 @@ namespace Example
             SetField(dialogManager, "_dialogParent", UIRect("Dialogs", canvas));
             UIRect("HeadsUpDisplay", canvas).gameObject.AddComponent<HeadsUpDisplay>();
             BuildOnboardingManager(canvas);
+            // Effects flying over the UI: the experience sparkle ends at the top right.
+            UIEffectsContainer effects = UIRect("Effects", canvas).gameObject.AddComponent<UIEffectsContainer>();
+            effects.TopRight = UIRect("TopRight", effects.transform, Vector2.one);
 
             new GameObject("EventSystem").AddComponent<EventSystem>();
 

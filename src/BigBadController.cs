@@ -19,6 +19,9 @@ public class BigBadController : PureController, ITimeTracking
 		_inputBus.OnDefendAgainstBigBad.Subscribe(DamageBigBad);
 		/// Controller internal events
 		_timedEventBus.OnFinishSpawningBigBad.Subscribe(_eventBus.OnBigBadFinishedSpawning.Publish);
+		// Once materialized it attacks its target garden, one attack per cooldown.
+		_eventBus.OnBigBadFinishedSpawning.Subscribe((BigBadModel bigBad) => { bigBad.IsAttacking = true; ScheduleNextAttack(bigBad); });
+		_timedEventBus.OnBigBadNextAttackCooldownFinished.Subscribe(Attack);
 		// Both handlers ignore the model argument and only switch music and HUD mode, so they fire
 		// once per spawned or defeated big bad.
 		_eventBus.OnBigBadStartedSpawning.Subscribe((BigBadModel _) => { OnBigBadSpawned(); });
@@ -333,6 +336,44 @@ public class BigBadController : PureController, ITimeTracking
 			/// events.
 			_eventBus.OnTreeAttackWithBracelet.Publish(tree);
 		}
+	}
+
+	/// <summary>
+	/// The next attack comes once the tentacle of this one has finished.
+	/// </summary>
+	private void ScheduleNextAttack(BigBadModel bigBad)
+	{
+		_scheduler.Schedule<BigBadModel>(Now.AddSeconds((double)_constants.BigBadAttackAnimationDuration), _timedEventBus.OnBigBadNextAttackCooldownFinished, bigBad);
+	}
+
+	/// <summary>
+	/// Takes loose foliage from the target garden, or else a fruit, and schedules the next attack;
+	/// stops once the big bad is gone or no longer attacking (defeated or moved on).
+	/// </summary>
+	private void Attack(BigBadModel bigBad)
+	{
+		if (!bigBad.IsAttacking || !_worldModel.BigBads.Contains(bigBad))
+			return;
+
+		FoliageModel foliage = GetAttackFoliageTarget(bigBad);
+		if (foliage != null)
+		{
+			// Removed as MoodGardenController removes foliage; the view sends a tentacle to its tile.
+			foliage.Parent.Foliage.Remove(foliage);
+			FoliageView.Instance.DestroyFoliage(foliage);
+			_eventBus.OnBigBadDestroyedFoliage.Publish(bigBad, foliage);
+		}
+		else
+		{
+			// The fruit is already detached, so the tentacle goes to its plant by transform: the
+			// plant channel's view handler would detach another fruit.
+			FruitModel fruit = GetAttackFruitTarget(bigBad);
+			PlantTile plantTile;
+			if (fruit != null && GameContext.Instance.ViewMapping.TryGetTileView(fruit.Parent as PlantModel, out plantTile))
+				_eventBus.OnBigBadTentacleAttack.Publish(bigBad, plantTile.transform);
+		}
+
+		ScheduleNextAttack(bigBad);
 	}
 
 	/// <summary>

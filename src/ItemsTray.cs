@@ -165,6 +165,10 @@ public class ItemsTray : HudElement
 			SetActiveComponents(_gemUI);
 			break;
 
+		case HeadsUpDisplay.Mode.UltimatePlot:
+			ShowEpicTokens(true);
+			break;
+
 		}
 
 		

@@ -138,6 +138,7 @@ public class MoodConfirmButton : ViewBehaviour
 		}
 		else
 		{
+			if (!ResetController.GetModel()._MoodChangeDailyReward) RewardController.Instance.RewardSelectingMood(_lastMood);
 			MoodBurstManager.Instance.Burst(3f);
 			DialogManager.ReplaceDialog("Game", null);
         }

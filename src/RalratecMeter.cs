@@ -89,7 +89,7 @@ public class RalratecMeter : MonoBehaviour
 		HealthBarGradient.color = chargeGradientColor;
 
 
-		float healthPerc = model.HitPoints / GameContext.Instance.Constants.RalratecMaxHitpoints;
+		float healthPerc = model.HitPoints;
 		targetHealthPerc = healthPerc;
 		// True when today's reward was already given, which keeps the fill effect from replaying.
 		hasPlayedMeterFilledFX = ResetController.RalratecDailyReward(model.Mood);
@@ -206,7 +206,7 @@ public class RalratecMeter : MonoBehaviour
 
 	public bool FeedFruit(FruitModel fruit)
 	{
-        float healthPerc = model.HitPoints / GameContext.Instance.Constants.RalratecMaxHitpoints;
+        float healthPerc = model.HitPoints;
 		targetHealthPerc = healthPerc;
 
 		return healthPerc >= 1;

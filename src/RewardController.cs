@@ -20,6 +20,7 @@ public class RewardController : PureController
         // Opening a loot box is gated by CanOpenLootBox, so only a box still in UnopenedLootBoxes
         // is accepted.
         _inputBus.OnOpenLootBox.ValidationFunction = CanOpenLootBox;
+        _inputBus.OnOpenLootBox.Subscribe(OpenLootBox);
 
         RewardController.Instance = this;
     }

@@ -77,8 +77,6 @@ public class TreasureUI : ResourceUI
                 bool published =
                     _inputBus.OnGrowTreeFromTreasure.PublishIfValid(hitTile.TileModel as TreeModel, activeTreasure);
 
-                _inputBus.OnGrowTreeFromTreasure.PublishIfValid(hitTile.TileModel as TreeModel, activeTreasure);
-
                 if (published == false)
                 {
                     _viewBus.OnTriedToGrowTreeFromWrongTreasure.Publish();

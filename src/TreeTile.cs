@@ -343,7 +343,7 @@ public class TreeTile : Tile, Selectable
 		}
 		_animator.SetTrigger("Grow");
 		_hintLogic.UpdateHasTree(HasTree);
-		GameContext.Instance.ViewBus.OnGainExperience.PublishIfValid(null, GameConstants.Instance.UpgradeTreeEXP);
+		GameContext.Instance.ViewBus.OnGainExperience.Publish(null, GameConstants.Instance.UpgradeTreeEXP);
 		
 		// If feeding the treasure did not change the level, the prompt is skipped and the dismiss
 		// effects run at once.

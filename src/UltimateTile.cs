@@ -118,7 +118,7 @@ public class UltimateTile : Tile, Selectable
 	{
 		// Unlocks only when the collected tokens reach RequiredTokens and the new mood level is at
 		// least RequiredLevel; gems are not checked here.
-		if (UltimateModel != null && !UltimateModel.IsUnlocked && UltimateModel.TokensCollected >= UltimateInfo.RequiredTokens && UltimateInfo.RequiredLevel <= level) {
+		if (UltimateModel != null && !UltimateModel.IsUnlocked && UltimateModel.TokensCollected >= UltimateInfo.RequiredTokens && UltimateInfo.RequiredLevel <= level + 1) {
 			EpicUnlock();
 		}		
 	}

@@ -53,6 +53,7 @@ namespace UnityEngine
                 if (result is IEnumerator routine) mb.StartCoroutine(routine);
             }
             RunPhase("Update");
+            Animator.UpdateAll();
             RunInvokes();
             RunCoroutines(false);
             RunPhase("LateUpdate");
@@ -508,7 +509,7 @@ namespace UnityEngine
             return found;
         }
 
-        static object Call(Object target, MethodInfo method, object[] args)
+        internal static object Call(Object target, MethodInfo method, object[] args)
         {
             try
             {
@@ -521,7 +522,7 @@ namespace UnityEngine
             }
         }
 
-        static void Report(Exception e)
+        internal static void Report(Exception e)
         {
             LastException = e;
             Debug.LogException(e);

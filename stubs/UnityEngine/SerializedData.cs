@@ -229,7 +229,7 @@ namespace UnityEngine
                 Debug.LogWarning("Resources: a $ref outside a prefab: " + obj);
                 return null;
             }
-            if (typeof(Object).IsAssignableFrom(type))
+            if (typeof(Object).IsAssignableFrom(type) && (obj == null || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))) // an asset (clip, behaviour) may be written inline
             {
                 Debug.LogWarning("Resources: a " + type.Name + " reference must be {\"$asset\": ...} or {\"$ref\": ...}: " + token);
                 return null;

@@ -1,10 +1,14 @@
-// Stand-in for UnityEngine.StateMachineBehaviour (Unity engine): script hooks an animator state machine
-// calls; the stand-in Animator has no state machine, so only callers that call them run them.
+// Stand-in for UnityEngine.StateMachineBehaviour (Unity engine): script hooks on an animator controller's state,
+// called by the stand-in Animator as it enters, plays and leaves the state.
 namespace UnityEngine
 {
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+        }
+
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
 

@@ -168,7 +168,8 @@ namespace Game.Tests
             Assert.Equal(closedAt.AddMinutes(30), firedAt[0]);
             Assert.Equal(closedAt.AddMinutes(90), firedAt.Last());
             Assert.Equal(firedAt.OrderBy(t => t), firedAt);
-            Assert.Equal("OnRalratecHitpointsDecrease", world.ScheduledEvents.Single().ChannelName);
+            // The materialized big bad has attacked ever since and its next attack is due soon.
+            Assert.Equal(new[] { "OnBigBadNextAttackCooldownFinished", "OnRalratecHitpointsDecrease" }, world.ScheduledEvents.Select(e => e.ChannelName));
             Assert.InRange(world.Now, DateTime.Now.ToUniversalTime().AddMinutes(-1), DateTime.Now.ToUniversalTime());
         }
 

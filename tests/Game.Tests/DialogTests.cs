@@ -122,7 +122,7 @@ namespace Game.Tests
             Press("OnTreasureClicked");
             Seconds(3f);
             // The Little Dreamer's delivery animation lets the treasure fall at its event.
-            UnityEngine.Object.FindObjectOfType<LittleDreamerDeliveryController>().TreasureDrop();
+            Seconds(0.5f);
             Seconds(1f);
             Assert.Equal("OnboardingTreasure", Current);
             TapThroughText(3f);

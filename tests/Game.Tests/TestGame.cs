@@ -62,6 +62,8 @@ namespace Game.Tests
 
         public static void ResetGameStatics()
         {
+            // A backup still being written would move its file into the next test's folder.
+            WaitForBackup();
             const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             Assembly game = typeof(World).Assembly;
             if (s_Initial == null)

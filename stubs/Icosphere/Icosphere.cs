@@ -1,3 +1,4 @@
+// Stand-in for the icosphere mesh utility (outside code): builds real icosphere meshes.
 using System.Collections.Generic;
 using UnityEngine;
 

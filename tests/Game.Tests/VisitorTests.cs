@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Jobs that go on through the animators' controllers (Resources/Animators): their states and the
+    /// animation events their clips fire.
+    /// </summary>
+    public class VisitorTests
+    {
+        static WorldModel Model { get { return GameContext.Instance.WorldModel; } }
+
+        static string Current { get { return DialogManager.Current == null ? null : DialogManager.Current.Name; } }
+
+        /// <summary>Starts the game of an onboarded player, in the Game dialog.</summary>
+        static void StartInGame(int gems = 0)
+        {
+            TestGame.Start(frames: 30);
+            Model.Gems = gems;
+            Model.SelectedMood = Mood.CheeriePie;
+            Model.HasBracelet = false;
+            Model.HasBeenOnboarded = true;
+            ((HanazukiDialog)DialogManager.Current.Dialog).NavigateTo("Game");
+            Seconds(1f);
+            Assert.Equal("Game", Current);
+        }
+
+        [Fact]
+        public void TheDueLittleDreamerComesAndOnATapDeliversItsTreasureAndLeaves()
+        {
+            StartInGame();
+            Model.HasThirdTreasure = true;
+            var shown = new List<TreasureModel>();
+            GameContext.Instance.EventBus.OnShowTreasure.Subscribe(shown.Add);
+
+            // Its timer has run out: it flies in.
+            Model.LittleDreamerWait = 10f;
+            Model.LastLittleDreamerAppearance = System.DateTime.UtcNow.AddMinutes(-11);
+            Seconds(1f);
+            Assert.True(LittleDreamerView.Instance.Showing);
+            Animator flying = LittleDreamerView.Instance.LittleDreamerInstance.Animator;
+            Assert.True(flying.GetCurrentAnimatorStateInfo(0).IsName("Fly"));
+
+            // A tap on it, as WorldInput hands it on.
+            GameContext.Instance.InputBus.OnLittleDreamerTapped.Publish();
+            Seconds(0.1f);
+            Assert.True(flying.GetCurrentAnimatorStateInfo(0).IsName("Tap"));
+            Seconds(3f);
+            Assert.Equal("LittleDreamerIntro", Current);
+            Assert.False(Model.HasLittleDreamer);
+
+            EventSystem.current.Click(DialogManager.Current.Dialog.GetComponentInChildren<GiveTreasureOnClick>().gameObject);
+            Seconds(2.5f);
+            Assert.Equal("TreasureRecieved", Current);
+            TreasureModel treasure = GameContext.Instance.LastTreasure;
+            EventSystem.current.Click(DialogManager.Current.Dialog.GetComponentInChildren<UnityEngine.UI.Button>().gameObject);
+
+            // It drops in with the treasure, lets it fall at its animation's event and leaves when done.
+            Seconds(5f);
+            Assert.Equal(new TreasureModel[] { null, treasure }, shown);
+            Transform delivery = DeliveryLittleDreamer.Instance.transform;
+            Assert.True(delivery.Find("Body").gameObject.activeSelf);
+            Seconds(4f);
+            Assert.False(delivery.Find("Body").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AGemFedToTheChickenPlantLaysAnEggThatBreaksIntoAnEpicToken()
+        {
+            StartInGame(gems: 1);
+            ChickenPlantTile plant = Object.FindObjectOfType<ChickenPlantTile>();
+            Assert.True(plant.WantsGem());
+
+            // As a tap on it does (it lies beyond the horizon of the start view).
+            SelectableController.Instance.SelectObject(plant);
+            Seconds(3f);
+            Assert.Equal(HeadsUpDisplay.Mode.ChickenPlant, HeadsUpDisplay.Instance.CurrentMode);
+            var gem = (RectTransform)Object.FindObjectOfType<GemUI>().transform;
+            // Onto the top of the plant, above the tiles before it.
+            EventSystem.current.Drag(ScreenPoint(gem), WorldPoint(plant.transform.TransformPoint(new Vector3(0f, 0.9f, 0f))), 10);
+            Assert.Equal(0, Model.Gems);
+
+            Seconds(5f);
+            // The egg held a token of a collectible still locked; it is now in the inventory.
+            Assert.Equal(1, Assert.Single(Model.EpicTokenInventory.TokenInventory).Value);
+            Assert.Equal(1, Model.TotalCubesGiven);
+        }
+
+        static void Seconds(float seconds)
+        {
+            TestGame.Frames(Mathf.CeilToInt(seconds / Engine.FrameDeltaTime));
+        }
+
+        /// <summary>The middle of a UI element on the screen (a raycast first puts the screen-space canvas in place).</summary>
+        static Vector2 ScreenPoint(RectTransform rect)
+        {
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current), new List<RaycastResult>());
+            Vector3 p = rect.TransformPoint(rect.rect.center);
+            return new Vector2(p.x, p.y);
+        }
+
+        static Vector2 WorldPoint(Vector3 world)
+        {
+            Vector3 screen = Camera.main.WorldToScreenPoint(world);
+            return new Vector2(screen.x, screen.y);
+        }
+    }
+}
