@@ -157,13 +157,16 @@ namespace Game.Tests
             Seconds(2f);
             Assert.True(GameContext.Instance.ViewMapping.TryGetHemakViewFromMood(Mood.CheeriePie, out RalratecActor ralratec));
 
-            // The Ralratec's hunt ends where it hides its reward: on a free tile away from it.
-            GroundTile hideAt = GameContext.Instance.ViewMapping.GroundTiles.Values.First(t => t.Ground.Child == null && Vector3.Distance(t.transform.position, ralratec.transform.position) > 4f);
-            ralratec.HideReward(hideAt.transform.position);
-            Seconds(1f);
+            // The selected Ralratec in view starts its hunt: it runs off and hides its reward on its way.
+            CameraManager.Instance.LockOn(ralratec);
+            Seconds(2.5f);
+            SelectableController.Instance.SelectObject(ralratec);
+            GameContext.Instance.EventBus.OnHideAndSeekStart.Publish();
+            for (int i = 0; i < 600 && Model.HideSeekRalratecModel == null; i++) TestGame.Frames(1);
             HideSeekModel hidden = Model.HideSeekRalratecModel;
             Assert.NotNull(hidden);
-            Assert.Equal(hideAt.Ground, hidden.Parent);
+            GameContext.Instance.ViewMapping.TryGetTileView((GroundModel)hidden.Parent, out GroundTile hideAt);
+            Assert.Same(hidden, hideAt.Ground.Child);
             Seconds(2f);
             int gems = Model.Gems;
 

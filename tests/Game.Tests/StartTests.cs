@@ -62,5 +62,32 @@ namespace Game.Tests
             TestGame.Start(TestGame.SaveDir);
             Assert.Equal(GameConstants.Instance.StartingGooInBucket, GameContext.Instance.WorldModel.Goo);
         }
+
+        [Fact]
+        public void ReturningPlayerPressesPlayAndDismissingTheMoodPanelBringsTheCameraDown()
+        {
+            TestGame.Start(frames: 30);
+            WorldModel model = GameContext.Instance.WorldModel;
+            model.HasBeenOnboarded = true;
+            model.HasBracelet = false;
+            model.SelectedMood = Mood.CheeriePie;
+            GameObject play = DialogManager.Current.Dialog.GetComponentsInChildren<UnityEngine.UI.Button>()
+                .First(b => b.onClick.m_PersistentCalls.Exists(c => c.method == "OnPlayClick")).gameObject;
+            UnityEngine.EventSystems.EventSystem.current.Click(play);
+            TestGame.Frames(60);
+            Assert.Equal("Game", DialogManager.Current.Name);
+            Assert.True(CameraManager.Instance.IsInSky);
+
+            GameObject dismiss = DialogManager.Current.Dialog.GetComponentInChildren<DismissMoodPanelOnClick>().gameObject;
+            UnityEngine.EventSystems.EventSystem.current.Click(dismiss);
+            TestGame.Frames(90);
+
+            Assert.Null(Engine.LastException);
+            Assert.False(dismiss.activeInHierarchy);
+            Assert.False(CameraManager.Instance.IsInSky);
+            Assert.False(CameraManager.Instance.Transitioning);
+            Assert.Equal(CameraManager.Mode.ZoomedOut, CameraManager.Instance.CurrentMode);
+            Assert.Equal(HeadsUpDisplay.Mode.Game, HeadsUpDisplay.Instance.CurrentMode);
+        }
     }
 }
