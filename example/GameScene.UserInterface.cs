@@ -36,18 +36,18 @@ namespace Example
             Object.Instantiate(Resources.Load<GameObject>("Prefabs/DeliveryLittleDreamer")).name = "DeliveryLittleDreamer";
         }
 
-        /// <summary>Hanazuki and her two text boxes at the top of the screen; a tap on a box dismisses its line.</summary>
+        /// <summary>The guide and her two text boxes at the top of the screen; a tap on a box dismisses its line.</summary>
         static void BuildOnboardingManager(Transform canvas)
         {
             var onboarding = UIRect("Onboarding", canvas).gameObject.AddComponent<OnboardingManager>();
             Transform root = onboarding.transform;
 
-            RectTransform hanazuki = UIRect("Hanazuki", root, new Vector2(0f, 1f), new Vector2(250f, 350f), new Vector2(20f, -120f));
-            hanazuki.gameObject.AddComponent<Image>().raycastTarget = false;
+            RectTransform guide = UIRect("Guide", root, new Vector2(0f, 1f), new Vector2(250f, 350f), new Vector2(20f, -120f));
+            guide.gameObject.AddComponent<Image>().raycastTarget = false;
             RectTransform left = UIRect("LeftTextBox", root, new Vector2(0f, 1f), new Vector2(780f, 300f), new Vector2(280f, -120f));
             RectTransform center = UIRect("CenterTextBox", root, new Vector2(0.5f, 1f), new Vector2(900f, 300f), new Vector2(0f, -120f));
 
-            SetField(onboarding, "_hanazuki", hanazuki.gameObject);
+            SetField(onboarding, "_guide", guide.gameObject);
             SetField(onboarding, "_leftTextBox", left.gameObject);
             SetField(onboarding, "_leftText", TextBox(left, onboarding));
             SetField(onboarding, "_centerTextBox", center.gameObject);

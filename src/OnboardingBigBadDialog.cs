@@ -3,7 +3,7 @@ using Hazuki;
 
 /// <summary>
 /// Onboarding step for the first big bad: GameDialog swaps to it when the first big bad spawns,
-/// or redirects to it while one is still there. Hanazuki explains the attack and leaves world
+/// or redirects to it while one is still there. the guide explains the attack and leaves world
 /// input on so the player can defend the tree. When the last big bad is defeated the world has
 /// had its big bad, which ends the easy first fight in BigBadController, and the game resumes.
 /// </summary>

@@ -4,7 +4,7 @@ using Hazuki;
 
 /// <summary>
 /// First onboarding step, reached through GameDialog's redirect on a world not yet onboarded:
-/// world input is blocked while Hanazuki and the Little Dreamer introduce themselves, then the
+/// world input is blocked while the guide and the Little Dreamer introduce themselves, then the
 /// mood panel opens. Confirming a mood there gives the first treasure, and MoodConfirmButton
 /// replaces this dialog with "TreasureRecieved", whose tap leads on to "OnboardingTreasure".
 /// </summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Scene overlay that speaks the onboarding lines: one text box at the left beside Hanazuki and
+/// Scene overlay that speaks the onboarding lines: one text box at the left beside the guide and
 /// one at the centre of the screen. A line stays until the player taps its box, which runs the
 /// callback given with it; callbacks chain the next line or call HideAllText. It also blocks world
 /// input for the onboarding dialogs that need it.
@@ -41,10 +41,10 @@ public class OnboardingManager : MonoBehaviour
 	[SerializeField]
 	private Text _centerText;
 	/// <summary>
-	/// Hanazuki beside the left text box.
+	/// The guide beside the left text box.
 	/// </summary>
 	[SerializeField]
-	private GameObject _hanazuki;
+	private GameObject _guide;
 	[SerializeField]
 	private float _fadeTime = 0.25f;
 
@@ -61,7 +61,7 @@ public class OnboardingManager : MonoBehaviour
 		_instance = this;
 		_leftTextBox.SetActive(false);
 		_centerTextBox.SetActive(false);
-		_hanazuki.SetActive(false);
+		_guide.SetActive(false);
 	}
 
 	/// <summary>
@@ -83,7 +83,7 @@ public class OnboardingManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides both boxes and drops the pending callback. Hanazuki stays as she is.
+	/// Hides both boxes and drops the pending callback. The guide stays as she is.
 	/// </summary>
 	public void HideAllText()
 	{
@@ -114,7 +114,7 @@ public class OnboardingManager : MonoBehaviour
 
 	public void SetHanazukiShowing(bool showing)
 	{
-		ShowBox(_hanazuki, showing);
+		ShowBox(_guide, showing);
 	}
 
 	/// <summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Hazuki;
 
 /// <summary>
-/// Last onboarding step, reached from the constellation panel's return to the world: Hanazuki
+/// Last onboarding step, reached from the constellation panel's return to the world: the guide
 /// points at the Little Dreamer timer, then the world is marked onboarded, saved, and the game
 /// starts. LittleDreamerTimer3 is the later reminder to tap the Little Dreamer once it is back.
 /// </summary>

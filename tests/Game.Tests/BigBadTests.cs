@@ -113,7 +113,7 @@ namespace Game.Tests
             Assert.InRange(loot.Goo, 3, 5);
             Assert.True(Model.HasHadBigBad);
 
-            // Hanazuki's closing line, tapped away, hands back to the game.
+            // The guide's closing line, tapped away, hands back to the game.
             Assert.Equal("onboarding_bigbad_3", OnboardingManager.Instance.CurrentText);
             EventSystem.current.Click(OnboardingManager.Instance.transform.Find("LeftTextBox").gameObject);
             Seconds(1f);
