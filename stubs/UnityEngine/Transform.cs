@@ -87,6 +87,7 @@ namespace UnityEngine
             // A UI rectangle keeps its place relative to its anchors, as the engine does.
             RectTransform rect = this as RectTransform;
             Vector3 anchored = (object)rect != null ? rect.anchoredPosition3D : Vector3.zero;
+            var layout = RectTransform.SaveLayout(this);
             if ((object)m_Parent != null) m_Parent.m_Children.Remove(this);
             m_Parent = parent;
             if ((object)parent != null) parent.m_Children.Add(this);
@@ -101,6 +102,7 @@ namespace UnityEngine
             {
                 rect.anchoredPosition3D = anchored;
             }
+            RectTransform.RestoreLayout(layout);
             Engine.RefreshLive(m_GameObject);
         }
 

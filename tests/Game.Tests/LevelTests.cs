@@ -105,7 +105,7 @@ namespace Game.Tests
             int fruit = Model.FruitInventory.Inventory.Count;
             LootBoxButton button = Object.FindObjectOfType<LootBoxButton>();
             Assert.True(button.gameObject.activeInHierarchy);
-            EventSystem.current.Click(button.gameObject);
+            Assert.Same(button.gameObject, EventSystem.current.Tap(UIScreenPoint(button.transform, button.transform.TransformPoint(((RectTransform)button.transform).rect.center))));
             TestGame.Frames(1);
             for (int tap = 0; tap < 3; tap++)
             {

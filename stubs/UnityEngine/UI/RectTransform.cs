@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.RectTransform (Unity engine): a Transform with a rectangle placed by
 // anchors, pivot and size relative to its parent's rectangle. anchoredPosition is the pivot's
-// offset from the anchor point and is kept in the local position.
+// offset from the anchor point and is kept in the local position; when a rectangle's size or
+// place on its parent changes, the rectangles under it keep their anchoredPosition.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class RectTransform : Transform
@@ -9,12 +12,33 @@ namespace UnityEngine
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
-        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+        private Vector2 m_SizeDelta = new Vector2(100f, 100f);
+
+        public Vector2 sizeDelta { get { return m_SizeDelta; } set { var l = SaveLayout(this); m_SizeDelta = value; RestoreLayout(l); } }
 
         // Changing anchors or pivot keeps anchoredPosition, as the engine does.
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { var p = anchoredPosition; m_AnchorMin = value; anchoredPosition = p; } }
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { var p = anchoredPosition; m_AnchorMax = value; anchoredPosition = p; } }
-        public Vector2 pivot { get { return m_Pivot; } set { var p = anchoredPosition; m_Pivot = value; anchoredPosition = p; } }
+        public Vector2 anchorMin { get { return m_AnchorMin; } set { var p = anchoredPosition; var l = SaveLayout(this); m_AnchorMin = value; anchoredPosition = p; RestoreLayout(l); } }
+        public Vector2 anchorMax { get { return m_AnchorMax; } set { var p = anchoredPosition; var l = SaveLayout(this); m_AnchorMax = value; anchoredPosition = p; RestoreLayout(l); } }
+        public Vector2 pivot { get { return m_Pivot; } set { var p = anchoredPosition; var l = SaveLayout(this); m_Pivot = value; anchoredPosition = p; RestoreLayout(l); } }
+
+        // The anchoredPosition of every rectangle under t, to be put back once t's rectangle has changed.
+        internal static List<KeyValuePair<RectTransform, Vector3>> SaveLayout(Transform t)
+        {
+            List<KeyValuePair<RectTransform, Vector3>> saved = null;
+            foreach (Transform child in t.m_Children)
+            {
+                if (child is RectTransform r) (saved ??= new List<KeyValuePair<RectTransform, Vector3>>()).Add(new KeyValuePair<RectTransform, Vector3>(r, r.anchoredPosition3D));
+                var below = SaveLayout(child);
+                if (below != null) (saved ??= new List<KeyValuePair<RectTransform, Vector3>>()).AddRange(below);
+            }
+            return saved;
+        }
+
+        internal static void RestoreLayout(List<KeyValuePair<RectTransform, Vector3>> saved)
+        {
+            if (saved == null) return;
+            foreach (KeyValuePair<RectTransform, Vector3> pair in saved) pair.Key.anchoredPosition3D = pair.Value;
+        }
 
         // A root screen-space canvas covers the screen; anything else stretches between its
         // anchors on the parent's rectangle and adds sizeDelta.
