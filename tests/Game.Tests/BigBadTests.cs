@@ -18,11 +18,6 @@ namespace Game.Tests
 
         static string Current { get { return DialogManager.Current == null ? null : DialogManager.Current.Name; } }
 
-        static void Seconds(float seconds)
-        {
-            TestGame.Frames(Mathf.CeilToInt(seconds / Engine.FrameDeltaTime));
-        }
-
         /// <summary>
         /// An onboarded player who has just picked a mood after the onboarding (which sets the Big
         /// Bad's first visit five minutes ahead), with a grown CheeriePie tree, pressing Play.
@@ -42,7 +37,7 @@ namespace Game.Tests
             EventSystem.current.Click(play.gameObject);
             // The camera of a returning player is still up in the sky of the splash screen.
             CameraManager.Instance.ReturnFromSky(0.5f);
-            Seconds(3f);
+            TestGame.Seconds(3f);
         }
 
         /// <summary>As dropping a treasure of its mood on the tree does.</summary>
@@ -61,7 +56,7 @@ namespace Game.Tests
         static void LookAt(Tile tile)
         {
             CameraManager.Instance.ZoomIn(tile);
-            Seconds(3f);
+            TestGame.Seconds(3f);
         }
 
         /// <summary>Taps the screen where the point, in the tile's own space, shows, once nothing walks in front of it.</summary>
@@ -69,9 +64,9 @@ namespace Game.Tests
         {
             Vector3 screen = Camera.main.WorldToScreenPoint(tile.transform.TransformPoint(new Vector3(0f, height, 0f)));
             for (int i = 0; i < 10 && !(Physics.Raycast(Camera.main.ScreenPointToRay(screen), out RaycastHit hit) && hit.transform.GetComponentInParent<Tile>() == tile); i++)
-                Seconds(1f);
+                TestGame.Seconds(1f);
             EventSystem.current.Tap(new Vector2(screen.x, screen.y));
-            Seconds(0.5f);
+            TestGame.Seconds(0.5f);
         }
 
         [Fact]
@@ -83,20 +78,20 @@ namespace Game.Tests
 
             // Five minutes later it is due and comes to the only garden with a grown tree.
             Model.LastBigBad -= TimeSpan.FromMinutes(5);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             BigBadModel bigBad = Assert.Single(Model.BigBads);
             Assert.Equal(Mood.CheeriePie, bigBad.TargetMoodGarden.Mood);
             Assert.Equal("OnboardingBigBad", Current);
             Assert.Equal(HeadsUpDisplay.Mode.FindBigBad, HeadsUpDisplay.Instance.CurrentMode);
             BigBadActor actor = UnityEngine.Object.FindObjectOfType<BigBadActor>();
             Assert.Equal(1f, Vector3.Distance(actor.transform.position, tree.transform.position), 3);
-            Seconds(GameContext.Instance.Constants.BigBadTimeToMaterialize);
+            TestGame.Seconds(GameContext.Instance.Constants.BigBadTimeToMaterialize);
             Assert.Equal(Vector3.one, actor.transform.localScale);
 
             // The first tap locks on the tree, each further tap hits the Big Bad; the first one is easy.
             LookAt(tree);
             Tap(tree, 0.5f);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             Assert.Equal(tree, CameraManager.Instance.LockedOnObject);
             BigBadMeter meter = UnityEngine.Object.FindObjectOfType<BigBadMeter>();
             for (int i = 0; i < 5; i++) Tap(tree, 0.5f);
@@ -105,7 +100,7 @@ namespace Game.Tests
             Tap(tree, 0.5f);
 
             Assert.Empty(Model.BigBads);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal(Vector3.zero, actor.transform.localScale);
             LootBoxModel loot = Assert.Single(Model.UnopenedLootBoxes);
             Assert.InRange(loot.Fruits.Count, 2, 4);
@@ -116,7 +111,7 @@ namespace Game.Tests
             // The guide's closing line, tapped away, hands back to the game.
             Assert.Equal("onboarding_bigbad_3", OnboardingManager.Instance.CurrentText);
             EventSystem.current.Click(OnboardingManager.Instance.transform.Find("LeftTextBox").gameObject);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal("Game", Current);
         }
 
@@ -127,7 +122,7 @@ namespace Game.Tests
             // A wilted tree is no target.
             Model.GetMoodGarden(Mood.GlimmerGlam).Tree.HitPoints = 0f;
             Model.LastBigBad -= TimeSpan.FromMinutes(5);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             BigBadModel bigBad = Assert.Single(Model.BigBads);
             MoodGardenModel first = bigBad.TargetMoodGarden;
             Assert.Equal(20, bigBad.RunAwayHitPoints);
@@ -135,7 +130,7 @@ namespace Game.Tests
 
             // One hit a tap once the player has had a Big Bad; at 20 it flees to the other garden.
             for (int i = 0; i < 10; i++) GameContext.Instance.InputBus.OnDefendAgainstBigBad.PublishIfValid(bigBad);
-            Seconds(3f);
+            TestGame.Seconds(3f);
             Assert.NotEqual(first, bigBad.TargetMoodGarden);
             Assert.NotEqual(Mood.GlimmerGlam, bigBad.TargetMoodGarden.Mood);
             Assert.Equal(10, bigBad.RunAwayHitPoints);
@@ -144,7 +139,7 @@ namespace Game.Tests
 
             // At 10 there is nowhere left to flee: it is gone and counted as killed.
             for (int i = 0; i < 10; i++) GameContext.Instance.InputBus.OnDefendAgainstBigBad.PublishIfValid(bigBad);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Empty(Model.BigBads);
             Assert.Equal(1, Model.TotalBigBadsKilled);
             Assert.Single(Model.UnopenedLootBoxes);
@@ -156,7 +151,7 @@ namespace Game.Tests
             StartOnboardedGame(true);
             Model.GetMoodGarden(Mood.CheeriePie).Tree.HitPoints = 0f;
             Model.LastBigBad -= TimeSpan.FromMinutes(5);
-            Seconds(2f);
+            TestGame.Seconds(2f);
 
             Assert.Empty(Model.BigBads);
             Assert.False(BigBadController.Instance.ShouldShowBigBad);
@@ -168,7 +163,7 @@ namespace Game.Tests
         {
             StartOnboardedGame();
             Model.LastBigBad -= TimeSpan.FromMinutes(5);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             Model.BigBads[0].HitPoints = 20;
             Engine.Quit();
 
@@ -179,7 +174,7 @@ namespace Game.Tests
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<BigBadActor>());
             // Play leads to its onboarding step again, since it was not driven off yet.
             ((HanazukiDialog)DialogManager.Current.Dialog).NavigateTo("Game");
-            Seconds(2f);
+            TestGame.Seconds(2f);
             Assert.Equal("OnboardingBigBad", Current);
         }
 
@@ -194,7 +189,7 @@ namespace Game.Tests
             Assert.All(garden.Tiles, g => Assert.Equal(Mood.CheeriePie, g.CreepMood));
 
             GrowTree(Mood.CheeriePie);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             int added = Mathf.RoundToInt(GameContext.Instance.Constants.CreepPerTreeLevel.Evaluate(2));
             Assert.Equal(treeGround.Neighbors.Count + 1 + added, garden.Tiles.Count);
             foreach (GroundModel ground in garden.Tiles)
@@ -236,7 +231,7 @@ namespace Game.Tests
             IScheduledEvent next = GameContext.Instance.Scheduler.GetNextScheduled(GameContext.Instance.TimedEventBus.OnGooPuddleSpawnTimer);
             Assert.InRange((next.Time - Model.Now).TotalSeconds, GameContext.Instance.Constants.GooMinSpawnTime - 1, GameContext.Instance.Constants.GooMaxSpawnTime);
             Model.SkipAhead += next.Time - Model.Now + TimeSpan.FromSeconds(1);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal(3, Model.GroundTiles.Count(g => g.Child is GooPuddleModel));
             Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<GooPuddleTile>().Length);
         }
@@ -253,7 +248,7 @@ namespace Game.Tests
 
             // A long time away: puddle after puddle, up to the most the world holds, then no timer.
             Model.SkipAhead += TimeSpan.FromHours(3);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal(constants.MaxGooInWorld, Model.GroundTiles.Count(g => g.Child is GooPuddleModel));
             Assert.Null(GameContext.Instance.Scheduler.GetNextScheduled(GameContext.Instance.TimedEventBus.OnGooPuddleSpawnTimer));
         }
@@ -268,7 +263,7 @@ namespace Game.Tests
             TreeTile treeTile = TreeOf(Mood.CheeriePie);
             LookAt(treeTile);
             Tap(treeTile, 0.5f);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             Assert.Equal(HeadsUpDisplay.Mode.Tree, HeadsUpDisplay.Instance.CurrentMode);
 
             // The bucket from the tray, held over the garden, pours one goo at a time.
@@ -281,7 +276,7 @@ namespace Game.Tests
                 EventSystem.current.PointerMove(Vector2.Lerp(new Vector2(from.x, from.y), new Vector2(over.x - 100f, over.y + 50f), i / 10f));
                 TestGame.Frames(1);
             }
-            Seconds(3f);
+            TestGame.Seconds(3f);
             EventSystem.current.PointerUp(new Vector2(over.x - 100f, over.y + 50f));
 
             Assert.Equal(0, Model.Goo);
@@ -301,7 +296,7 @@ namespace Game.Tests
             GameContext.Instance.EventBus.OnBigBadDestroyedFoliage.Subscribe((bb, foliage) => taken.Add(foliage));
             Fabric.EventManager.Posted.Clear();
             Model.LastBigBad -= TimeSpan.FromMinutes(5);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             BigBadModel bigBad = Assert.Single(Model.BigBads);
             Assert.Empty(taken);
 
@@ -309,7 +304,7 @@ namespace Game.Tests
             // foliage off the tree's own tile goes, and the tentacles reach it.
             GameConstants constants = GameContext.Instance.Constants;
             Model.SkipAhead += TimeSpan.FromSeconds(constants.BigBadTimeToMaterialize + 4 * constants.BigBadAttackAnimationDuration + 0.5f);
-            Seconds(constants.BigBadAttackAnimationDuration + 0.5f);
+            TestGame.Seconds(constants.BigBadAttackAnimationDuration + 0.5f);
             Assert.True(bigBad.IsAttacking);
             Assert.Equal(4, taken.Count);
             Assert.All(taken, f => Assert.True(garden.Tiles.Contains(f.Parent) && f.Parent != garden.Tree.Parent && !f.Parent.Foliage.Contains(f)));
@@ -318,7 +313,7 @@ namespace Game.Tests
             // Driven off, it takes no more.
             for (int i = 0; i < 6; i++) GameContext.Instance.InputBus.OnDefendAgainstBigBad.PublishIfValid(bigBad);
             Model.SkipAhead += TimeSpan.FromSeconds(5);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.False(bigBad.IsAttacking);
             Assert.Equal(4, taken.Count);
         }

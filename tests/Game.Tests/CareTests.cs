@@ -28,7 +28,7 @@ namespace Game.Tests
             foreach (Button button in DialogManager.Current.Dialog.GetComponentsInChildren<Button>())
                 if (button.onClick.m_PersistentCalls.Exists(c => c.method == "OnPlayClick")) EventSystem.current.Click(button.gameObject);
             CameraManager.Instance.ReturnFromSky(2f);
-            Seconds(2.5f);
+            TestGame.Seconds(2.5f);
             Assert.Equal("Game", DialogManager.Current.Name);
             Model.TryGetMoodGarden(Mood.CheeriePie, out MoodGardenModel garden);
             return garden;
@@ -40,14 +40,14 @@ namespace Game.Tests
             MoodGardenModel garden = StartPlaying();
             Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = "cheeriepie-treasure", Mood = Mood.CheeriePie }));
             for (int i = 0; i < fruit; i++) Model.FruitInventory.Inventory.Add(new FruitModel(Mood.CheeriePie, null));
-            Seconds(3f);
+            TestGame.Seconds(3f);
             Assert.True(GameContext.Instance.ViewMapping.TryGetHemakViewFromMood(Mood.CheeriePie, out RalratecActor ralratec));
             // It drops in facing the camera, leaning back; its first walk sets it upright.
             for (int i = 0; i < 30 * 60 && State(ralratec) != "Walk"; i++) TestGame.Frames(1);
             for (int i = 0; i < 30 * 60 && State(ralratec) != "Idle"; i++) TestGame.Frames(1);
             LookAt(ralratec.transform.parent);
             EventSystem.current.Tap(Touch(ralratec));
-            Seconds(3f);
+            TestGame.Seconds(3f);
             Assert.Same(ralratec, CameraManager.Instance.LockedOnObject);
             Assert.Equal(HeadsUpDisplay.Mode.RalratecFeeding, HeadsUpDisplay.Instance.CurrentMode);
             return ralratec;
@@ -57,10 +57,8 @@ namespace Game.Tests
         static void LookAt(Transform target)
         {
             CameraManager.Instance.ZoomIn(target);
-            Seconds(2.5f);
+            TestGame.Seconds(2.5f);
         }
-
-        static void Seconds(float seconds) { TestGame.Frames(Mathf.CeilToInt(seconds / Engine.FrameDeltaTime)); }
 
         static Vector2 ScreenPoint(Vector3 world)
         {
@@ -134,7 +132,7 @@ namespace Game.Tests
             // Still chewing: the next fruit goes back to the tray.
             DragFromTray(TrayFruit, Touch(ralratec));
             Assert.Equal(2, Model.FruitInventory.FruitCount(Mood.CheeriePie));
-            Seconds(1.5f);
+            TestGame.Seconds(1.5f);
             DragFromTray(TrayFruit, Touch(ralratec));
             Assert.Equal(1, Model.FruitInventory.FruitCount(Mood.CheeriePie));
         }
@@ -166,7 +164,7 @@ namespace Game.Tests
                 return;
             }
             Assert.Contains(Fabric.EventManager.Posted, e => e.EventName == "Ralratec/GiveGem/CheeriePie");
-            Seconds(2.5f);
+            TestGame.Seconds(2.5f);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<GemToken>());
             Assert.Null(TrayFruit);
         }
@@ -190,7 +188,7 @@ namespace Game.Tests
             Assert.True(ralratec.RalratecModel.HitPoints > 0.049f, "hit points " + ralratec.RalratecModel.HitPoints);
 
             EventSystem.current.PointerUp(head);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.NotEqual("PetHead", State(ralratec));
         }
 
@@ -199,7 +197,7 @@ namespace Game.Tests
         {
             MoodGardenModel garden = StartPlaying();
             Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = "cheeriepie-treasure", Mood = Mood.CheeriePie }));
-            Seconds(3f);
+            TestGame.Seconds(3f);
 
             // Goo poured on the garden may grow a plant, and heals the tree up to full.
             Model.Goo = 100;
@@ -246,7 +244,7 @@ namespace Game.Tests
             Assert.True(GameContext.Instance.ViewMapping.TryGetTileView(garden.Tree, out TreeTile tree));
             LookAt(tree.transform);
             EventSystem.current.Tap(ScreenPoint(tree.FocusTarget.position));
-            Seconds(3f);
+            TestGame.Seconds(3f);
             Assert.Equal(HeadsUpDisplay.Mode.Tree, HeadsUpDisplay.Instance.CurrentMode);
 
             DragFromTray(ItemsTray.Instance.Treasure, ScreenPoint(tree.FocusTarget.position));

@@ -44,7 +44,7 @@ namespace Game.Tests
 
             // Onto the empty sky in a corner of the screen: nothing takes it.
             DragTreasureTo(new Vector2(20f, Screen.height - 20f));
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal(Vector2.zero, icon.anchoredPosition);
             Assert.Equal(1, Model.TreasureInventory.CountUnplantedTreasures(tree.Mood));
             Assert.Equal(0, ((TreeModel)tree.TileModel).Level);
@@ -61,21 +61,21 @@ namespace Game.Tests
             var splash = (HanazukiDialog)DialogManager.Current.Dialog;
 
             splash.NavigateTo("Settings");
-            Seconds(1f);
+            TestGame.Seconds(1f);
             var settings = (HanazukiDialog)DialogManager.Current.Dialog;
             Assert.Equal("Settings", Current);
             Assert.Equal("Splash", DialogManager.Previous.Name);
             // A change while a transition runs is refused.
             settings.NavigateTo("Game");
             Assert.Throws<Exception>(() => DialogManager.PushDialog("Settings"));
-            Seconds(1f);
+            TestGame.Seconds(1f);
 
             // Game took Settings' place over Splash; naming Splash from Game goes back to it.
             Assert.Equal("Game", Current);
             Assert.Equal("Splash", DialogManager.Previous.Name);
             Assert.True(settings == null);
             ((HanazukiDialog)DialogManager.Current.Dialog).NavigateTo("Splash");
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal("Splash", Current);
             Assert.Null(DialogManager.Previous);
             Assert.True(splash != null && splash.gameObject.activeSelf);
@@ -92,12 +92,12 @@ namespace Game.Tests
             Assert.Equal("Splash", Current);
 
             Press("OnPlayClick");
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal("ConnectBracelet", Current);
             Press("OnSkipClick");
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Press("OnSkipConfirm");
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal("OnboardingIntro", Current);
             Assert.False(Model.HasBracelet.Value);
 
@@ -113,17 +113,17 @@ namespace Game.Tests
                     EventSystem.current.Tap(new Vector2(button.position.x, button.position.y));
                 }
             }
-            Seconds(0.5f);
+            TestGame.Seconds(0.5f);
             EventSystem.current.Click(panel.GetComponentInChildren<MoodConfirmButton>().gameObject);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal(Mood.CheeriePie, Model.SelectedMood);
             Assert.Equal("TreasureRecieved", Current);
 
             Press("OnTreasureClicked");
-            Seconds(3f);
+            TestGame.Seconds(3f);
             // The Little Dreamer's delivery animation lets the treasure fall at its event.
-            Seconds(0.5f);
-            Seconds(1f);
+            TestGame.Seconds(0.5f);
+            TestGame.Seconds(1f);
             Assert.Equal("OnboardingTreasure", Current);
             TapThroughText(3f);
 
@@ -132,11 +132,6 @@ namespace Game.Tests
             Assert.True(ItemsTray.Instance.Treasure.gameObject.activeInHierarchy);
             Assert.Equal(1, Model.TreasureInventory.CountUnplantedTreasures(Mood.CheeriePie));
             return tree;
-        }
-
-        static void Seconds(float seconds)
-        {
-            TestGame.Frames(Mathf.CeilToInt(seconds / Engine.FrameDeltaTime));
         }
 
         /// <summary>Clicks the active button of the current dialog wired to the handler.</summary>
@@ -160,12 +155,12 @@ namespace Game.Tests
             string dialog = Current;
             for (int lines = 0; lines < 20; lines++)
             {
-                for (float t = 0f; t < wait && OnboardingManager.Instance.CurrentText == null; t += 0.1f) Seconds(0.1f);
+                for (float t = 0f; t < wait && OnboardingManager.Instance.CurrentText == null; t += 0.1f) TestGame.Seconds(0.1f);
                 if (OnboardingManager.Instance.CurrentText == null || Current != dialog) return;
                 GameObject box = boxes.Find("LeftTextBox").gameObject;
                 if (!box.activeSelf) box = boxes.Find("CenterTextBox").gameObject;
                 EventSystem.current.Click(box);
-                Seconds(0.1f);
+                TestGame.Seconds(0.1f);
             }
         }
 
@@ -181,7 +176,7 @@ namespace Game.Tests
             var item = (RectTransform)ItemsTray.Instance.Treasure.transform;
             Vector3 from = item.TransformPoint(item.rect.center);
             EventSystem.current.Drag(new Vector2(from.x, from.y), to, 10);
-            Seconds(0.1f);
+            TestGame.Seconds(0.1f);
         }
     }
 }

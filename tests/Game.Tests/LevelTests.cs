@@ -22,18 +22,13 @@ namespace Game.Tests
             Model.HasBracelet = false;
         }
 
-        static void Seconds(float seconds)
-        {
-            TestGame.Frames(Mathf.CeilToInt(seconds / Engine.FrameDeltaTime));
-        }
-
         /// <summary>Feeds the mood's tree the n-th treasure of its constellation, as dropping it from the tray does.</summary>
         static void FeedTree(Mood mood, int n)
         {
             string treasure = GameContext.Instance.ViewAssets.MoodTreasures[mood][n];
             Model.TryGetMoodGarden(mood, out MoodGardenModel garden);
             Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = treasure, Mood = mood }));
-            Seconds(1f);
+            TestGame.Seconds(1f);
         }
 
         static UltimateTile Ultimate(string name)
@@ -82,10 +77,10 @@ namespace Game.Tests
         {
             StartOnboarded();
             ((HanazukiDialog)DialogManager.Current.Dialog).NavigateTo("Game");
-            Seconds(1f);
+            TestGame.Seconds(1f);
             // The Little Dreamer is tapped in the sky: its mood panel opens.
             GameContext.Instance.InputBus.OnLittleDreamerTapped.Publish();
-            Seconds(5f);
+            TestGame.Seconds(5f);
             Assert.Equal("LittleDreamerIntro", DialogManager.Current.Name);
 
             ConfirmMood(Mood.CheeriePie);
@@ -94,11 +89,11 @@ namespace Game.Tests
             Assert.Equal(LootBoxType.EGG, box.LootBoxType);
             Assert.NotEmpty(box.Fruits);
             Assert.All(box.Fruits, m => Assert.Equal(Mood.CheeriePie, m));
-            Seconds(4f);
+            TestGame.Seconds(4f);
             Assert.Equal("Game", DialogManager.Current.Name);
             Assert.True(ResetController.GetModel()._MoodChangeDailyReward);
             // The mood burst's experience sparkle flies to the level meter and adds its point.
-            Seconds(2f);
+            TestGame.Seconds(2f);
             Assert.Equal(1, Model.ExperienceSystem.Progess);
 
             // The HUD's loot box button shows the egg; three taps break it open into the inventories.
@@ -124,7 +119,7 @@ namespace Game.Tests
         {
             StartOnboarded();
             ((HanazukiDialog)DialogManager.Current.Dialog).NavigateTo("Game");
-            Seconds(1f);
+            TestGame.Seconds(1f);
             UltimateTile rock = Ultimate("CircleRock");
             UltimateTile arch = Ultimate("StarArch");
             int required = rock.UltimateInfo.RequiredTokens;
@@ -133,7 +128,7 @@ namespace Game.Tests
             Model.EpicTokenInventory.AddToken("StarArchToken");
 
             SelectableController.Instance.SelectObject(rock);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             for (int i = 1; i <= required; i++)
             {
                 DragTokenTo(rock);
@@ -154,12 +149,12 @@ namespace Game.Tests
             StartOnboarded();
             Model.HasTreasureHunted = true;
             FeedTree(Mood.CheeriePie, 0);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             Assert.True(GameContext.Instance.ViewMapping.TryGetHemakViewFromMood(Mood.CheeriePie, out RalratecActor ralratec));
 
             // The selected Ralratec in view starts its hunt: it runs off and hides its reward on its way.
             CameraManager.Instance.LockOn(ralratec);
-            Seconds(2.5f);
+            TestGame.Seconds(2.5f);
             SelectableController.Instance.SelectObject(ralratec);
             GameContext.Instance.EventBus.OnHideAndSeekStart.Publish();
             for (int i = 0; i < 600 && Model.HideSeekRalratecModel == null; i++) TestGame.Frames(1);
@@ -167,14 +162,14 @@ namespace Game.Tests
             Assert.NotNull(hidden);
             GameContext.Instance.ViewMapping.TryGetTileView((GroundModel)hidden.Parent, out GroundTile hideAt);
             Assert.Same(hidden, hideAt.Ground.Child);
-            Seconds(2f);
+            TestGame.Seconds(2f);
             int gems = Model.Gems;
 
             // The player taps the tile the Ralratec hid in (WorldInput hands the tap on): it pops out and five gems
             // come up, each taken by a tap.
             Assert.True(GameContext.Instance.InputBus.OnHideSeekTapped.PublishIfValid(hidden));
             Assert.Equal(HeadsUpDisplay.Mode.Gems, HeadsUpDisplay.Instance.CurrentMode);
-            Seconds(3f);
+            TestGame.Seconds(3f);
             var tile = (HideSeekRalratecTile)hidden.HideSeekTile;
             GemToken[] shown = Object.FindObjectsOfType<GemToken>();
             Assert.Equal(5, shown.Length);
@@ -185,7 +180,7 @@ namespace Game.Tests
                 tile.OnTap(0, at);
                 TestGame.Frames(1);
             }
-            Seconds(2f);
+            TestGame.Seconds(2f);
             Assert.Equal(gems + 5, Model.Gems);
             // The found Ralratec comes out of hiding and its tile is gone.
             Assert.True(tile == null);
@@ -199,7 +194,7 @@ namespace Game.Tests
             Vector2 from = UIScreenPoint(item, item.TransformPoint(item.rect.center));
             Vector3 to = Camera.main.WorldToScreenPoint(tile.transform.position + tile.transform.up * 0.5f);
             EventSystem.current.Drag(from, new Vector2(to.x, to.y), 10);
-            Seconds(0.5f);
+            TestGame.Seconds(0.5f);
         }
 
         /// <summary>The screen point of a point on a UI element: its screen-space canvas sits on the screen's centre (the engine places it there when a pointer first reaches it).</summary>
@@ -212,7 +207,7 @@ namespace Game.Tests
         /// <summary>Taps the mood's button on the current dialog's wheel, then its confirm button.</summary>
         static void ConfirmMood(Mood mood)
         {
-            Seconds(2f);
+            TestGame.Seconds(2f);
             Transform panel = DialogManager.Current.Dialog.transform.Find("MoodPanel");
             foreach (MoodButtonHandler button in panel.GetComponentsInChildren<MoodButtonHandler>())
             {
@@ -221,7 +216,7 @@ namespace Game.Tests
                     EventSystem.current.Tap(UIScreenPoint(button.transform, button.transform.position));
                 }
             }
-            Seconds(0.5f);
+            TestGame.Seconds(0.5f);
             EventSystem.current.Click(panel.GetComponentInChildren<MoodConfirmButton>().gameObject);
             TestGame.Frames(1);
         }

@@ -39,6 +39,12 @@ namespace Game.Tests
             Engine.Run(n);
         }
 
+        /// <summary>Runs the frames that make up the given seconds of game time.</summary>
+        public static void Seconds(float seconds)
+        {
+            Frames(Mathf.CeilToInt(seconds / Engine.FrameDeltaTime));
+        }
+
         /// <summary>Waits for the backup save the game writes on a background thread, if one is running.</summary>
         public static void WaitForBackup()
         {

@@ -24,7 +24,7 @@ namespace Game.Tests
             Model.HasBracelet = false;
             Model.HasBeenOnboarded = true;
             ((HanazukiDialog)DialogManager.Current.Dialog).NavigateTo("Game");
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.Equal("Game", Current);
         }
 
@@ -39,31 +39,31 @@ namespace Game.Tests
             // Its timer has run out: it flies in.
             Model.LittleDreamerWait = 10f;
             Model.LastLittleDreamerAppearance = System.DateTime.UtcNow.AddMinutes(-11);
-            Seconds(1f);
+            TestGame.Seconds(1f);
             Assert.True(LittleDreamerView.Instance.Showing);
             Animator flying = LittleDreamerView.Instance.LittleDreamerInstance.Animator;
             Assert.True(flying.GetCurrentAnimatorStateInfo(0).IsName("Fly"));
 
             // A tap on it, as WorldInput hands it on.
             GameContext.Instance.InputBus.OnLittleDreamerTapped.Publish();
-            Seconds(0.1f);
+            TestGame.Seconds(0.1f);
             Assert.True(flying.GetCurrentAnimatorStateInfo(0).IsName("Tap"));
-            Seconds(3f);
+            TestGame.Seconds(3f);
             Assert.Equal("LittleDreamerIntro", Current);
             Assert.False(Model.HasLittleDreamer);
 
             EventSystem.current.Click(DialogManager.Current.Dialog.GetComponentInChildren<GiveTreasureOnClick>().gameObject);
-            Seconds(2.5f);
+            TestGame.Seconds(2.5f);
             Assert.Equal("TreasureRecieved", Current);
             TreasureModel treasure = GameContext.Instance.LastTreasure;
             EventSystem.current.Click(DialogManager.Current.Dialog.GetComponentInChildren<UnityEngine.UI.Button>().gameObject);
 
             // It drops in with the treasure, lets it fall at its animation's event and leaves when done.
-            Seconds(5f);
+            TestGame.Seconds(5f);
             Assert.Equal(new TreasureModel[] { null, treasure }, shown);
             Transform delivery = DeliveryLittleDreamer.Instance.transform;
             Assert.True(delivery.Find("Body").gameObject.activeSelf);
-            Seconds(4f);
+            TestGame.Seconds(4f);
             Assert.False(delivery.Find("Body").gameObject.activeSelf);
         }
 
@@ -76,22 +76,17 @@ namespace Game.Tests
 
             // As a tap on it does (it lies beyond the horizon of the start view).
             SelectableController.Instance.SelectObject(plant);
-            Seconds(3f);
+            TestGame.Seconds(3f);
             Assert.Equal(HeadsUpDisplay.Mode.ChickenPlant, HeadsUpDisplay.Instance.CurrentMode);
             var gem = (RectTransform)Object.FindObjectOfType<GemUI>().transform;
             // Onto the top of the plant, above the tiles before it.
             EventSystem.current.Drag(ScreenPoint(gem), WorldPoint(plant.transform.TransformPoint(new Vector3(0f, 0.9f, 0f))), 10);
             Assert.Equal(0, Model.Gems);
 
-            Seconds(5f);
+            TestGame.Seconds(5f);
             // The egg held a token of a collectible still locked; it is now in the inventory.
             Assert.Equal(1, Assert.Single(Model.EpicTokenInventory.TokenInventory).Value);
             Assert.Equal(1, Model.TotalCubesGiven);
-        }
-
-        static void Seconds(float seconds)
-        {
-            TestGame.Frames(Mathf.CeilToInt(seconds / Engine.FrameDeltaTime));
         }
 
         /// <summary>The middle of a UI element on the screen (a raycast first puts the screen-space canvas in place).</summary>
