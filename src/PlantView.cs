@@ -19,6 +19,7 @@ public class PlantView : ViewBehaviour
         _viewBus.OnSpawnedTileViewModel.Subscribe(AddViewModelToPlantTile);
         _viewBus.OnPlantTapped.Subscribe(PlantReactToTap);
         _viewBus.OnFruitDestroyed.Subscribe(RemoveFruit);
+        _viewBus.OnPlantSpawned.Subscribe(ShowFruitOfSpawnedPlant);
     }
     
     /// <summary>
@@ -91,6 +92,19 @@ public class PlantView : ViewBehaviour
         }
     }
     
+    /// <summary>
+    /// Fruit given to a plant between its spawn and its view (the daily reward of the goo that grew
+    /// it is queued ahead of the view) is shown once the view is there.
+    /// </summary>
+    private void ShowFruitOfSpawnedPlant(PlantTile plantTile)
+    {
+        var plant = plantTile.TileModel as PlantModel;
+        foreach (var fruit in plant.Fruits)
+        {
+            AddFruitViewToPlant(plant, fruit);
+        }
+    }
+
     private void ShowGrownFruit(PlantModel plantModel, FruitModel fruitModel)
     {
         var fruit = AddFruitViewToPlant(plantModel, fruitModel);

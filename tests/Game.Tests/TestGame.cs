@@ -33,10 +33,14 @@ namespace Game.Tests
             return world;
         }
 
-        /// <summary>Runs n more frames.</summary>
+        /// <summary>
+        /// Runs n more frames. A backup the frames began is waited for, so that what the test then does to the
+        /// world does not race the thread that serializes it (a torn backup would be loaded at the next start).
+        /// </summary>
         public static void Frames(int n)
         {
             Engine.Run(n);
+            WaitForBackup();
         }
 
         /// <summary>Runs the frames that make up the given seconds of game time.</summary>
