@@ -9,7 +9,7 @@ public class SetLastMoodMusic : ViewBehaviour
 	
 	protected override void Init()
 	{
-		_inputBus.OnSelectMood.Subscribe(m => { _moodName = m.ToString(); });
+		_eventBus.OnMoodSelected.Subscribe(m => { _moodName = m.ToString(); });
 		_viewBus.OnMoodPanelDismissed.Subscribe(SetPreviousMoodMusic);
 	}
 	

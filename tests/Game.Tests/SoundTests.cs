@@ -77,6 +77,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ReturningPlayersPlayAndMoodPanelDismissPostTheSavedMoodsMusic()
+        {
+            TestGame.Start();
+            GameContext.Instance.WorldModel.HasBeenOnboarded = true;
+            GameContext.Instance.WorldModel.HasBracelet = false;
+            GameContext.Instance.WorldModel.SelectedMood = Mood.CheeriePie;
+            Engine.Quit();
+            TestGame.Start(TestGame.SaveDir, 30);
+
+            EventSystem.current.Click(Object.FindObjectOfType<SplashDialog>().PlayButton);
+            TestGame.Frames(60);
+            EventManager.Posted.Clear();
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Frames(5);
+
+            Assert.Contains("Music/CheeriePie", EventManager.Posted.Select(e => e.EventName));
+            Assert.DoesNotContain("Music/Neutral", EventManager.Posted.Select(e => e.EventName));
+        }
+
+        [Fact]
         public void MoodChangeFadesOldTrackOutAndNewTrackIn()
         {
             TestGame.Start();
