@@ -84,18 +84,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LanguageChosenGivesSettingsTextFromTheCopyFile()
+        public void SettingsButtonsShowTextInTheDeviceLanguage()
         {
             try
             {
-                StartOnboarded(SystemLanguage.German);
-                Tap(Find<SplashDialog>().SettingsButton);
-                TestGame.Frames(5);
+                foreach (var (language, texts) in new[] {
+                    (SystemLanguage.German, new[] { "TON", "VIDEOS", "BENACHRICHTIGUNGEN AN", "DATENSCHUTZERKLÄRUNG", "NUTZUNGSBEDINGUNGEN", "ARMBAND VERBINDEN" }),
+                    (SystemLanguage.French, new[] { "SON", "VIDÉOS", "NOTIFICATIONS ACTIVÉES", "POLITIQUE DE CONFIDENTIALITÉ", "CONDITIONS D'UTILISATION", "CONNECTER LE BRACELET" }) })
+                {
+                    StartOnboarded(language);
+                    Tap(Find<SplashDialog>().SettingsButton);
+                    TestGame.Frames(30);
 
-                SettingsDialog settings = Find<SettingsDialog>();
-                Assert.Equal("BENACHRICHTIGUNGEN AN", settings.NotificationsButton.GetComponentInChildren<Text>().text);
-                Assert.Equal("ARMBAND VERBINDEN", settings.BraceletButtonLabel.text);
-                Assert.Equal("German", LocalizationManager.instance.CurrentLanguage);
+                    SettingsDialog settings = Find<SettingsDialog>();
+                    Assert.Equal(texts, settings.Buttons.Select(b => b.GetComponentInChildren<Text>().text).Append(settings.BraceletButtonLabel.text));
+                    // A toggle's tap keeps its label.
+                    Tap(settings.SFXButton.gameObject);
+                    Assert.Equal(texts[0], settings.SFXButton.GetComponentInChildren<Text>().text);
+                }
             }
             finally
             {
