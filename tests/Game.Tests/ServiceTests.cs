@@ -110,24 +110,34 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TappedLanguageRelabelsUILocalizerTextAndIsKeptForTheNextStart()
+        public void LanguageTappedInSettingsRelabelsTheTextsAndIsKeptForTheNextStart()
         {
-            TestGame.Start(frames: 2);
-            GameObject languages = new GameObject("Languages", typeof(RectTransform), typeof(ToggleGroup));
-            languages.AddComponent<LanguageButtonManager>().languageButtonPrefab = Resources.Load<SetLanguageOnToggle>("UI/Services/LanguageButton");
-            GameObject title = new GameObject("Title", typeof(RectTransform), typeof(Text));
-            title.AddComponent<UILocalizer>().key = "settings_title";
-            TestGame.Frames(1);
-            Assert.Equal("Settings", title.GetComponent<Text>().text);
+            StartOnboarded(SystemLanguage.English);
+            GameContext.Instance.WorldModel.SelectedMood = Mood.CheeriePie;
+            Tap(Find<SplashDialog>().SettingsButton);
+            TestGame.Frames(30);
+            SettingsDialog settings = Find<SettingsDialog>();
+            Text sound = settings.SFXButton.GetComponentInChildren<Text>();
+            Text[] languages = settings.GetComponentInChildren<LanguageButtonManager>().GetComponentsInChildren<Text>();
+            Assert.Equal(new[] { "English", "Japanese", "Spanish", "German", "French" }, languages.Select(l => l.text));
+            Assert.Equal("SOUND", sound.text);
 
-            Text[] labels = languages.GetComponentsInChildren<Text>();
-            Assert.Equal(new[] { "English", "Japanese", "Spanish", "German", "French" }, labels.Select(l => l.text));
-            Tap(labels[4].transform.parent.gameObject);
-            Assert.Equal("Paramètres", title.GetComponent<Text>().text);
+            // Tapped at their places on screen, which the layout keeps apart.
+            foreach (int i in new[] { 1, 2 })
+            {
+                RectTransform button = (RectTransform)languages[i].transform.parent;
+                Vector3 at = button.TransformPoint(button.rect.center);
+                Assert.Same(button.gameObject, EventSystem.current.Tap(new Vector2(at.x, at.y)));
+                TestGame.Frames(1);
+                Assert.Equal(i == 1 ? "サウンド" : "SONIDO", sound.text);
+            }
+            Assert.Equal(new[] { false, false, true, false, false }, languages.Select(l => l.GetComponentInParent<Toggle>().isOn));
 
             Engine.Quit();
-            TestGame.Start(TestGame.SaveDir, frames: 2);
-            Assert.Equal("French", LocalizationManager.instance.CurrentLanguage);
+            TestGame.Start(TestGame.SaveDir, 60);
+            Tap(Find<SplashDialog>().SettingsButton);
+            TestGame.Frames(30);
+            Assert.Equal("SONIDO", Find<SettingsDialog>().SFXButton.GetComponentInChildren<Text>().text);
         }
 
         [Fact]
