@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -102,6 +103,39 @@ namespace Game.Tests
 
             Assert.Equal(GameContext.ScanReward.ERROR, GameContext.Instance.ScanType);
             Assert.DoesNotContain("ld_outfit_starry", world.CollectedInventory.Collected);
+        }
+
+        [Fact]
+        public void AVisitorOutfitScannedFromTheMenuIsWornWhenTheVisitorNextShows()
+        {
+            TestGame.Start(frames: 30);
+            WorldModel world = GameContext.Instance.WorldModel;
+            world.HasBeenOnboarded = true;
+            world.HasThirdTreasure = true;
+            world.SelectedMood = Mood.CheeriePie;
+            world.HasBracelet = false;
+            ((HanazukiDialog)DialogManager.Current.Dialog).NavigateTo("Game");
+            TestGame.Seconds(1f);
+            PutBeforeCamera("3000001");
+
+            // Menu, constellations, scan: the camera sees the visitor-outfit code.
+            Transform menu = UnityEngine.Object.FindObjectOfType<MenuButton>().transform;
+            EventSystem.current.Click(menu.gameObject);
+            TestGame.Seconds(1f);
+            EventSystem.current.Click(menu.Find("Callout/ConstellationsButton").gameObject);
+            TestGame.Seconds(2f);
+            Tap("ScanButton");
+            TestGame.Frames(150);
+            Assert.Contains("ld_outfit_starry", world.CollectedInventory.Collected);
+            Transform head = LittleDreamerView.Instance.LittleDreamerInstance.transform.Find("Head");
+            Assert.Equal(0, head.childCount);
+
+            // The visitor's timer runs out: it flies in wearing the scanned outfit.
+            world.LittleDreamerWait = 10f;
+            world.LastLittleDreamerAppearance = DateTime.UtcNow.AddMinutes(-11);
+            TestGame.Seconds(1f);
+            Assert.True(LittleDreamerView.Instance.Showing);
+            Assert.Equal("ld_outfit_starry_head(Clone)", Assert.Single(head.GetComponentsInChildren<Transform>(), t => t.parent == head).name);
         }
 
         static void Tap(string path)
