@@ -35,7 +35,7 @@ namespace Game.Tests
         }
 
         /// <summary>Plays with CheeriePie's tree grown (as a treasure grows it), its Ralratec dropped in and tapped.</summary>
-        static RalratecActor StartWithSelectedRalratec(int fruit)
+        internal static RalratecActor StartWithSelectedRalratec(int fruit, Action beforeTap = null)
         {
             MoodGardenModel garden = StartPlaying();
             Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = "cheeriepie-treasure", Mood = Mood.CheeriePie }));
@@ -46,6 +46,7 @@ namespace Game.Tests
             for (int i = 0; i < 30 * 60 && State(ralratec) != "Walk"; i++) TestGame.Frames(1);
             for (int i = 0; i < 30 * 60 && State(ralratec) != "Idle"; i++) TestGame.Frames(1);
             LookAt(ralratec.transform.parent);
+            beforeTap?.Invoke();
             EventSystem.current.Tap(Touch(ralratec));
             TestGame.Seconds(3f);
             Assert.Same(ralratec, CameraManager.Instance.LockedOnObject);
@@ -60,7 +61,7 @@ namespace Game.Tests
             TestGame.Seconds(2.5f);
         }
 
-        static Vector2 ScreenPoint(Vector3 world)
+        internal static Vector2 ScreenPoint(Vector3 world)
         {
             Vector3 screen = Camera.main.WorldToScreenPoint(world);
             return new Vector2(screen.x, screen.y);

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The moonflower's levels, the mood tune's loot box, hide and seek and the ultimate plots in the started game.
+    /// The moonflower's levels, the mood tune's loot box and the ultimate plots in the started game.
     /// </summary>
     public class LevelTests
     {
@@ -141,50 +141,6 @@ namespace Game.Tests
             // A token is taken only by its own plot.
             DragTokenTo(arch);
             Assert.Equal(0, arch.UltimateModel.TokensCollected);
-        }
-
-        [Fact]
-        public void AHiddenRalratecIsFoundByTappingItsTileAndGivesGems()
-        {
-            StartOnboarded();
-            Model.HasTreasureHunted = true;
-            FeedTree(Mood.CheeriePie, 0);
-            TestGame.Seconds(2f);
-            Assert.True(GameContext.Instance.ViewMapping.TryGetHemakViewFromMood(Mood.CheeriePie, out RalratecActor ralratec));
-
-            // The selected Ralratec in view starts its hunt: it runs off and hides its reward on its way.
-            CameraManager.Instance.LockOn(ralratec);
-            TestGame.Seconds(2.5f);
-            SelectableController.Instance.SelectObject(ralratec);
-            GameContext.Instance.EventBus.OnHideAndSeekStart.Publish();
-            for (int i = 0; i < 600 && Model.HideSeekRalratecModel == null; i++) TestGame.Frames(1);
-            HideSeekModel hidden = Model.HideSeekRalratecModel;
-            Assert.NotNull(hidden);
-            GameContext.Instance.ViewMapping.TryGetTileView((GroundModel)hidden.Parent, out GroundTile hideAt);
-            Assert.Same(hidden, hideAt.Ground.Child);
-            TestGame.Seconds(2f);
-            int gems = Model.Gems;
-
-            // The player taps the tile the Ralratec hid in (WorldInput hands the tap on): it pops out and five gems
-            // come up, each taken by a tap.
-            Assert.True(GameContext.Instance.InputBus.OnHideSeekTapped.PublishIfValid(hidden));
-            Assert.Equal(HeadsUpDisplay.Mode.Gems, HeadsUpDisplay.Instance.CurrentMode);
-            TestGame.Seconds(3f);
-            var tile = (HideSeekRalratecTile)hidden.HideSeekTile;
-            GemToken[] shown = Object.FindObjectsOfType<GemToken>();
-            Assert.Equal(5, shown.Length);
-            foreach (GemToken gem in shown)
-            {
-                Vector3 at = Camera.main.WorldToScreenPoint(gem.transform.position);
-                // The screen's tap listener: the tile takes the gem under the tapped point.
-                tile.OnTap(0, at);
-                TestGame.Frames(1);
-            }
-            TestGame.Seconds(2f);
-            Assert.Equal(gems + 5, Model.Gems);
-            // The found Ralratec comes out of hiding and its tile is gone.
-            Assert.True(tile == null);
-            Assert.Null(hideAt.Ground.Child);
         }
 
         /// <summary>Drags the tray's epic token onto the tile as seen on the screen and lets go.</summary>
