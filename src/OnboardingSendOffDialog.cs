@@ -51,6 +51,9 @@ public class OnboardingSendOffDialog : OnboardingDialog
 		LocalyticsManager.TagCompletedOnboarding();
 		SaveController.SaveWorldBackup();
 
+		// The tree kept the camera locked while the world was not onboarded; released here, the
+		// Game dialog finds nothing locked and the HUD goes to Game mode.
+		CameraManager.Instance.UnlockCamera();
 		DialogManager.ReplaceDialog("Game");
 	}
 

@@ -34,6 +34,15 @@ namespace Game.Tests
 
             Assert.Equal("Game", Current);
             Assert.True(Model.HasBeenOnboarded);
+
+            // The camera is let go: the HUD is in Game mode with its menu, and a drag turns the camera.
+            TestGame.Seconds(3f);
+            Assert.Equal(HeadsUpDisplay.Mode.Game, HeadsUpDisplay.Instance.CurrentMode);
+            Assert.True(UnityEngine.Object.FindObjectOfType<MenuButton>().gameObject.activeInHierarchy);
+            Quaternion before = Camera.main.transform.rotation;
+            EventSystem.current.Drag(new Vector2(300f, 1000f), new Vector2(800f, 1000f), 10);
+            TestGame.Seconds(1f);
+            Assert.True(Quaternion.Angle(before, Camera.main.transform.rotation) > 5f);
         }
 
         [Fact]
