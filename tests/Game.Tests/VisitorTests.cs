@@ -32,6 +32,9 @@ namespace Game.Tests
         public void TheDueLittleDreamerComesAndOnATapDeliversItsTreasureAndLeaves()
         {
             StartInGame();
+            // The mood panel's dismiss brings the camera down from the sky to the world.
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
             Model.HasThirdTreasure = true;
             var shown = new List<TreasureModel>();
             GameContext.Instance.EventBus.OnShowTreasure.Subscribe(shown.Add);
@@ -44,8 +47,16 @@ namespace Game.Tests
             Animator flying = LittleDreamerView.Instance.LittleDreamerInstance.Animator;
             Assert.True(flying.GetCurrentAnimatorStateInfo(0).IsName("Fly"));
 
-            // A tap on it, as WorldInput hands it on.
-            GameContext.Instance.InputBus.OnLittleDreamerTapped.Publish();
+            // A tap at its place on the screen, once it has flown in and its flight brings it into view.
+            TestGame.Seconds(3f);
+            Transform visitor = LittleDreamerView.Instance.LittleDreamerInstance.transform;
+            Vector3 at = Camera.main.WorldToScreenPoint(visitor.position);
+            for (int i = 0; i < 3000 && !(Physics.Raycast(Camera.main.ScreenPointToRay(at), out RaycastHit hit) && hit.transform == visitor && new Rect(0f, 0f, Screen.width, Screen.height).Contains(at)); i++)
+            {
+                TestGame.Frames(1);
+                at = Camera.main.WorldToScreenPoint(visitor.position);
+            }
+            EventSystem.current.Tap(at);
             TestGame.Seconds(0.1f);
             Assert.True(flying.GetCurrentAnimatorStateInfo(0).IsName("Tap"));
             TestGame.Seconds(3f);

@@ -12,6 +12,8 @@ namespace UnityEngine
             normal = Vector3.zero;
             Vector3 c = transform.TransformPoint(center);
             float r = radius * MaxScale();
+            // A sphere scaled to nothing is hit by nothing, not by a ray through its very centre.
+            if (r <= 0f) return false;
             Vector3 oc = origin - c;
             float b = Vector3.Dot(oc, direction);
             float disc = b * b - (Vector3.Dot(oc, oc) - r * r);
