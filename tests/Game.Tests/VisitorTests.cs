@@ -79,6 +79,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheVisitorsCountdownShowsTheTimeToItsNextVisit()
+        {
+            StartInGame();
+            // Half of an hour's wait has passed.
+            Model.SetupLittleDreamer(30f, 60f);
+            TestGame.Seconds(1f);
+            LittleDreamerTimer timer = Object.FindObjectOfType<LittleDreamerTimer>();
+            Assert.InRange(timer.FillImage.fillAmount, 0.45f, 0.55f);
+
+            EventSystem.current.Tap(ScreenPoint((RectTransform)timer.transform));
+            TestGame.Seconds(0.5f);
+            LittleDreamerTimeRemainingPanel panel = timer.GetComponentInChildren<LittleDreamerTimeRemainingPanel>();
+            Assert.True(panel.IsOpen);
+            Assert.Equal("30 minutes", panel.TimeCount.text + " " + panel.TimeLabel.text);
+        }
+
+        [Fact]
         public void AGemFedToTheChickenPlantLaysAnEggThatBreaksIntoAnEpicToken()
         {
             StartInGame(gems: 1);
