@@ -65,12 +65,13 @@ public static class TimeKeeper
 
     /// <summary>
     /// The wall clock is read, so time the app spent paused in the background counts as well.
+    /// Play time goes on in whole minutes, the unit the models count in, and the rest waits for a
+    /// later pass: a second's decay would leave a whole tree short of full, taking goo again.
     /// </summary>
     private static void PassPlayTime()
     {
-        DateTime now = DateTime.Now.ToUniversalTime();
-        TimeSpan elapsed = now - _lastPass;
-        _lastPass = now;
+        TimeSpan elapsed = TimeSpan.FromMinutes(Math.Floor((DateTime.Now.ToUniversalTime() - _lastPass).TotalMinutes));
+        _lastPass += elapsed;
         PassTime(elapsed);
         WaitFor.Wait(PassInterval, PassPlayTime);
     }

@@ -267,24 +267,45 @@ namespace Game.Tests
             Assert.Equal(HeadsUpDisplay.Mode.Tree, HeadsUpDisplay.Instance.CurrentMode);
 
             // The bucket from the tray, held over the garden, pours one goo at a time.
+            HoldBucketOver(treeTile, 3f);
+
+            Assert.Equal(0, Model.Goo);
+            Assert.Equal(health + goo * GameContext.Instance.Constants.HealthPerGoo, tree.HitPoints, 3);
+        }
+
+        /// <summary>The bucket dragged from the tray over the tile and held there for the seconds.</summary>
+        static void HoldBucketOver(Tile tile, float seconds)
+        {
             var bucket = (RectTransform)ItemsTray.Instance.Goo.transform;
             Vector3 from = bucket.TransformPoint(bucket.rect.center);
-            Vector3 over = Camera.main.WorldToScreenPoint(treeTile.transform.position);
+            Vector3 over = Camera.main.WorldToScreenPoint(tile.transform.position);
             EventSystem.current.PointerDown(new Vector2(from.x, from.y));
             for (int i = 1; i <= 10; i++)
             {
                 EventSystem.current.PointerMove(Vector2.Lerp(new Vector2(from.x, from.y), new Vector2(over.x - 100f, over.y + 50f), i / 10f));
                 TestGame.Frames(1);
             }
-            TestGame.Seconds(3f);
+            TestGame.Seconds(seconds);
             EventSystem.current.PointerUp(new Vector2(over.x - 100f, over.y + 50f));
+        }
 
-            Assert.Equal(0, Model.Goo);
-            Assert.Equal(health + goo * GameContext.Instance.Constants.HealthPerGoo, tree.HitPoints, 3);
-            // A whole tree takes no more goo.
-            tree.HitPoints = 1f;
-            Model.Goo = 5;
-            Assert.False(GameContext.Instance.InputBus.OnUseGoo.IsValid((GroundModel)tree.Parent));
+        [Fact]
+        public void AWholeTreeTakesNoGooAsTimePassesAndTheBucketKeepsIt()
+        {
+            StartOnboardedGame();
+            TreeModel tree = Model.GetMoodGarden(Mood.CheeriePie).Tree;
+            tree.HitPoints = 0.85f;
+            Model.Goo = 6;
+            TreeTile treeTile = TreeOf(Mood.CheeriePie);
+            LookAt(treeTile);
+            Tap(treeTile, 0.5f);
+            TestGame.Seconds(2f);
+
+            // Two goo make the tree whole; held on over it, the bucket keeps the rest.
+            HoldBucketOver(treeTile, 6f);
+
+            Assert.Equal(4, Model.Goo);
+            Assert.Equal(1f, tree.HitPoints);
         }
 
         [Fact]
