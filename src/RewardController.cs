@@ -61,6 +61,12 @@ public class RewardController : PureController
             return;
         }
         Scannable scannable = _viewAssets.ScannableFromCode(code);
+        if (scannable == null)
+        {
+            GameContext.Instance.ScanType = GameContext.ScanReward.ERROR;
+            HZViewEventBus.Instance.OnZapcodeError.PublishIfValid("Scanning Error");
+            return;
+        }
 
         LocalyticsManager.TagScan(scannable);
         if (scannable is ScannablePlush)

@@ -68,7 +68,9 @@ public class ViewAssets : ScriptableObject {
     public Scannable ScannableFromCode( string code )
     {
         Init();
-        return _scannableDataBase.GetScannableFromCode( code );
+        Scannable scannable;
+        _scannableDataBase.TryGetScannableFromCode( code, out scannable );
+        return scannable;
     }
 
     public List< CollectionConstellation > ConstellationsFromMood( Mood mood )
