@@ -71,6 +71,9 @@ public class CreepView : ViewBehaviour
         {
             _currentSuperMood = null;
         }
+        // Moods past the boundary (white) have no garden, so no tree to super-charge.
+        if (_currentSuperMood >= Mood.InvalidColorMoodPickerMoodBoundary)
+            _currentSuperMood = null;
         
         if (_currentSuperMood != _lastSuperMood)
         {
