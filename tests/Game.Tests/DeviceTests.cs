@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
+using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
@@ -80,17 +81,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnUnknownCodeGivesNoReward()
+        public void AnUnknownCodeShowsTheScanErrorAndAKnownCodeIsThenRewarded()
         {
             WorldModel world = StartScanning("999");
             int unplanted = world.TreasureInventory.UnplantedTreasures.Count;
             TestGame.Frames(150);
 
+            Assert.Null(Engine.LastException);
             Assert.Null(GameContext.Instance.LastScan);
             Assert.Empty(world.TreasureInventory.ScannedTreasureIds);
             Assert.Empty(world.CollectedInventory.ScannedCollected);
             Assert.Equal(unplanted, world.TreasureInventory.UnplantedTreasures.Count);
             Assert.Equal("ScanZapCode", DialogManager.Current.Name);
+            PromptDialog error = DialogManager.Current.Dialog.GetComponentInChildren<PromptDialog>();
+            Assert.Equal("Scanning Error", error.MessageText.text);
+
+            // The player holds a known code up instead and dismisses the error.
+            PutBeforeCamera("1000003");
+            EventSystem.current.Tap(ScreenPoint(error.transform.Find("PromptContainer/OkButton")));
+            TestGame.Frames(150);
+
+            Assert.Contains("1000003", world.TreasureInventory.ScannedTreasureIds);
+            Assert.Equal("TreasureRecieved", DialogManager.Current.Name);
         }
 
         [Fact]
@@ -102,6 +114,15 @@ namespace Game.Tests
 
             Assert.Equal(GameContext.ScanReward.ERROR, GameContext.Instance.ScanType);
             Assert.DoesNotContain("ld_outfit_starry", world.CollectedInventory.Collected);
+        }
+
+        /// <summary>The middle of a UI element on the screen (a raycast first puts the screen-space canvas in place).</summary>
+        static Vector2 ScreenPoint(Transform ui)
+        {
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current), new System.Collections.Generic.List<RaycastResult>());
+            var rect = (RectTransform)ui;
+            Vector3 p = rect.TransformPoint(rect.rect.center);
+            return new Vector2(p.x, p.y);
         }
 
         static void Tap(string path)
@@ -139,6 +160,26 @@ namespace Game.Tests
             Assert.Equal(Mood.SadScoops, selected);
             Assert.Equal(Mood.SadScoops, GameContext.Instance.WorldModel.SelectedMood);
             Assert.Equal(Mood.SadScoops, BraceletManager.Instance.Treasure1.Mood);
+        }
+
+        [Fact]
+        public void TheWhiteColourAndThenAnotherLeaveTheCreepWithoutError()
+        {
+            ConnectBracelet();
+            WorldModel world = GameContext.Instance.WorldModel;
+            // A grown tree has creep to super-charge.
+            Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(world.GetMoodGarden(Mood.SadScoops).Tree, new TreasureModel { Id = "sadscoops-treasure", Mood = Mood.SadScoops }));
+            TestGame.Frames(2);
+
+            // White (13) has no garden of its own; blue (8) follows it on the same reader.
+            BluetoothLEHardwareInterface.SimulateNotification(new byte[] { 13, 0, 0, 0xAA });
+            TestGame.Frames(2);
+            Assert.Equal(Mood.MixyMarvellous, world.SelectedMood);
+            BluetoothLEHardwareInterface.SimulateNotification(new byte[] { 8, 0, 0, 0xAA });
+            TestGame.Frames(2);
+
+            Assert.Equal(Mood.SadScoops, world.SelectedMood);
+            Assert.Null(Engine.LastException);
         }
 
         [Fact]
