@@ -53,6 +53,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATapWhileTheTreasureShowsInIsLoggedAndPlayGoesOn()
+        {
+            StartScanning("1000003");
+            for (int i = 0; i < 300 && DialogManager.Current.Name != "TreasureRecieved"; i++) TestGame.Frames(1);
+            Assert.True(DialogManager.Transitioning);
+
+            Vector2 middle = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            EventSystem.current.Tap(middle);
+            Assert.Contains("while transitioning", Engine.LastException.Message);
+            Assert.Equal("TreasureRecieved", DialogManager.Current.Name);
+
+            TestGame.Seconds(1f);
+            EventSystem.current.Tap(middle);
+            TestGame.Seconds(1f);
+            Assert.Equal("OnboardingTreasure", DialogManager.Current.Name);
+        }
+
+        [Fact]
         public void ACodeIsRewardedOnlyOnceItHasBeenSteadyForTheThreshold()
         {
             // The scan controller's threshold is 2 s; the dialog asks for the camera 0.6 s after it opens.

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems.ExecuteEvents (Unity engine): calls a handler interface on
-// the active, enabled components of an object, or of the first object up its parent chain that has one.
+// the active, enabled components of an object, or of the first object up its parent chain that has one;
+// what a handler throws is logged, as the engine does.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -34,7 +35,11 @@ namespace UnityEngine.EventSystems
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             var handlers = Handlers<T>(target);
-            foreach (var handler in handlers) functor(handler, eventData);
+            foreach (var handler in handlers)
+            {
+                try { functor(handler, eventData); }
+                catch (System.Exception e) { Engine.Report(e); }
+            }
             return handlers.Count > 0;
         }
 
