@@ -50,6 +50,10 @@ namespace Game.Tests
             Assert.Contains(world.TreasureInventory.UnplantedTreasures, t => t.Id == "1000003" && t.Mood == Mood.SadScoops);
             Assert.Equal(GameContext.ScanReward.TREASURE, GameContext.Instance.ScanType);
             Assert.Equal("TreasureRecieved", DialogManager.Current.Name);
+            // The dialog shows the treasure scanned.
+            Transform shown = DialogManager.Current.Dialog.transform.Find("TreasureSprite/Icon/Image");
+            Assert.True(shown.gameObject.activeInHierarchy);
+            Assert.Same(GameContext.Instance.ViewAssets.TreasureSprites["1000003"], shown.GetComponent<UnityEngine.UI.Image>().sprite);
         }
 
         [Fact]
