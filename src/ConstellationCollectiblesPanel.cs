@@ -39,13 +39,14 @@ public class ConstellationCollectiblesPanel : MonoBehaviour, IDragHandler, IBegi
 
 	public void Init() {
 
+		BuildScannableItems(ScanningManager.Instance.Plushes);
 		// Reserves one column before the collectibles so their offset starts past it; with one
 		// column, collectiblesX = 112 + 375 * 1 = 487.
 		columnCount ++;
 		rowCount = 0;
 		collectiblesX = (BLEED_WIDTH + COLUMN_WIDTH * columnCount);
-		// Width comes from the last placed item plus one column and the right bleed, so it only
-		// covers items placed before Init runs.
+		BuildScannableItems(ScanningManager.Instance.Collectibles);
+		// Width comes from the last placed item plus one column and the right bleed.
 		CollectiblesContainer.sizeDelta = new Vector2(
 			lastItemXPos + COLUMN_WIDTH + BLEED_WIDTH,
 			CollectiblesContainer.sizeDelta.y

@@ -17,6 +17,7 @@ public class ConstellationPanel : HanazukiDialog {
 	public RectTransform		         TreasureMeterContainer;
 	public MoodItemUIController	         MoodItemUI;
 	public ScrollPane                    ScrollPane;
+	public ConstellationCollectiblesPanel CollectiblesPanel;
 
 	public SlidePanel CloseButton;
 	public SlidePanel ScanButton;
@@ -49,6 +50,8 @@ public class ConstellationPanel : HanazukiDialog {
 				BuildTreasureMeter(mcp, index);
 				index ++;
 			}
+			BuildTreasureMeter(null, index);
+			CollectiblesPanel.Init();
 
 			ScrollPane.Dispatch.AddEventListener("pointerDown", OnPanelDown);
 			ScrollPane.Dispatch.AddEventListener("pointerUp", OnPanelUp);
@@ -181,6 +184,7 @@ public class ConstellationPanel : HanazukiDialog {
 		set {
 			_currentMood = value;
 			UpdateTreasureMeters();   
+			Mode = value == Mood.Other ? ConstellationModel.MODE_COLLECTIBLES : ConstellationModel.MODE_CONSTELLATIONS;
 		}
 	}
 
@@ -190,6 +194,11 @@ public class ConstellationPanel : HanazukiDialog {
 				return;
 			}
 			_mode = value;
+			if(_mode == ConstellationModel.MODE_COLLECTIBLES) {
+				CollectiblesPanel.Open();
+			} else {
+				CollectiblesPanel.Close();
+			}
 		}
 		get {
 			return _mode;
@@ -223,6 +232,12 @@ public class ConstellationPanel : HanazukiDialog {
 
 	void OnTreasureMeterClick(Mood mood) {
 
+		// The collections meter has no constellation: it shows the collectibles.
+		if(mood == Mood.Other) {
+			CurrentMood = mood;
+			MoodItemUI.CurrentMood = mood;
+			return;
+		}
 		// Jumps to the first constellation of the mood; an empty list for that mood throws.
 		GameContext.Instance.EventBus.OnSwapToConstellation.Publish(
 			GameContext.Instance.ViewAssets.ConstellationsFromMood(mood)[0].id,

@@ -51,6 +51,6 @@ public class ScanningManager : MonoBehaviour {
             return GameContext.Instance.WorldModel.TreasureInventory.CollectedTreasureIds.Contains(code);
         }
 
-        return GameContext.Instance.WorldModel.CollectedInventory.Collected.Contains(code);
+        return GameContext.Instance.WorldModel.CollectedInventory.ScannedCollected.Contains(code);
     }
 }

@@ -25,6 +25,35 @@ namespace Game.Tests
 
         static ConstellationView Showing() { return Object.FindObjectOfType<ConstellationView>(); }
 
+        /// <summary>The middle of a UI element on the screen (a raycast first puts the screen-space canvas in place).</summary>
+        static Vector2 ScreenPoint(Transform ui)
+        {
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current), new System.Collections.Generic.List<RaycastResult>());
+            var rect = (RectTransform)ui;
+            Vector3 p = rect.TransformPoint(rect.rect.center);
+            return new Vector2(p.x, p.y);
+        }
+
+        /// <summary>Play on the title, then the menu's constellations button; the meters have dropped in.</summary>
+        static ConstellationPanel OpenFromTheMenu()
+        {
+            EventSystem.current.Tap(ScreenPoint(DialogManager.Current.Dialog.transform.Find("Buttons/PlayButton")));
+            TestGame.Seconds(2f);
+            Assert.Equal("Game", DialogManager.Current.Name);
+            Transform menu = Object.FindObjectOfType<MenuButton>().transform;
+            EventSystem.current.Tap(ScreenPoint(menu));
+            TestGame.Seconds(1f);
+            EventSystem.current.Tap(ScreenPoint(menu.Find("Callout/ConstellationsButton")));
+            TestGame.Seconds(5f);
+            Assert.Equal("ConstellationPanel", DialogManager.Current.Name);
+            return Object.FindObjectOfType<ConstellationPanel>();
+        }
+
+        static TreasureMeterController Meter(Mood mood)
+        {
+            return System.Array.Find(Object.FindObjectsOfType<TreasureMeterController>(), m => m.Mood == mood);
+        }
+
         [Fact]
         public void TreasureEatenOpensItsConstellationWithItsPointFilled()
         {
@@ -67,6 +96,46 @@ namespace Game.Tests
             Assert.Equal("Game", DialogManager.Current.Name);
             Assert.Null(Showing());
             Assert.Null(Object.FindObjectOfType<ConstellationCamera>());   // switched off
+        }
+
+        [Fact]
+        public void EachMoodsMeterOpensItsOwnConstellation()
+        {
+            StartPlayer();
+            OpenFromTheMenu();
+
+            foreach (MoodColorPair pair in MoodColors.MoodColorPairs)
+            {
+                EventSystem.current.Tap(ScreenPoint(Meter(pair.mood).transform));
+                TestGame.Frames(5);
+                Assert.Equal(pair.mood, Showing().Mood);
+            }
+        }
+
+        [Fact]
+        public void TheCollectionsMeterShowsTheScannedPlushAndCollectible()
+        {
+            WorldModel model = StartPlayer();
+            // As scanning the plush and the collectible left them.
+            model.CollectedInventory.ScannedCollected.UnionWith(new[] { "2000001", "4000001" });
+            ConstellationPanel panel = OpenFromTheMenu();
+
+            EventSystem.current.Tap(ScreenPoint(Meter(Mood.Other).transform));
+            TestGame.Seconds(1f);
+            ConstellationCollectible[] items = panel.CollectiblesPanel.CollectiblesContainer.GetComponentsInChildren<ConstellationCollectible>();
+            Assert.Equal(new[] { "GlimmerGlamPlush", "RalratecPlush", "MoonRock", "StarCharm" }, System.Array.ConvertAll(items, i => i.DescriptionText.text));
+            Assert.Equal(new[] { true, false, true, false }, System.Array.ConvertAll(items, i => i.CollectedBadge.activeSelf));
+
+            // The collectibles tab scrolls past the plushies; a mood's meter puts the panel away.
+            EventSystem.current.Tap(ScreenPoint(panel.CollectiblesPanel.UI.CollectiblesButton.transform));
+            TestGame.Seconds(1f);
+            Assert.True(panel.CollectiblesPanel.UI.CollectiblesButton.Selected);
+            Assert.True(panel.CollectiblesPanel.CollectiblesContainer.anchoredPosition.x < 0f);
+            EventSystem.current.Tap(ScreenPoint(Meter(Mood.SadScoops).transform));
+            TestGame.Seconds(1f);
+            Assert.Equal(Mood.SadScoops, Showing().Mood);
+            Assert.Equal(0f, panel.CollectiblesPanel.CollectiblesContainer.anchoredPosition.x, 1);
+            Assert.Null(Engine.LastException);
         }
 
         [Fact]
