@@ -53,6 +53,15 @@ public class LevelMeter : HudElement
 		return isShowing && GameContext.Instance.WorldModel.HasBeenOnboarded && GameContext.Instance.WorldModel.BigBads.Count < 1; 
 	}
 
+	private void OnDisable()
+	{
+		// A fill cut short by hiding the meter jumps to its final state, as when inactive.
+		if(_fillRoutine != null)
+		{
+			UpdateFill(false);
+		}
+	}
+
 	private void UpdateFill(bool animate)
 	{
 		// Stopping the previous fill first keeps two routines from writing _lastFill at the same

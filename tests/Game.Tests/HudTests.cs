@@ -1,0 +1,143 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The HUD's pieces as the player meets them: the level meter, the close button of a dialog, the
+    /// hint bubbles, the bracelet icon, and the chicken plant's and ultimate plot's panels.
+    /// </summary>
+    public class HudTests
+    {
+        static WorldModel Model { get { return GameContext.Instance.WorldModel; } }
+
+        static string Current { get { return DialogManager.Current == null ? null : DialogManager.Current.Name; } }
+
+        static T Hud<T>() where T : Component
+        {
+            return HeadsUpDisplay.Instance.GetComponentsInChildren<T>(true).Single();
+        }
+
+        static string Text(Component root, string path)
+        {
+            return root.transform.Find(path).GetComponent<Text>().text;
+        }
+
+        /// <summary>An onboarded player presses Play; the camera comes down from the sky.</summary>
+        static void StartPlaying(int gems = 0)
+        {
+            TestGame.Start(frames: 30);
+            Model.HasBeenOnboarded = true;
+            Model.HasBracelet = false;
+            Model.SelectedMood = Mood.CheeriePie;
+            Model.Gems = gems;
+            foreach (Button button in DialogManager.Current.Dialog.GetComponentsInChildren<Button>())
+                if (button.onClick.m_PersistentCalls.Exists(c => c.method == "OnPlayClick")) EventSystem.current.Click(button.gameObject);
+            CameraManager.Instance.ReturnFromSky(2f);
+            TestGame.Seconds(2.5f);
+            Assert.Equal("Game", Current);
+        }
+
+        static Vector2 ScreenPoint(Vector3 world)
+        {
+            Vector3 screen = Camera.main.WorldToScreenPoint(world);
+            return new Vector2(screen.x, screen.y);
+        }
+
+        /// <summary>The middle of a UI element on the screen (a raycast first puts the screen-space canvas in place).</summary>
+        static Vector2 ScreenPoint(RectTransform rect)
+        {
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current), new System.Collections.Generic.List<RaycastResult>());
+            Vector3 p = rect.TransformPoint(rect.rect.center);
+            return new Vector2(p.x, p.y);
+        }
+
+        /// <summary>The player turns the world to the tile and taps the point of it where it shows.</summary>
+        static void LookAndTap(Component tile, Vector3 at)
+        {
+            CameraManager.Instance.ZoomIn(tile.transform);
+            TestGame.Seconds(2.5f);
+            EventSystem.current.Tap(ScreenPoint(at));
+            TestGame.Seconds(3f);
+        }
+
+        static void Drag(Component from, Vector2 to)
+        {
+            EventSystem.current.Drag(ScreenPoint((RectTransform)from.transform), to, 10);
+            TestGame.Frames(1);
+        }
+
+        [Fact]
+        public void TreasuresDroppedOnATreeFillTheLevelMeterUpToTheLevelGained()
+        {
+            StartPlaying();
+            Model.TryGetMoodGarden(Mood.CheeriePie, out MoodGardenModel garden);
+            Assert.True(GameContext.Instance.ViewMapping.TryGetTileView(garden.Tree, out TreeTile tree));
+            foreach (string id in GameContext.Instance.ViewAssets.MoodTreasures[Mood.CheeriePie].Take(2))
+                Model.TreasureInventory.UnplantedTreasures.Add(new TreasureModel { Id = id, Mood = Mood.CheeriePie });
+            LevelMeter meter = Hud<LevelMeter>();
+            Image filler = meter.transform.Find("Filler").GetComponent<Image>();
+            Assert.True(meter.gameObject.activeSelf);
+            Assert.Equal("1", Text(meter, "Level"));
+            Assert.Equal(0f, filler.fillAmount);
+            float first = (float)GameConstants.Instance.UpgradeTreeEXP / GameConstants.Instance.LevelRequirements[0];
+            float second = (float)(2 * GameConstants.Instance.UpgradeTreeEXP - GameConstants.Instance.LevelRequirements[0]) / GameConstants.Instance.LevelRequirements[1];
+
+            for (int drop = 1; drop <= 2; drop++)
+            {
+                LookAndTap(tree, tree.FocusTarget.position);
+                Assert.Equal(HeadsUpDisplay.Mode.Tree, HeadsUpDisplay.Instance.CurrentMode);
+                float before = filler.fillAmount;
+                Drag(ItemsTray.Instance.Treasure, ScreenPoint(tree.FocusTarget.position));
+                TestGame.Frames(5);
+                // The meter starts filling before the tree's prompt covers it.
+                Assert.True(meter.gameObject.activeSelf);
+                Assert.True(filler.fillAmount > before, "fill " + filler.fillAmount);
+
+                // The prompt is tapped away; the treasure's constellation comes and is closed.
+                TestGame.Seconds(1f);
+                Assert.Equal("GlobalPrompt", Current);
+                EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("PromptContainer/OkButton").gameObject);
+                for (int i = 0; i < 600 && Current != "ConstellationPanel"; i++) TestGame.Frames(1);
+                TestGame.Seconds(5f);
+                EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<ConstellationPanel>().CloseButton.gameObject);
+                TestGame.Seconds(2f);
+                Assert.Equal("Game", Current);
+                Assert.True(meter.gameObject.activeSelf);
+                Assert.Equal(drop == 1 ? "1" : "2", Text(meter, "Level"));
+                Assert.Equal(drop == 1 ? first : second, filler.fillAmount, 3);
+            }
+        }
+
+        [Fact]
+        public void TheVideosDialogClosesByTheCloseButtonAndByTheDeviceBack()
+        {
+            TestGame.Start(frames: 1);
+            Model.HasBeenOnboarded = true;
+            TestGame.Frames(30);
+            HudElement close = HeadsUpDisplay.Instance.GetComponentsInChildren<DialogCloseBackButton>(true).Single().GetComponent<HudElement>();
+
+            for (int way = 0; way < 2; way++)
+            {
+                EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<SplashDialog>().VideosButton);
+                for (int i = 0; i < 600 && HeadsUpDisplay.Instance.CurrentMode != HeadsUpDisplay.Mode.CloseOnly; i++) TestGame.Frames(1);
+                Assert.Equal("YouTube", Current);
+                TestGame.Seconds(0.5f);
+                Assert.True(close.gameObject.activeSelf);
+
+                // A tap on the button at the top left, or the device's back.
+                if (way == 0)
+                    Assert.Same(close.gameObject, EventSystem.current.Tap(new Vector2(80f, Screen.height - 80f)));
+                else
+                    UnityEngine.Input.PressKey(KeyCode.Escape);
+                TestGame.Seconds(2f);
+                Assert.Equal("Splash", Current);
+                Assert.False(close.gameObject.activeSelf);
+                Assert.False(UnityEngine.Object.FindObjectOfType<SplashDialog>().CloseGamePrompt.activeSelf);
+            }
+        }
+    }
+}
