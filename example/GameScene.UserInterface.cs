@@ -8,8 +8,8 @@ namespace Example
     {
         /// <summary>
         /// The UI canvas: the DialogManager (it loads dialogs from Resources/UI/Dialogs and shows
-        /// them under its dialog parent once World calls EnsureInitialized), the HUD (its elements
-        /// come from Resources/UI/HUD), the onboarding text boxes over everything, a
+        /// them under its dialog parent once World calls EnsureInitialized), the hint bubbles over the
+        /// world, the HUD (its elements come from Resources/UI/HUD), the onboarding text boxes over everything, a
         /// ViewContextInjecter handing the game context to the canvas's views, and the EventSystem
         /// that delivers taps and drags.
         /// </summary>
@@ -24,6 +24,7 @@ namespace Example
             Transform canvas = canvasObject.transform;
 
             SetField(dialogManager, "_dialogParent", UIRect("Dialogs", canvas));
+            Object.Instantiate(Resources.Load<GameObject>("UI/HintUIView"), canvas).name = "HintUIView";
             UIRect("HeadsUpDisplay", canvas).gameObject.AddComponent<HeadsUpDisplay>();
             BuildOnboardingManager(canvas);
             // Effects flying over the UI: the experience sparkle ends at the top right.

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -138,6 +139,72 @@ namespace Game.Tests
                 Assert.False(close.gameObject.activeSelf);
                 Assert.False(UnityEngine.Object.FindObjectOfType<SplashDialog>().CloseGamePrompt.activeSelf);
             }
+        }
+
+        /// <summary>The bubble showing over the anchor, if any.</summary>
+        static HintUI HintAt(Transform anchor)
+        {
+            return UnityEngine.Object.FindObjectOfType<HintUIView>().GetComponentsInChildren<HintUI>().SingleOrDefault(h => h.Anchor == anchor);
+        }
+
+        static string State(RalratecActor ralratec) { return ralratec.GetComponent<PlayMakerFSM>().ActiveStateName; }
+
+        /// <summary>
+        /// Where a finger touches the Ralratec: the first screen point near its middle whose ray meets
+        /// its collider first.
+        /// </summary>
+        static Vector2 Touch(RalratecActor ralratec)
+        {
+            SphereCollider collider = ralratec.Collider;
+            Vector2 middle = ScreenPoint(collider.transform.TransformPoint(collider.center));
+            for (int dy = 0; dy <= 200; dy += 8)
+                foreach (int sign in new[] { 1, -1 })
+                    for (int dx = -48; dx <= 48; dx += 16)
+                    {
+                        Vector2 point = middle + new Vector2(dx, sign * dy);
+                        if (Physics.Raycast(Camera.main.ScreenPointToRay(point), out RaycastHit hit, 1000f) && hit.collider == collider)
+                            return point;
+                    }
+            throw new Exception("no touchable part of " + ralratec);
+        }
+
+        [Fact]
+        public void ATappedRalratecAndTheTappedChickenPlantShowWhatTheyAskFor()
+        {
+            StartPlaying();
+            Model.TryGetMoodGarden(Mood.CheeriePie, out MoodGardenModel garden);
+            // Its tree grown (as a treasure grows it), its Ralratec drops in and settles.
+            Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = "cheeriepie-treasure", Mood = Mood.CheeriePie }));
+            TestGame.Seconds(3f);
+            Assert.True(GameContext.Instance.ViewMapping.TryGetHemakViewFromMood(Mood.CheeriePie, out RalratecActor ralratec));
+            for (int i = 0; i < 30 * 60 && State(ralratec) != "Walk"; i++) TestGame.Frames(1);
+            for (int i = 0; i < 30 * 60 && State(ralratec) != "Idle"; i++) TestGame.Frames(1);
+            CameraManager.Instance.ZoomIn(ralratec.transform.parent);
+            TestGame.Seconds(2.5f);
+            Assert.Null(HintAt(ralratec.LeftEar));
+            // Its saved request: fruit.
+            ralratec.RalratecModel.LogicData._currentType = HintUILogic.HintType.FRUIT;
+
+            EventSystem.current.Tap(Touch(ralratec));
+            TestGame.Seconds(3f);
+            Assert.Equal(HeadsUpDisplay.Mode.RalratecFeeding, HeadsUpDisplay.Instance.CurrentMode);
+            // Over its ear: the fruit it asks for.
+            HintUI hint = HintAt(ralratec.LeftEar);
+            Assert.True(hint.gameObject.activeInHierarchy);
+            Transform icon = hint.transform.Find("Content/FruitIcon");
+            Assert.True(icon.gameObject.activeSelf);
+            Assert.Equal("CheeriePie_Level1", icon.GetComponent<MeshRenderer>().material.name);
+
+            // The dismiss button lets it go; the chicken plant tapped asks for its gem.
+            EventSystem.current.Tap(ScreenPoint((RectTransform)Hud<TreeDismissButton>().transform));
+            TestGame.Seconds(3f);
+            ChickenPlantTile plant = UnityEngine.Object.FindObjectOfType<ChickenPlantTile>();
+            LookAndTap(plant, plant.transform.TransformPoint(new Vector3(0f, 0.9f, 0f)));
+            Assert.Equal(HeadsUpDisplay.Mode.ChickenPlant, HeadsUpDisplay.Instance.CurrentMode);
+            HintUI gem = UnityEngine.Object.FindObjectOfType<HintUIView>().GetComponentsInChildren<HintUI>().Single(h => h.Anchor.GetComponentInParent<ChickenPlantTile>() == plant);
+            Assert.Equal("Gem", gem.transform.Find("Content/Sprite").GetComponent<Image>().sprite.name);
+            Assert.Equal("x1", Text(gem, "Content/Text"));
+            Assert.Null(Engine.LastException);
         }
     }
 }
