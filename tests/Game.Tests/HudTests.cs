@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -205,6 +206,41 @@ namespace Game.Tests
             Assert.Equal("Gem", gem.transform.Find("Content/Sprite").GetComponent<Image>().sprite.name);
             Assert.Equal("x1", Text(gem, "Content/Text"));
             Assert.Null(Engine.LastException);
+        }
+
+        [Fact]
+        public void TheBraceletIconShowsTheBraceletConnected()
+        {
+            string file = Path.Combine(TestGame.NewSaveDir(), "bracelet.txt");
+            File.WriteAllLines(file, new[] { "08 00 00 AA" });
+            Environment.SetEnvironmentVariable(BluetoothLEHardwareInterface.NotificationsFileVariable, file);
+            try
+            {
+                // A new player presses Play, connects the bracelet with its treasure on and goes on.
+                BluetoothLEHardwareInterface.DeInitialize(null);
+                TestGame.Start(frames: 30);
+                Model.HasBeenOnboarded = true;
+                HudBraceletButton icon = Hud<HudBraceletButton>();
+                EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("Buttons/PlayButton").gameObject);
+                TestGame.Frames(60);
+                Assert.Equal("ConnectBracelet", Current);
+                EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("IntroPanel/ConnectButton").gameObject);
+                TestGame.Frames(120);
+                EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("ContinueButton").gameObject);
+                TestGame.Seconds(2f);
+                Assert.Equal("Game", Current);
+                Assert.Equal(Mood.SadScoops, Model.SelectedMood);
+
+                Assert.True(icon.gameObject.activeInHierarchy);
+                Assert.True(icon.connectedIcon.activeSelf);
+                Color connected = Resources.Load<BraceletStatusIconColors>("UI/Bracelet/BraceletStatusIconColors").blueToothConnected;
+                Color shown = icon.GetComponent<Image>().color;
+                Assert.Equal(new Color(connected.r, connected.g, connected.b), new Color(shown.r, shown.g, shown.b));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(BluetoothLEHardwareInterface.NotificationsFileVariable, null);
+            }
         }
     }
 }
