@@ -7,6 +7,7 @@ public class ChickenPlantPanel : ViewBehaviour
 
     protected override void Init()
     {
+        _plateComponent.Init(_worldModel.FruitInventory);
     }
 
     void OnEnable()

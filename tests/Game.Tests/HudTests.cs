@@ -242,5 +242,70 @@ namespace Game.Tests
                 Environment.SetEnvironmentVariable(BluetoothLEHardwareInterface.NotificationsFileVariable, null);
             }
         }
+
+        /// <summary>Two fingers on the middle of the screen close in on each other and lift.</summary>
+        static void PinchTogether()
+        {
+            Vector2 middle = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+            EventSystem.current.PointerDown(middle - new Vector2(150f, 0f), 0);
+            EventSystem.current.PointerDown(middle + new Vector2(150f, 0f), 1);
+            for (int x = 140; x >= 50; x -= 10)
+            {
+                EventSystem.current.PointerMove(middle - new Vector2(x, 0f), 0);
+                EventSystem.current.PointerMove(middle + new Vector2(x, 0f), 1);
+                TestGame.Frames(1);
+            }
+            EventSystem.current.PointerUp(middle - new Vector2(50f, 0f), 0);
+            EventSystem.current.PointerUp(middle + new Vector2(50f, 0f), 1);
+        }
+
+        [Fact]
+        public void AGemFedToTheChickenPlantGivesATokenThatCountsDownItsUltimatePlotToTheUnlock()
+        {
+            StartPlaying(gems: 1);
+            UltimateTile rock = Model._ultimateTiles.First(t => t.UltimateModel.UltimateName == "CircleRock");
+            int required = rock.UltimateInfo.RequiredTokens;
+            // Two tokens short, one of them already held; the egg is to hold this plot's token.
+            rock.UltimateModel.TokensCollected = required - 2;
+            Model.EpicTokenInventory.AddToken("CircleRockToken");
+            Model.ChickenPlant.OverrideUltimate = "CircleRock";
+
+            ChickenPlantTile plant = UnityEngine.Object.FindObjectOfType<ChickenPlantTile>();
+            LookAndTap(plant, plant.transform.TransformPoint(new Vector3(0f, 0.9f, 0f)));
+            Assert.Equal(HeadsUpDisplay.Mode.ChickenPlant, HeadsUpDisplay.Instance.CurrentMode);
+            ChickenPlantPanel panel = Hud<ChickenPlantPanel>();
+            Assert.True(panel.gameObject.activeInHierarchy);
+            Assert.Equal(2, panel.GetComponentsInChildren<FruitUI>().Length);
+
+            // The gem onto the plant: it lays its egg, which breaks into the token, and the camera goes to the plot.
+            Drag(UnityEngine.Object.FindObjectOfType<GemUI>(), ScreenPoint(plant.transform.TransformPoint(new Vector3(0f, 0.9f, 0f))));
+            TestGame.Seconds(6f);
+            Assert.Equal(2, Model.EpicTokenInventory.TokenInventory["CircleRockToken"]);
+            Assert.Same(rock, CameraManager.Instance.LockedOnObject);
+
+            // Pinched out of the plant, the player taps the plot: it shows how many tokens it still needs,
+            // and each token dropped on it counts down.
+            PinchTogether();
+            TestGame.Seconds(3f);
+            EventSystem.current.Tap(ScreenPoint(rock.transform.position + rock.transform.up * 0.5f));
+            TestGame.Seconds(3f);
+            Assert.Equal(HeadsUpDisplay.Mode.UltimatePlot, HeadsUpDisplay.Instance.CurrentMode);
+            UltimatePlotBubbleHud bubble = Hud<UltimatePlotBubbleHud>();
+            Assert.True(bubble.gameObject.activeInHierarchy);
+            Assert.Equal("x2", Text(bubble.GetComponentInChildren<TokenContent>(), "Count"));
+            Assert.False(panel.gameObject.activeSelf);
+
+            Vector2 plot = ScreenPoint(rock.transform.position + rock.transform.up * 0.5f);
+            Drag(ItemsTray.Instance.transform.Find("Inner/EpicTokens"), plot);
+            TestGame.Seconds(0.5f);
+            Assert.Equal("x1", Text(bubble.GetComponentInChildren<TokenContent>(), "Count"));
+            Assert.False(rock.UltimateModel.IsUnlocked);
+
+            Drag(ItemsTray.Instance.transform.Find("Inner/EpicTokens"), plot);
+            TestGame.Seconds(0.5f);
+            Assert.True(rock.UltimateModel.IsUnlocked);
+            Assert.Null(bubble.GetComponentInChildren<TokenContent>());
+            Assert.Null(Engine.LastException);
+        }
     }
 }
