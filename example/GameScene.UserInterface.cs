@@ -8,10 +8,10 @@ namespace Example
     {
         /// <summary>
         /// The UI canvas: the DialogManager (it loads dialogs from Resources/UI/Dialogs and shows
-        /// them under its dialog parent once World calls EnsureInitialized), the hint bubbles over the
-        /// world, the HUD (its elements come from Resources/UI/HUD), the onboarding text boxes over everything, a
-        /// ViewContextInjecter handing the game context to the canvas's views, and the EventSystem
-        /// that delivers taps and drags.
+        /// them under its dialog parent once World calls EnsureInitialized), the hint bubbles over
+        /// the world, the HUD (its elements come from Resources/UI/HUD), the onboarding text boxes
+        /// over everything, a ViewContextInjecter handing the game context to the canvas's views,
+        /// and the EventSystem that delivers taps and drags.
         /// </summary>
         static void BuildUserInterface()
         {
