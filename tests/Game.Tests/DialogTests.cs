@@ -21,7 +21,7 @@ namespace Game.Tests
         {
             TreeTile tree = StartAndReachTreasureStep();
 
-            DragTreasureTo(WorldPoint(tree.transform.position));
+            DragTreasureTo(WorldPoint(tree.FocusTarget.position));
             Assert.True(((TreeModel)tree.TileModel).Level > 0);
             Assert.Equal(0, Model.TreasureInventory.CountUnplantedTreasures(tree.Mood));
 

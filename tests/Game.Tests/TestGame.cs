@@ -28,6 +28,9 @@ namespace Game.Tests
             SaveDir = saveDir ?? NewSaveDir();
             Directory.CreateDirectory(SaveDir);
             Application.SetPersistentDataPath(SaveDir);
+            // Every start rolls the same numbers, whatever ran before: the world's layout, the
+            // creatures' walks and the game's chances come out alike in every run.
+            UnityEngine.Random.InitState(1);
             World world = GameScene.Build();
             Frames(frames);
             return world;
@@ -47,6 +50,17 @@ namespace Game.Tests
         public static void Seconds(float seconds)
         {
             Frames(Mathf.CeilToInt(seconds / Engine.FrameDeltaTime));
+        }
+
+        /// <summary>
+        /// Whether a finger at the screen point reaches the world object: no HUD element is over it (the first UI hit is
+        /// the world's input catcher) and the object is the first thing the ray meets.
+        /// </summary>
+        public static bool Reaches(Vector2 at, Transform target)
+        {
+            var hits = new List<UnityEngine.EventSystems.RaycastResult>();
+            UnityEngine.EventSystems.EventSystem.current.RaycastAll(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = at }, hits);
+            return hits.Count > 1 && hits[0].gameObject.GetComponent<Selrivia.Input.InputManager>() != null && hits[1].gameObject.transform == target;
         }
 
         /// <summary>Waits for the backup save the game writes on a background thread, if one is running.</summary>

@@ -51,7 +51,7 @@ namespace Game.Tests
             TestGame.Seconds(3f);
             Transform visitor = LittleDreamerView.Instance.LittleDreamerInstance.transform;
             Vector3 at = Camera.main.WorldToScreenPoint(visitor.position);
-            for (int i = 0; i < 3000 && !(Physics.Raycast(Camera.main.ScreenPointToRay(at), out RaycastHit hit) && hit.transform == visitor && new Rect(0f, 0f, Screen.width, Screen.height).Contains(at)); i++)
+            for (int i = 0; i < 3000 && !TestGame.Reaches(at, visitor); i++)
             {
                 TestGame.Frames(1);
                 at = Camera.main.WorldToScreenPoint(visitor.position);
