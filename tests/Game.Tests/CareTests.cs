@@ -19,7 +19,7 @@ namespace Game.Tests
         /// An onboarded player presses Play; the camera comes down from the sky as dismissing the
         /// mood panel brings it. Returns the CheeriePie garden.
         /// </summary>
-        static MoodGardenModel StartPlaying()
+        internal static MoodGardenModel StartPlaying()
         {
             TestGame.Start(frames: 30);
             Model.HasBeenOnboarded = true;
@@ -71,7 +71,7 @@ namespace Game.Tests
         /// Where a finger touches the Ralratec: the first screen point near its middle whose ray meets
         /// its collider first, at a part of it the local height test accepts (any part when null).
         /// </summary>
-        static Vector2 Touch(RalratecActor ralratec, Func<float, bool> height = null)
+        internal static Vector2 Touch(RalratecActor ralratec, Func<float, bool> height = null)
         {
             SphereCollider collider = ralratec.Collider;
             Vector2 middle = ScreenPoint(collider.transform.TransformPoint(collider.center));

@@ -31,22 +31,13 @@ namespace Game.Tests
         /// <summary>An onboarded player presses Play; the camera comes down from the sky.</summary>
         static void StartPlaying(int gems = 0)
         {
-            TestGame.Start(frames: 30);
-            Model.HasBeenOnboarded = true;
-            Model.HasBracelet = false;
-            Model.SelectedMood = Mood.CheeriePie;
+            CareTests.StartPlaying();
             Model.Gems = gems;
-            foreach (Button button in DialogManager.Current.Dialog.GetComponentsInChildren<Button>())
-                if (button.onClick.m_PersistentCalls.Exists(c => c.method == "OnPlayClick")) EventSystem.current.Click(button.gameObject);
-            CameraManager.Instance.ReturnFromSky(2f);
-            TestGame.Seconds(2.5f);
-            Assert.Equal("Game", Current);
         }
 
         static Vector2 ScreenPoint(Vector3 world)
         {
-            Vector3 screen = Camera.main.WorldToScreenPoint(world);
-            return new Vector2(screen.x, screen.y);
+            return CareTests.ScreenPoint(world);
         }
 
         /// <summary>The middle of a UI element on the screen (a raycast first puts the screen-space canvas in place).</summary>
@@ -150,25 +141,6 @@ namespace Game.Tests
 
         static string State(RalratecActor ralratec) { return ralratec.GetComponent<PlayMakerFSM>().ActiveStateName; }
 
-        /// <summary>
-        /// Where a finger touches the Ralratec: the first screen point near its middle whose ray meets
-        /// its collider first.
-        /// </summary>
-        static Vector2 Touch(RalratecActor ralratec)
-        {
-            SphereCollider collider = ralratec.Collider;
-            Vector2 middle = ScreenPoint(collider.transform.TransformPoint(collider.center));
-            for (int dy = 0; dy <= 200; dy += 8)
-                foreach (int sign in new[] { 1, -1 })
-                    for (int dx = -48; dx <= 48; dx += 16)
-                    {
-                        Vector2 point = middle + new Vector2(dx, sign * dy);
-                        if (Physics.Raycast(Camera.main.ScreenPointToRay(point), out RaycastHit hit, 1000f) && hit.collider == collider)
-                            return point;
-                    }
-            throw new Exception("no touchable part of " + ralratec);
-        }
-
         [Fact]
         public void ATappedRalratecAndTheTappedChickenPlantShowWhatTheyAskFor()
         {
@@ -186,7 +158,7 @@ namespace Game.Tests
             // Its saved request: fruit.
             ralratec.RalratecModel.LogicData._currentType = HintUILogic.HintType.FRUIT;
 
-            EventSystem.current.Tap(Touch(ralratec));
+            EventSystem.current.Tap(CareTests.Touch(ralratec));
             TestGame.Seconds(3f);
             Assert.Equal(HeadsUpDisplay.Mode.RalratecFeeding, HeadsUpDisplay.Instance.CurrentMode);
             // Over its ear: the fruit it asks for.
