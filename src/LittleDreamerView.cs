@@ -259,6 +259,8 @@ public class LittleDreamerView : ViewBehaviour
 		GameContext.Instance.WorldModel.ResetLittleDreamerTimer();
 		ResetSpeed();
 		DialogManager.PushDialog("LittleDreamerIntro");
+		// The visitor's mood panel gives the treasure of the mood confirmed there.
+		DialogManager.Current.Dialog.GetComponentInChildren<MoodConfirmButton>().SetGivesTreasure(true);
 		
 		_eventBus.OnLittleDreamerDisappeared.Publish();
 		_eventBus.OnUpdateLittleDreamerTimer.Publish();

@@ -28,18 +28,12 @@ namespace Game.Tests
             Assert.Equal("Game", Current);
         }
 
-        [Fact]
-        public void TheDueLittleDreamerComesAndOnATapDeliversItsTreasureAndLeaves()
+        /// <summary>
+        /// The visitor's timer has run out: it flies in, and the player taps it at its place on the
+        /// screen once its flight brings it into view; it opens its mood panel.
+        /// </summary>
+        static void TapTheDueVisitor()
         {
-            StartInGame();
-            // The mood panel's dismiss brings the camera down from the sky to the world.
-            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
-            TestGame.Seconds(3f);
-            Model.HasThirdTreasure = true;
-            var shown = new List<TreasureModel>();
-            GameContext.Instance.EventBus.OnShowTreasure.Subscribe(shown.Add);
-
-            // Its timer has run out: it flies in.
             Model.LittleDreamerWait = 10f;
             Model.LastLittleDreamerAppearance = System.DateTime.UtcNow.AddMinutes(-11);
             TestGame.Seconds(1f);
@@ -47,7 +41,6 @@ namespace Game.Tests
             Animator flying = LittleDreamerView.Instance.LittleDreamerInstance.Animator;
             Assert.True(flying.GetCurrentAnimatorStateInfo(0).IsName("Fly"));
 
-            // A tap at its place on the screen, once it has flown in and its flight brings it into view.
             TestGame.Seconds(3f);
             Transform visitor = LittleDreamerView.Instance.LittleDreamerInstance.transform;
             Vector3 at = Camera.main.WorldToScreenPoint(visitor.position);
@@ -60,6 +53,20 @@ namespace Game.Tests
             TestGame.Seconds(0.1f);
             Assert.True(flying.GetCurrentAnimatorStateInfo(0).IsName("Tap"));
             TestGame.Seconds(3f);
+        }
+
+        [Fact]
+        public void TheDueLittleDreamerComesAndOnATapDeliversItsTreasureAndLeaves()
+        {
+            StartInGame();
+            // The mood panel's dismiss brings the camera down from the sky to the world.
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+            Model.HasThirdTreasure = true;
+            var shown = new List<TreasureModel>();
+            GameContext.Instance.EventBus.OnShowTreasure.Subscribe(shown.Add);
+
+            TapTheDueVisitor();
             Assert.Equal("LittleDreamerIntro", Current);
             Assert.False(Model.HasLittleDreamer);
 
@@ -76,6 +83,50 @@ namespace Game.Tests
             Assert.True(delivery.Find("Body").gameObject.activeSelf);
             TestGame.Seconds(4f);
             Assert.False(delivery.Find("Body").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AMoodConfirmedInTheVisitorsPanelGivesItsTreasureAndTheFirstBigBadThenComes()
+        {
+            StartInGame();
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+            TapTheDueVisitor();
+            Assert.Equal("LittleDreamerIntro", Current);
+
+            // SadScoops is picked on the wheel and confirmed: its treasure comes to the tray and the
+            // camera goes to its tree, where the player plants it.
+            foreach (MoodButtonHandler button in DialogManager.Current.Dialog.GetComponentsInChildren<MoodButtonHandler>())
+                if (button.GetComponent<UnityEngine.UI.Image>().color == MoodColors.GetColor(Mood.SadScoops))
+                    EventSystem.current.Tap(new Vector2(button.transform.position.x, button.transform.position.y));
+            TestGame.Seconds(0.5f);
+            Vector3 confirm = DialogManager.Current.Dialog.GetComponentInChildren<MoodConfirmButton>().transform.position;
+            EventSystem.current.Tap(new Vector2(confirm.x, confirm.y));
+            TestGame.Seconds(2.5f);
+            Assert.Equal("TreasureRecieved", Current);
+            Assert.True(Model.HasThirdTreasure);
+            EventSystem.current.Click(DialogManager.Current.Dialog.GetComponentInChildren<UnityEngine.UI.Button>().gameObject);
+            TestGame.Seconds(6f);
+            Assert.Equal(1, Model.TreasureInventory.CountUnplantedTreasures(Mood.SadScoops));
+            Assert.True(ItemsTray.Instance.Treasure.gameObject.activeInHierarchy);
+            var tree = (TreeTile)CameraManager.Instance.LockedOnObject;
+            Assert.Equal(Mood.SadScoops, tree.Mood);
+            var treasure = (RectTransform)ItemsTray.Instance.Treasure.transform;
+            EventSystem.current.Drag(ScreenPoint(treasure), WorldPoint(tree.FocusTarget.position), 10);
+            TestGame.Seconds(1f);
+            Assert.Equal(1, ((TreeModel)tree.TileModel).Level);
+            // Its prompt leads to the treasure's constellation, which the player closes.
+            EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("PromptContainer/OkButton").gameObject);
+            for (int i = 0; i < 600 && Current != "ConstellationPanel"; i++) TestGame.Frames(1);
+            TestGame.Seconds(5f);
+            EventSystem.current.Click(Object.FindObjectOfType<ConstellationPanel>().CloseButton.gameObject);
+
+            // The confirm set the first Big Bad's time (minutes away; brought to now here): back in
+            // the game it comes, with its onboarding.
+            BigBadController.Instance.SetBigBadTime(0f);
+            TestGame.Seconds(3f);
+            Assert.Single(Model.BigBads);
+            Assert.Equal("OnboardingBigBad", Current);
         }
 
         [Fact]
