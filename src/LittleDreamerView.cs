@@ -259,8 +259,10 @@ public class LittleDreamerView : ViewBehaviour
 		GameContext.Instance.WorldModel.ResetLittleDreamerTimer();
 		ResetSpeed();
 		DialogManager.PushDialog("LittleDreamerIntro");
-		// The visitor's mood panel gives the treasure of the mood confirmed there.
-		DialogManager.Current.Dialog.GetComponentInChildren<MoodConfirmButton>().SetGivesTreasure(true);
+		// The first visit after the onboarding brings the third treasure, of the mood confirmed on its
+		// panel; later visits give theirs on a tap of the Little Dreamer, and a confirmed mood is the
+		// day's mood tune.
+		DialogManager.Current.Dialog.GetComponentInChildren<MoodConfirmButton>().SetGivesTreasure(!GameContext.Instance.WorldModel.HasThirdTreasure);
 		
 		_eventBus.OnLittleDreamerDisappeared.Publish();
 		_eventBus.OnUpdateLittleDreamerTimer.Publish();
