@@ -141,14 +141,9 @@ namespace Game.Tests
         [Fact]
         public void AVisitorOutfitScannedFromTheMenuIsWornWhenTheVisitorNextShows()
         {
-            TestGame.Start(frames: 30);
+            VisitorTests.StartInGame();
             WorldModel world = GameContext.Instance.WorldModel;
-            world.HasBeenOnboarded = true;
             world.HasThirdTreasure = true;
-            world.SelectedMood = Mood.CheeriePie;
-            world.HasBracelet = false;
-            ((HanazukiDialog)DialogManager.Current.Dialog).NavigateTo("Game");
-            TestGame.Seconds(1f);
             PutBeforeCamera("3000001");
 
             // Menu, constellations, scan: the camera sees the visitor-outfit code.

@@ -16,7 +16,7 @@ namespace Game.Tests
         static string Current { get { return DialogManager.Current == null ? null : DialogManager.Current.Name; } }
 
         /// <summary>Starts the game of an onboarded player, in the Game dialog.</summary>
-        static void StartInGame(int gems = 0)
+        internal static void StartInGame(int gems = 0)
         {
             TestGame.Start(frames: 30);
             Model.Gems = gems;
