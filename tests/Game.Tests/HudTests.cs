@@ -215,22 +215,6 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Two fingers on the middle of the screen close in on each other and lift.</summary>
-        static void PinchTogether()
-        {
-            Vector2 middle = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
-            EventSystem.current.PointerDown(middle - new Vector2(150f, 0f), 0);
-            EventSystem.current.PointerDown(middle + new Vector2(150f, 0f), 1);
-            for (int x = 140; x >= 50; x -= 10)
-            {
-                EventSystem.current.PointerMove(middle - new Vector2(x, 0f), 0);
-                EventSystem.current.PointerMove(middle + new Vector2(x, 0f), 1);
-                TestGame.Frames(1);
-            }
-            EventSystem.current.PointerUp(middle - new Vector2(50f, 0f), 0);
-            EventSystem.current.PointerUp(middle + new Vector2(50f, 0f), 1);
-        }
-
         [Fact]
         public void AGemFedToTheChickenPlantGivesATokenThatCountsDownItsUltimatePlotToTheUnlock()
         {
@@ -255,10 +239,11 @@ namespace Game.Tests
             Assert.Equal(2, Model.EpicTokenInventory.TokenInventory["CircleRockToken"]);
             Assert.Same(rock, CameraManager.Instance.LockedOnObject);
 
-            // Pinched out of the plant, the player taps the plot: it shows how many tokens it still needs,
-            // and each token dropped on it counts down.
-            PinchTogether();
+            // The device's back leaves the plant; the player taps the plot: it shows how many tokens it still
+            // needs, and each token dropped on it counts down.
+            UnityEngine.Input.PressKey(KeyCode.Escape);
             TestGame.Seconds(3f);
+            Assert.Null(CameraManager.Instance.LockedOnObject);
             EventSystem.current.Tap(ScreenPoint(rock.transform.position + rock.transform.up * 0.5f));
             TestGame.Seconds(3f);
             Assert.Equal(HeadsUpDisplay.Mode.UltimatePlot, HeadsUpDisplay.Instance.CurrentMode);

@@ -71,12 +71,14 @@ namespace Game.Tests
             Assert.Contains(ralratec.GetComponentsInChildren<Transform>(), t => t.name == "Outfit");
         }
 
-        [Fact]
-        public void TheHuntStartedFromTheMenuFindsTheRalratecOnlyOnItsOwnTileAndGivesItsGems()
+        /// <summary>
+        /// A hunt after the first, its Ralratec fed full earlier today as one of the day's hunters: the hunt's menu item
+        /// is tapped, then the prompt's button, which shows the hunt's panel while the Ralratec runs off and hides.
+        /// </summary>
+        static RalratecActor StartALaterHunt()
         {
-            CareTests.StartWithSelectedRalratec(fruit: 0, () =>
+            RalratecActor ralratec = CareTests.StartWithSelectedRalratec(fruit: 0, () =>
             {
-                // It was fed full earlier today as one of the day's hunters.
                 Model.HasTreasureHunted = true;
                 ResetController.RalratecReady(true, Mood.CheeriePie);
             });
@@ -84,15 +86,21 @@ namespace Game.Tests
             Assert.Same(hunt.gameObject, TapUI(hunt));
             Assert.Equal(HeadsUpDisplay.Mode.HideSeek, HeadsUpDisplay.Instance.CurrentMode);
 
-            // The prompt comes up; its button shows the hunt's panel while the Ralratec runs off and hides.
             HideAndSeekHud hud = Object.FindObjectOfType<HideAndSeekHud>();
             TestGame.Seconds(2.5f);
             Assert.True(hud.Prompt.IsOpen);
             TapUI(hud.Prompt.transform.Find("FindButton"));
             Assert.True(hud.HuntPanel.IsOpen);
             for (int i = 0; i < 1200 && Model.HideSeekRalratecModel == null; i++) TestGame.Frames(1);
+            Assert.NotNull(Model.HideSeekRalratecModel);
+            return ralratec;
+        }
+
+        [Fact]
+        public void TheHuntStartedFromTheMenuFindsTheRalratecOnlyOnItsOwnTileAndGivesItsGems()
+        {
+            StartALaterHunt();
             HideSeekModel hidden = Model.HideSeekRalratecModel;
-            Assert.NotNull(hidden);
             var tile = (HideSeekRalratecTile)hidden.HideSeekTile;
             TestGame.Seconds(2f);
             int gems = Model.Gems;
@@ -121,6 +129,28 @@ namespace Game.Tests
             TestGame.Seconds(2f);
             Assert.Equal(gems + 5, Model.Gems);
             Assert.True(tile == null);
+        }
+
+        [Fact]
+        public void TheBackButtonLeavesALaterHuntAndTheRalratecPlaysOn()
+        {
+            RalratecActor ralratec = StartALaterHunt();
+            var tile = (HideSeekRalratecTile)Model.HideSeekRalratecModel.HideSeekTile;
+            TestGame.Seconds(2f);
+            GameObject back = HeadsUpDisplay.Instance.transform.Find("BackButton(Clone)").gameObject;
+            Assert.Same(back, TapUI(back.transform));
+            TestGame.Seconds(3f);
+
+            Assert.Equal(HeadsUpDisplay.Mode.Game, HeadsUpDisplay.Instance.CurrentMode);
+            Assert.Null(CameraManager.Instance.LockedOnObject);
+            Assert.True(tile == null);
+            Assert.False(back.activeSelf);
+            // It comes out of hiding and is tapped again as before.
+            TestGame.Seconds(5f);
+            EventSystem.current.Tap(CareTests.Touch(ralratec));
+            TestGame.Seconds(3f);
+            Assert.Same(ralratec, CameraManager.Instance.LockedOnObject);
+            Assert.Equal(HeadsUpDisplay.Mode.RalratecFeeding, HeadsUpDisplay.Instance.CurrentMode);
         }
     }
 }
