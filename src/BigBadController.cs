@@ -59,6 +59,8 @@ public class BigBadController : PureController, ITimeTracking
 	/// </summary>
 	private void OnBigBadDefeated()
 	{
+		// Every defeat (taps, bracelet) ends the easy first fight, whichever dialog shows.
+		_worldModel.HasHadBigBad = true;
 		// With no selected mood the music falls back to the neutral track.
 		if (GameContext.Instance.WorldModel.SelectedMood != null)
 			MusicManager.Instance.Play(GameContext.Instance.WorldModel.SelectedMood.ToString());

@@ -116,6 +116,57 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFirstBigBadDrivenOffByTheBraceletEndsItsGuideForTheNextOne()
+        {
+            BluetoothLEHardwareInterface.DeInitialize(null);
+            StartOnboardedGame(false, Mood.CheeriePie, Mood.SadScoops);
+            Model.LastBigBad -= TimeSpan.FromMinutes(5);
+            TestGame.Seconds(2f);
+            BigBadModel first = Assert.Single(Model.BigBads);
+            Assert.Equal("OnboardingBigBad", Current);
+            // The attacked garden's treasure is on the bracelet's reader (pink 0B, blue 08).
+            string file = System.IO.Path.Combine(TestGame.SaveDir, "bracelet.txt");
+            System.IO.File.WriteAllLines(file, new[] { first.TargetMoodGarden.Mood == Mood.CheeriePie ? "0B 00 00 AA" : "08 00 00 AA" });
+            Environment.SetEnvironmentVariable(BluetoothLEHardwareInterface.NotificationsFileVariable, file);
+            try
+            {
+                // Menu, Settings, bracelet: the bracelet connects and its treasure drives the Big Bad off.
+                Transform menu = UnityEngine.Object.FindObjectOfType<MenuButton>().transform;
+                EventSystem.current.Click(menu.gameObject);
+                TestGame.Seconds(1f);
+                EventSystem.current.Click(menu.Find("Callout/SettingsButton").gameObject);
+                TestGame.Seconds(2f);
+                EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<SettingsDialog>().BraceletButton.gameObject);
+                TestGame.Seconds(2f);
+                Assert.Equal("ConnectBracelet", Current);
+                TestGame.Frames(120);
+                Assert.Empty(Model.BigBads);
+                EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("ContinueButton").gameObject);
+                TestGame.Seconds(2f);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable(BluetoothLEHardwareInterface.NotificationsFileVariable, null);
+            }
+
+            // The next Big Bad comes with no guide and flees at its run-away hit points.
+            Model.LastBigBad -= TimeSpan.FromMinutes(GameContext.Instance.Constants.BigBadMinutesBetweenSpawn);
+            TestGame.Seconds(2f);
+            BigBadModel next = Assert.Single(Model.BigBads);
+            Assert.Equal("Game", Current);
+            MoodGardenModel attacked = next.TargetMoodGarden;
+            int runAway = next.RunAwayHitPoints;
+            next.HitPoints = runAway + 1;
+            TreeTile tree = TreeOf(attacked.Mood);
+            LookAt(tree);
+            Tap(tree, 0.5f);
+            TestGame.Seconds(2f);
+            Tap(tree, 0.5f);
+            Assert.Equal(runAway, next.HitPoints);
+            Assert.NotEqual(attacked, next.TargetMoodGarden);
+        }
+
+        [Fact]
         public void ALaterBigBadFleesToAnotherGardenAndIsKilledWhenNoneIsLeft()
         {
             StartOnboardedGame(true, Mood.CheeriePie, Mood.SadScoops, Mood.GlimmerGlam);
