@@ -18,6 +18,12 @@ public static class TimeKeeper
     private static DateTime _lastPass;
     private static bool _passingPlayTime;
 
+    /// <summary>
+    /// The time play has been passed up to; a save stores it, so the part of a minute not yet
+    /// passed is passed at the next start.
+    /// </summary>
+    public static DateTime LastPass { get { return _lastPass; } }
+
     public static void Register(ITimeTracking tracking)
     {
         _tracked.Add(new WeakReference<ITimeTracking>(tracking));

@@ -320,7 +320,7 @@ public class WorldModel {
     }
 
     public void PrepForSave() {
-        LastPlayTime = DateTime.Now.ToUniversalTime();
+        LastPlayTime = TimeKeeper.LastPass;
     }
 
     /// <summary>

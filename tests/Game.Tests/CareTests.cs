@@ -237,6 +237,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PlayTimeNotYetPassedWhenThePlayerLeavesPassesAtTheNextStart()
+        {
+            MoodGardenModel garden = StartPlaying();
+            garden.Tree.HitPoints = 0.8f;
+            // 90 s of play: the clock play was last passed at is put 90 s back, and the next pass
+            // hands on the whole minute.
+            var lastPass = typeof(TimeKeeper).GetField("_lastPass", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            lastPass.SetValue(null, ((DateTime)lastPass.GetValue(null)).AddSeconds(-90));
+            TestGame.Seconds(1.5f);
+            Engine.Quit();
+
+            TestGame.Start(TestGame.SaveDir, 30);
+            GameConstants constants = GameContext.Instance.Constants;
+            Assert.Equal(0.8 * Math.Exp(-constants.TreeHappinessDecay * 1.5 / constants.TreeHappinessTick), Model.GetMoodGarden(Mood.CheeriePie).Tree.HitPoints, 1e-4);
+        }
+
+        [Fact]
         public void ATreasureDraggedOntoTheTappedTreeGrowsItOneLevelWithItsGarden()
         {
             MoodGardenModel garden = StartPlaying();
