@@ -169,7 +169,7 @@ namespace Game.Tests
 
             Assert.False(assets.IsLittleDreamerOutfitUnlocked("ld_outfit_starry"));
             GameContext.Instance.WorldModel.CollectedInventory.Collected.Add("ld_outfit_starry");
-            Assert.Equal("ld_outfit_starry", Assert.Single(assets.AllUnlockedLittleDreamerOutfits()).id);
+            Assert.Contains(assets.AllUnlockedLittleDreamerOutfits(), o => o.id == "ld_outfit_starry");
         }
     }
 }

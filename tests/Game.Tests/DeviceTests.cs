@@ -156,14 +156,14 @@ namespace Game.Tests
             TestGame.Frames(150);
             Assert.Contains("ld_outfit_starry", world.CollectedInventory.Collected);
             Transform head = LittleDreamerView.Instance.LittleDreamerInstance.transform.Find("Head");
-            Assert.Equal(0, head.childCount);
+            Assert.DoesNotContain(head.GetComponentsInChildren<Transform>(), t => t.name == "ld_outfit_starry_head(Clone)");
 
             // The visitor's timer runs out: it flies in wearing the scanned outfit.
             world.LittleDreamerWait = 10f;
             world.LastLittleDreamerAppearance = DateTime.UtcNow.AddMinutes(-11);
             TestGame.Seconds(1f);
             Assert.True(LittleDreamerView.Instance.Showing);
-            Assert.Equal("ld_outfit_starry_head(Clone)", Assert.Single(head.GetComponentsInChildren<Transform>(), t => t.parent == head).name);
+            Assert.Equal("ld_outfit_starry_head(Clone)", head.GetChild(0).name);
         }
 
         /// <summary>The middle of a UI element on the screen (a raycast first puts the screen-space canvas in place).</summary>

@@ -130,6 +130,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewPlayersFirstVisitorWearsOneOfItsOwnOutfits()
+        {
+            StartInGame();
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+            TapTheDueVisitor();
+
+            Transform head = LittleDreamerView.Instance.LittleDreamerInstance.transform.Find("Head");
+            string[] own = { "blackheart_head(Clone)", "pinkpainter_head(Clone)", "purplestars_head(Clone)", "whitehemka_head(Clone)" };
+            Assert.Contains(head.GetChild(0).name, own);
+        }
+
+        [Fact]
         public void TheVisitorsCountdownShowsTheTimeToItsNextVisit()
         {
             StartInGame();
