@@ -143,6 +143,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATapOnTheMiddleOfTheVisitorsPanelLeavesTheCameraWhereItWas()
+        {
+            StartInGame();
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+            TapTheDueVisitor();
+            Assert.Equal("LittleDreamerIntro", Current);
+            Assert.Equal(CameraManager.Mode.ZoomedOut, CameraManager.Instance.CurrentMode);
+
+            // Between the confirm button and the ring of moods: the world behind gets no tap to zoom in on.
+            EventSystem.current.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f + 250f));
+            TestGame.Seconds(2f);
+            Assert.Equal(CameraManager.Mode.ZoomedOut, CameraManager.Instance.CurrentMode);
+        }
+
+        [Fact]
         public void TheVisitorsCountdownShowsTheTimeToItsNextVisit()
         {
             StartInGame();
