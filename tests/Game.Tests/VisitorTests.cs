@@ -130,6 +130,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewPlayersFirstVisitorWearsOneOfItsOwnOutfits()
+        {
+            StartInGame();
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+            TapTheDueVisitor();
+
+            Transform head = LittleDreamerView.Instance.LittleDreamerInstance.transform.Find("Head");
+            string[] own = { "blackheart_head(Clone)", "pinkpainter_head(Clone)", "purplestars_head(Clone)", "whitehemka_head(Clone)" };
+            Assert.Contains(head.GetChild(0).name, own);
+        }
+
+        [Fact]
+        public void ATapOnTheMiddleOfTheVisitorsPanelLeavesTheCameraWhereItWas()
+        {
+            StartInGame();
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+            TapTheDueVisitor();
+            Assert.Equal("LittleDreamerIntro", Current);
+            Assert.Equal(CameraManager.Mode.ZoomedOut, CameraManager.Instance.CurrentMode);
+
+            // Between the confirm button and the ring of moods: the world behind gets no tap to zoom in on.
+            EventSystem.current.Tap(new Vector2(Screen.width / 2f, Screen.height / 2f + 250f));
+            TestGame.Seconds(2f);
+            Assert.Equal(CameraManager.Mode.ZoomedOut, CameraManager.Instance.CurrentMode);
+        }
+
+        [Fact]
         public void TheVisitorsCountdownShowsTheTimeToItsNextVisit()
         {
             StartInGame();
