@@ -189,24 +189,24 @@ public class LittleDreamerOutfitSwapper : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the first child of each mount is destroyed, and Destroy is deferred to the end of the
-	/// frame, so the new meshes exist alongside the old ones until then.
+	/// Every child of each mount is destroyed: Destroy is deferred to the end of the frame, so a
+	/// second equip in the same frame still finds the pieces the first one removed and made.
 	/// </summary>
 	private void RemoveMeshes()
 	{
-		if(_transHead.childCount > 0)
+		for(int i = 0; i < _transHead.childCount; i++)
 		{
-			GameObject.Destroy(_transHead.GetChild(0).gameObject);
+			GameObject.Destroy(_transHead.GetChild(i).gameObject);
 		}
 
-		if(_transBack.childCount > 0)
+		for(int i = 0; i < _transBack.childCount; i++)
 		{
-			GameObject.Destroy(_transBack.GetChild(0).gameObject);
+			GameObject.Destroy(_transBack.GetChild(i).gameObject);
 		}
 
-		if(_transTail.childCount > 0)
+		for(int i = 0; i < _transTail.childCount; i++)
 		{
-			GameObject.Destroy(_transTail.GetChild(0).gameObject);
+			GameObject.Destroy(_transTail.GetChild(i).gameObject);
 		}
 
 	}

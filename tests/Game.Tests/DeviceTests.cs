@@ -157,13 +157,17 @@ namespace Game.Tests
             Assert.Contains("ld_outfit_starry", world.CollectedInventory.Collected);
             Transform head = LittleDreamerView.Instance.LittleDreamerInstance.transform.Find("Head");
             Assert.DoesNotContain(head.GetComponentsInChildren<Transform>(), t => t.name == "ld_outfit_starry_head(Clone)");
+            // The outfit shown spinning is tapped away.
+            Assert.Equal("TreasureRecieved", DialogManager.Current.Name);
+            Tap("Background");
+            TestGame.Seconds(2f);
 
             // The visitor's timer runs out: it flies in wearing the scanned outfit.
             world.LittleDreamerWait = 10f;
             world.LastLittleDreamerAppearance = DateTime.UtcNow.AddMinutes(-11);
             TestGame.Seconds(1f);
             Assert.True(LittleDreamerView.Instance.Showing);
-            Assert.Equal("ld_outfit_starry_head(Clone)", head.GetChild(0).name);
+            Assert.Equal("ld_outfit_starry_head(Clone)", Assert.Single(head.GetComponentsInChildren<Transform>(), t => t.parent == head).name);
         }
 
         /// <summary>The middle of a UI element on the screen (a raycast first puts the screen-space canvas in place).</summary>

@@ -139,7 +139,7 @@ namespace Game.Tests
 
             Transform head = LittleDreamerView.Instance.LittleDreamerInstance.transform.Find("Head");
             string[] own = { "blackheart_head(Clone)", "pinkpainter_head(Clone)", "purplestars_head(Clone)", "whitehemka_head(Clone)" };
-            Assert.Contains(head.GetChild(0).name, own);
+            Assert.Contains(Assert.Single(head.GetComponentsInChildren<Transform>(), t => t.parent == head).name, own);
         }
 
         [Fact]
