@@ -482,6 +482,7 @@ public class RalratecActor : ViewBehaviour, RalratecStateMachineCallbacks, Selec
 		else
 		{
 			Debug.LogWarning("Failed to find hide seek path " + _hideseekPathSearchAttempts + " not trying again");
+			CancelHideAndSeek();
 		}
 	}
 

@@ -19,9 +19,9 @@ namespace Game.Tests
         /// An onboarded player presses Play; the camera comes down from the sky as dismissing the
         /// mood panel brings it. Returns the CheeriePie garden.
         /// </summary>
-        internal static MoodGardenModel StartPlaying()
+        internal static MoodGardenModel StartPlaying(int seed = 1)
         {
-            TestGame.Start(frames: 30);
+            TestGame.Start(frames: 30, seed: seed);
             Model.HasBeenOnboarded = true;
             Model.HasBracelet = false;
             Model.SelectedMood = Mood.CheeriePie;
@@ -168,6 +168,52 @@ namespace Game.Tests
             TestGame.Seconds(2.5f);
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<GemToken>());
             Assert.Null(TrayFruit);
+        }
+
+        [Fact]
+        public void AFullMeterBeforeAnyHuntStartsTheFirstHuntWhoseRalratecHidesWhereItsRunEndsAndIsFoundByATap()
+        {
+            // A world whose Ralratec, tapped before its first walk, runs out of the locked camera's view before
+            // it reaches the first tile of its run.
+            MoodGardenModel garden = StartPlaying(seed: 4);
+            Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = "cheeriepie-treasure", Mood = Mood.CheeriePie }));
+            Model.FruitInventory.Inventory.Add(new FruitModel(Mood.CheeriePie, null));
+            TestGame.Seconds(8f);
+            Assert.True(GameContext.Instance.ViewMapping.TryGetHemakViewFromMood(Mood.CheeriePie, out RalratecActor ralratec));
+            GroundModel start = ralratec.RalratecModel.Ground;
+            LookAt(ralratec.transform.parent);
+            EventSystem.current.Tap(Touch(ralratec));
+            TestGame.Seconds(3f);
+            ralratec.RalratecModel.HitPoints = 0.95f;
+            DragFromTray(TrayFruit, Touch(ralratec));
+            TestGame.Seconds(1f);
+
+            // The guide's two lines, tapped away, start the hunt; the prompt's button shows its panel.
+            foreach (string line in new[] { "onboarding_treasure_1", "onboarding_treasure_2" })
+            {
+                Assert.Equal(line, OnboardingManager.Instance.CurrentText);
+                EventSystem.current.Click(OnboardingManager.Instance.transform.Find("LeftTextBox").gameObject);
+            }
+            Assert.Equal(HeadsUpDisplay.Mode.HideSeek, HeadsUpDisplay.Instance.CurrentMode);
+            TestGame.Seconds(2.5f);
+            RalratecMenuTests.TapUI(UnityEngine.Object.FindObjectOfType<HideAndSeekHud>().Prompt.transform.Find("FindButton"));
+            for (int i = 0; i < 600 && Model.HideSeekRalratecModel == null; i++) TestGame.Frames(1);
+
+            // It hides at the end of its run, on the far side of the world; over there a tap finds it, and the
+            // guide's closing lines end the first hunt.
+            HideSeekModel hidden = Model.HideSeekRalratecModel;
+            Assert.NotNull(hidden);
+            Assert.True(Vector3.Angle(start.Normal, ((GroundModel)hidden.Parent).Normal) > 90f);
+            var tile = (HideSeekRalratecTile)hidden.HideSeekTile;
+            LookAt(tile.transform);
+            EventSystem.current.Tap(RalratecMenuTests.Touch(tile.GetComponent<SphereCollider>()));
+            Assert.Equal(HeadsUpDisplay.Mode.Gems, HeadsUpDisplay.Instance.CurrentMode);
+            foreach (string line in new[] { "onboarding_treasure_4", "onboarding_treasure_5" })
+            {
+                Assert.Equal(line, OnboardingManager.Instance.CurrentText);
+                EventSystem.current.Click(OnboardingManager.Instance.transform.Find("LeftTextBox").gameObject);
+            }
+            Assert.True(Model.HasTreasureHunted);
         }
 
         [Fact]

@@ -15,7 +15,7 @@ namespace Game.Tests
         static WorldModel Model { get { return GameContext.Instance.WorldModel; } }
 
         /// <summary>Taps the middle of a UI element (a raycast first puts the screen-space canvas in place); returns what the finger went down on.</summary>
-        static GameObject TapUI(Component ui)
+        internal static GameObject TapUI(Component ui)
         {
             EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current), new List<RaycastResult>());
             var rect = (RectTransform)ui.transform;
@@ -29,7 +29,7 @@ namespace Game.Tests
         }
 
         /// <summary>A screen point near the middle of the collider whose ray meets it first.</summary>
-        static Vector2 Touch(SphereCollider collider)
+        internal static Vector2 Touch(SphereCollider collider)
         {
             Vector2 middle = CareTests.ScreenPoint(collider.transform.TransformPoint(collider.center));
             for (int dy = -64; dy <= 64; dy += 8)
