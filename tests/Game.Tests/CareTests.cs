@@ -19,9 +19,9 @@ namespace Game.Tests
         /// An onboarded player presses Play; the camera comes down from the sky as dismissing the
         /// mood panel brings it. Returns the CheeriePie garden.
         /// </summary>
-        internal static MoodGardenModel StartPlaying(int seed = 1)
+        internal static MoodGardenModel StartPlaying()
         {
-            TestGame.Start(frames: 30, seed: seed);
+            TestGame.Start(frames: 30);
             Model.HasBeenOnboarded = true;
             Model.HasBracelet = false;
             Model.SelectedMood = Mood.CheeriePie;
@@ -173,9 +173,9 @@ namespace Game.Tests
         [Fact]
         public void AFullMeterBeforeAnyHuntStartsTheFirstHuntWhoseRalratecHidesWhereItsRunEndsAndIsFoundByATap()
         {
-            // A world whose Ralratec, tapped before its first walk, runs out of the locked camera's view before
-            // it reaches the first tile of its run.
-            MoodGardenModel garden = StartPlaying(seed: 4);
+            // The tests' world (its first start's numbers), whose Ralratec, tapped before its first walk, runs out
+            // of the locked camera's view before it reaches the first tile of its run.
+            MoodGardenModel garden = StartPlaying();
             Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = "cheeriepie-treasure", Mood = Mood.CheeriePie }));
             Model.FruitInventory.Inventory.Add(new FruitModel(Mood.CheeriePie, null));
             TestGame.Seconds(8f);
@@ -204,6 +204,8 @@ namespace Game.Tests
             HideSeekModel hidden = Model.HideSeekRalratecModel;
             Assert.NotNull(hidden);
             Assert.True(Vector3.Angle(start.Normal, ((GroundModel)hidden.Parent).Normal) > 90f);
+            // The first hunt offers no way back.
+            Assert.False(HeadsUpDisplay.Instance.transform.Find("BackButton(Clone)").gameObject.activeSelf);
             var tile = (HideSeekRalratecTile)hidden.HideSeekTile;
             LookAt(tile.transform);
             EventSystem.current.Tap(RalratecMenuTests.Touch(tile.GetComponent<SphereCollider>()));

@@ -145,7 +145,8 @@ namespace Game.Tests
             Assert.Null(CameraManager.Instance.LockedOnObject);
             Assert.True(tile == null);
             Assert.False(back.activeSelf);
-            // It comes out of hiding and is tapped again as before.
+            // It comes out of hiding where its run ended and, with the world turned there, is tapped again as before.
+            CameraManager.Instance.ZoomIn(ralratec.transform.parent);
             TestGame.Seconds(5f);
             EventSystem.current.Tap(CareTests.Touch(ralratec));
             TestGame.Seconds(3f);

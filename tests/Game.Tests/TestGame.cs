@@ -19,8 +19,8 @@ namespace Game.Tests
         /// <summary>The save folder of the last Start.</summary>
         public static string SaveDir { get; private set; }
 
-        /// <summary>Builds the scene with saves in saveDir (null: a new empty folder) and the numbers of seed, runs frames and returns the World.</summary>
-        public static World Start(string saveDir = null, int frames = 10, int seed = 1)
+        /// <summary>Builds the scene with saves in saveDir (null: a new empty folder), runs frames and returns the World.</summary>
+        public static World Start(string saveDir = null, int frames = 10)
         {
             WaitForBackup();
             Engine.Reset();
@@ -28,9 +28,9 @@ namespace Game.Tests
             SaveDir = saveDir ?? NewSaveDir();
             Directory.CreateDirectory(SaveDir);
             Application.SetPersistentDataPath(SaveDir);
-            // Every start with a seed rolls the same numbers, whatever ran before: the world's layout,
-            // the creatures' walks and the game's chances come out alike in every run.
-            UnityEngine.Random.InitState(seed);
+            // Every start rolls the same numbers, whatever ran before: the world's layout, the
+            // creatures' walks and the game's chances come out alike in every run.
+            UnityEngine.Random.InitState(1);
             World world = GameScene.Build();
             Frames(frames);
             return world;
