@@ -28,6 +28,14 @@ namespace Game.Tests
             Assert.Equal("Game", Current);
         }
 
+        /// <summary>Plays in the game; the mood panel's dismiss brings the camera down from the sky to the world.</summary>
+        static void StartInTheWorld()
+        {
+            StartInGame();
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+        }
+
         /// <summary>
         /// The visitor's timer has run out: it flies in, and the player taps it at its place on the
         /// screen once its flight brings it into view; it opens its mood panel.
@@ -58,10 +66,7 @@ namespace Game.Tests
         [Fact]
         public void TheDueLittleDreamerComesAndOnATapDeliversItsTreasureAndLeaves()
         {
-            StartInGame();
-            // The mood panel's dismiss brings the camera down from the sky to the world.
-            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
-            TestGame.Seconds(3f);
+            StartInTheWorld();
             Model.HasThirdTreasure = true;
             var shown = new List<TreasureModel>();
             GameContext.Instance.EventBus.OnShowTreasure.Subscribe(shown.Add);
@@ -88,9 +93,7 @@ namespace Game.Tests
         [Fact]
         public void AMoodConfirmedInTheVisitorsPanelGivesItsTreasureAndTheFirstBigBadThenComes()
         {
-            StartInGame();
-            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
-            TestGame.Seconds(3f);
+            StartInTheWorld();
             TapTheDueVisitor();
             Assert.Equal("LittleDreamerIntro", Current);
 
@@ -132,9 +135,7 @@ namespace Game.Tests
         [Fact]
         public void ANewPlayersFirstVisitorWearsOneOfItsOwnOutfits()
         {
-            StartInGame();
-            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
-            TestGame.Seconds(3f);
+            StartInTheWorld();
             TapTheDueVisitor();
 
             Transform head = LittleDreamerView.Instance.LittleDreamerInstance.transform.Find("Head");
@@ -145,9 +146,7 @@ namespace Game.Tests
         [Fact]
         public void ATapOnTheMiddleOfTheVisitorsPanelLeavesTheCameraWhereItWas()
         {
-            StartInGame();
-            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
-            TestGame.Seconds(3f);
+            StartInTheWorld();
             TapTheDueVisitor();
             Assert.Equal("LittleDreamerIntro", Current);
             Assert.Equal(CameraManager.Mode.ZoomedOut, CameraManager.Instance.CurrentMode);
