@@ -101,7 +101,7 @@ public class BarycentricMoonMeshBuilder : System.Object
 			// build each area with all of it's terrain children, this fixes issues when rotating the parent object
 			Transform areaObject = new GameObject("Area " + area.ToString()).transform;
 			areaObject.rotation = Quaternion.FromToRotation(Vector3.up, area); 
-			areaObject.parent = parent;
+			areaObject.SetParent(parent, false);
 
 			// generate meshes from triangle group
 			gMeshBuilders[area].BuildChunks(groundMaterial, areaObject);
