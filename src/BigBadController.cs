@@ -216,7 +216,11 @@ public class BigBadController : PureController, ITimeTracking
 
 			/// last one
 			if (_worldModel.BigBads.Count == 0)
+			{
+				_worldModel.RegisterBigBadKilled();
+				LocalyticsManager.TagBigBadDefeated();
 				_eventBus.OnLastBigBadDefeated.Publish(bigBad);
+			}
 
 		}
 		/// run away when hit points drop to the run away threshold
@@ -265,7 +269,7 @@ public class BigBadController : PureController, ITimeTracking
 				/// last one
 				if (_worldModel.BigBads.Count == 0)
 				{
-					// The kill is registered and tagged only here, where the last big bad runs out
+					// The kill is also registered and tagged here, where the last big bad runs out
 					// of gardens to flee to.
 					_worldModel.RegisterBigBadKilled();
 					LocalyticsManager.TagBigBadDefeated();
