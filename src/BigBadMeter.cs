@@ -224,7 +224,7 @@ public class BigBadMeter : HudElement
             // The tentacles jump straight to the target edge while the colour fill catches up.
             tentacles.GetComponent<RectTransform>().anchoredPosition = new Vector2(this.currColorTargetWidth, 0);
 
-            bigBadFill.sizeDelta = new Vector2(726 - this.currColorTargetWidth, 100);
+            bigBadFill.sizeDelta = new Vector2(meterWidth - this.currColorTargetWidth, 100);
         }
 
 
