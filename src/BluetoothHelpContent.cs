@@ -32,6 +32,7 @@ public class BluetoothHelpContent : MonoBehaviour
 						return;
 				}
 					
+				LayoutRebuilder.ForceRebuildLayoutImmediate (Paragraph.rectTransform);
 				_height = Paragraph.GetComponent<RectTransform> ().sizeDelta.y;
 				// 66 is the minimum row height, so short paragraphs still fit the number badge.
 				_height = Mathf.Max (66f, _height);

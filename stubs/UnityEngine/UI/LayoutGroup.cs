@@ -9,6 +9,11 @@ namespace UnityEngine.UI
     {
         void LateUpdate()
         {
+            SetLayout();
+        }
+
+        internal void SetLayout()
+        {
             var rect = transform as RectTransform;
             if (rect == null) return;
             var children = new List<RectTransform>();
