@@ -250,6 +250,7 @@ public class BraceletManager : MonoBehaviour
 
     void OnDeviceDisconnected(string address) {
         SetStatus("Disconnected");
+        _writingColor = false;
         // Any disconnect tears down the Bluetooth stack, and the state returns to None only once
         // that completes.
         BluetoothLEHardwareInterface.DeInitialize(OnDeinitialized);
@@ -316,7 +317,7 @@ public class BraceletManager : MonoBehaviour
             _deviceIds = null;
             SetState(State.Scanning, 0.5f);
             SetStatus("Scanning...");
-        } else if (CurrentState == State.None) {
+        } else if (CurrentState == State.None || CurrentState == State.Failed) {
             DeviceId = null;
             _deviceIds = null;
             SetState(State.Initializing, 0.1f);
@@ -327,10 +328,10 @@ public class BraceletManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only from None; the given id is then connected directly instead of scanned for.
+    /// Only from None or Failed; the given id is then connected directly instead of scanned for.
     /// </summary>
     public void Reconnect(string deviceId) {
-        if (CurrentState == State.None) {
+        if (CurrentState == State.None || CurrentState == State.Failed) {
             DeviceId = deviceId;
             SetState(State.Initializing, 0.1f);
             SetStatus("Initializing...");
