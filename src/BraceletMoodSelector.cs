@@ -35,7 +35,11 @@ public class BraceletMoodSelector : MonoBehaviour
 
                     GameContext.Instance.WorldModel.BigBads.Remove(bigBad);
                     GameContext.Instance.EventBus.OnBigBadDefeated.Publish(bigBad);
-                    GameContext.Instance.EventBus.OnLastBigBadDefeated.Publish(bigBad);
+                    if (GameContext.Instance.WorldModel.BigBads.Count == 0) {
+                        GameContext.Instance.WorldModel.RegisterBigBadKilled();
+                        LocalyticsManager.TagBigBadDefeated();
+                        GameContext.Instance.EventBus.OnLastBigBadDefeated.Publish(bigBad);
+                    }
 
                     if (moodBurstAnimator != null) {
                         moodBurstAnimator.SetTrigger(color.Mood.ToString());

@@ -108,12 +108,14 @@ public class DebugTools : ViewBehaviour {
         if(_worldModel.BigBads.Count > 0) {
             if(GUILayout.Button("Kill Big Bad")) {
                 // Iterates over a snapshot so each big bad can be removed from the live list
-                // inside the loop; every one gets both defeat events.
+                // inside the loop; the last one also gets the last-defeated event.
                 foreach (BigBadModel bb in GameContext.Instance.WorldModel.BigBads.ToArray()) {
                     bb.HitPoints = 0;
                     GameContext.Instance.WorldModel.BigBads.Remove(bb);
                     GameContext.Instance.EventBus.OnBigBadDefeated.Publish(bb);
-                    GameContext.Instance.EventBus.OnLastBigBadDefeated.Publish(bb);
+                    if(GameContext.Instance.WorldModel.BigBads.Count == 0) {
+                        GameContext.Instance.EventBus.OnLastBigBadDefeated.Publish(bb);
+                    }
                 }
             }
         } else if(HeadsUpDisplay.Instance.CurrentMode == HeadsUpDisplay.Mode.Game && !BigBadController.Instance.ShouldShowBigBad) {
