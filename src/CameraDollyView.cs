@@ -153,10 +153,16 @@ public class CameraDollyView : ViewBehaviour
     //but at least the player will be able to manipulate the camera and not just think its stuck and freeze up.
 
     private void InterruptZoom() {
-        if (_allowInteruption) {
-            // Jumping time to the end makes the next Update apply the final pose and publish the
-            // end event.
+        if (_allowInteruption && _currentTransitionTime < _transitionLength) {
+            // Jumping time to the end, applying the final pose here and publishing the end event.
             _currentTransitionTime = _transitionLength;
+            if (_rotationActive) {
+                transform.localRotation = _targetRotation;
+            }
+            _PinchMoverParent.transform.localPosition = _targetPinchPosition;
+            _PinchMoverParent.transform.localRotation = _targetPinchRotation;
+            _mainCamera.fieldOfView = _targetFOV;
+            _viewBus.OnDollyZoomLevelChangeEnd.Publish(_CurrrentZoomType);
         }
     }
 
