@@ -272,15 +272,33 @@ public class CameraManager : DragFallback
     }
 
     /// <summary>
-    /// Vector3 arguments are narrowed to Vector2, so only x and y take part in the occlusion test.
+    /// Occlusion is tested in 3D against the world sphere centred at the origin.
     /// </summary>
     public bool IsPointVisible(Vector3 point)
     {
-        if (SectionIntersectCircle(point, _currentInstruction.GetCameraPosition(), new Vector3(0f, 0f, 0f), Constants.WorldRadius))
+        if (SectionCrossesSphere(point, _currentInstruction.GetCameraPosition(), Constants.WorldRadius))
         {
             return false;
         }
         return true;
+    }
+
+    /// <summary>
+    /// True when the segment's closest approach to the origin lies strictly between its ends and
+    /// inside the sphere, so a point on the near surface is not counted as blocked.
+    /// </summary>
+    static bool SectionCrossesSphere(Vector3 start, Vector3 end, float radius)
+    {
+        var d = end - start;
+        var a = Vector3.Dot(d, d);
+        var b = 2f * Vector3.Dot(start, d);
+        var c = Vector3.Dot(start, start) - radius * radius;
+        if (a < float.Epsilon)
+        {
+            return false;
+        }
+        var tMid = -b / (2f * a);
+        return tMid > 0f && tMid < 1f && b * b - 4f * a * c > 0f;
     }
 
     void Awake()
@@ -545,8 +563,8 @@ public class CameraManager : DragFallback
         _pointerCount--;
 
         // Fling speed is average pixels per second of the drag; a drag with no elapsed frame time
-        // divides by zero.
-        _currentSpeed = _dragTotal / _dragTime;
+        // gives no fling.
+        _currentSpeed = _dragTime > 0f ? _dragTotal / _dragTime : Vector2.zero;
 
         // Last pointer, not dragging anymore.
         if (_pointerCount == 0)
