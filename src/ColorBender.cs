@@ -27,7 +27,7 @@ public class ColorBender {
         }
 
         // The list needs at least one colour; an empty list throws here.
-        currColor = hsvColorList[0];
+        currColor = new HSVColor(colorList[0]);
     }
 
     public Color Update()
