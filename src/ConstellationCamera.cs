@@ -22,6 +22,7 @@ public class ConstellationCamera : MonoBehaviour {
 	float mCurrentTime;
 	float mTime;
 	float mDrag;
+	float mVelocity;
 
 	MovemenType mType;
 
@@ -147,10 +148,10 @@ public class ConstellationCamera : MonoBehaviour {
             return;
         }
     
-        Speed = Mathf.Clamp(rate, -MaxSpeed, MaxSpeed);
+        mVelocity = Mathf.Clamp(rate, -MaxSpeed, MaxSpeed);
         // Fling duration is the time for drag to bring speed to zero: speed 10 with drag 5 lasts 2
         // s.
-        mTime = Mathf.Abs(Speed / ConstDrag);
+        mTime = Mathf.Abs(mVelocity / ConstDrag);
     
         if(mTime == 0)
         {
@@ -174,7 +175,7 @@ public class ConstellationCamera : MonoBehaviour {
             return;
         }
         
-        float speed = Speed * t;
+        float speed = mVelocity * t;
         
         var position = transform.position;
         
