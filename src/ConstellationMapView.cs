@@ -56,9 +56,9 @@ public class ConstellationMapView : MonoBehaviour
                 ConstellationMap node = Instantiate(ConstellationMapNodePrefab) as ConstellationMap;
                 node.name = "Constellation_" + info.name;
                 node.transform.SetParent(transform, false);
-                // Every node sits at SpaceBetween times its column; the row counter never enters
-                // the position, so wrapped nodes reuse earlier columns.
-                node.transform.localPosition = new Vector3(currentColumn * SpaceBetween, xOffsetGoal, zOffsetGoal);
+                // Every node sits at SpaceBetween times its column, and each row is placed
+                // SpaceBetween lower than the one before it.
+                node.transform.localPosition = new Vector3(currentColumn * SpaceBetween, xOffsetGoal - currentRow * SpaceBetween, zOffsetGoal);
                 float xAngle = -90f;
                 node.transform.localEulerAngles = new Vector3(xAngle, 0f, 0f);
                 node.Init(info, mWorld.CollectedInventory.Collected.Contains(info.name));
