@@ -49,8 +49,8 @@ public class ContextualMenuView : ViewBehaviour
         {
             type = ContextualMenuType.BigBad;
         }
-        // Otherwise switch to the world menu
-        else
+        // Else if we're not checking on one of the first-level menus switch to the world menu
+        else if (type != ContextualMenuType.Constellation && type != ContextualMenuType.Ralratec)
         {
             type = ContextualMenuType.World;
         }
