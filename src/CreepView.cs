@@ -188,7 +188,7 @@ public class CreepView : ViewBehaviour
             // the centre direction by the height gap scaled by _subDivisionDisplacement, which
             // curves the goo upward.
             Vector3 subDMid = 0.5f * (verts[midPointStartIndex + i] + verts[centerVertIndex]);
-            Vector3 displacement = (verts[centerVertIndex].y - verts[midPointStartIndex + i].y) * verts[centerVertIndex].normalized * _subDivisionDisplacement;
+            Vector3 displacement = (verts[centerVertIndex].magnitude - verts[midPointStartIndex + i].magnitude) * verts[centerVertIndex].normalized * _subDivisionDisplacement;
             verts[subDStartIndex + i] = subDMid + displacement;
         }
         
