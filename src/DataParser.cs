@@ -272,6 +272,8 @@ public class DataParser
 
         // mCSV is a Resources path without extension, such as "Localization/GameCopy".
         TextAsset data = Resources.Load(mCSV) as TextAsset;
+        if (data == null)
+            return false;
 
         using (StreamReader sr = new StreamReader(new MemoryStream(data.bytes)))
         {
@@ -289,7 +291,7 @@ public class DataParser
 
                 //values for this line
                 List<string> values = new List<string>();
-                // A blank line reads no value, leaving key null, and Add with a null key throws.
+                // A blank line reads no value, leaving key null, and is skipped below.
                 int pos = 0;
 
                 while (pos < line.Length)
@@ -304,6 +306,13 @@ public class DataParser
                         values.Add(found);
                     }
                 }
+
+                // A trailing comma ends the row with an empty cell.
+                if (line.Length > 0 && line[line.Length - 1] == ',')
+                    values.Add(string.Empty);
+
+                if (key == null)
+                    continue;
 
                 // A repeated first cell is logged, then Add throws and ends the load.
                 if (mDataTable.ContainsKey(key))
