@@ -348,7 +348,7 @@ public class DialogManager : MonoBehaviour
 
 	Transform GetParentTransform()
 	{
-		return _dialogParent ?? transform;
+		return _dialogParent != null ? _dialogParent : transform;
 	}
 
 	static void EnsureNotTransitioning()
