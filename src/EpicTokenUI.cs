@@ -346,6 +346,12 @@ public class EpicTokenUI : ResourceUI
         //get icon from the ultimate tiles
         GameObject iconInstance = GetTokenIconFromString(tokenId);
 
+        if (iconInstance == null)
+        {
+            Debug.LogWarning("Warning: Unable to get icon from tokenID " + tokenId);
+            return;
+        }
+
         // The layer is copied to every child recursively so the whole icon renders with this UI's
         // camera layer.
         SetLayer(iconInstance, this.gameObject.layer);
