@@ -23,6 +23,10 @@ public class FruitBowlUI : ResourceUI {
 				OnFruitGained();
 			}
 			);
+			_viewBus.OnRalratecReturnedFruit.Subscribe((actor, model) => {
+				OnFruitGained();
+			}
+			);
 			// UpdateCount runs before the counters exist, so at this point only the total is
 			// refreshed.
 			UpdateCount();
