@@ -64,8 +64,9 @@ public class FruitUI : ResourceUI {
 		// A full meter or a Ralratec that cannot chew rejects the drop before any fruit is removed.
 		if (hitRalratec.Meter.Full || !hitRalratec.CanChew()) return false;
 
-		// Removes fruit by the Ralratec's mood, not by the mood of the dragged fruit.
-		_worldModel.FruitInventory.RemoveFruit(hitRalratec.Mood);
+		// Removes fruit of the dragged fruit's mood, and only when the give is valid.
+		if (!_inputBus.OnGiveFruitToRalratec.IsValid(_activeFruit, hitRalratec.RalratecModel)) return false;
+		_worldModel.FruitInventory.RemoveFruit(_activeFruit.Mood);
 		return _inputBus.OnGiveFruitToRalratec.PublishIfValid(_activeFruit, hitRalratec.RalratecModel);
 	}
 
