@@ -20,6 +20,11 @@ public class HUDBackbutton : MonoBehaviour
 		HZPureEventBus.Instance.OnDontShowHUDElement.Subscribe(DontShowButton);
 	}
 
+	void OnDestroy()
+	{
+		HZPureEventBus.Instance.OnDontShowHUDElement.Unsubscribe(DontShowButton);
+	}
+
 	private void DontShowButton()
 	{
 		HeadsUpDisplay.Instance.DontShowActiveElement(_hudElement);
