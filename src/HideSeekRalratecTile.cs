@@ -102,13 +102,12 @@ public class HideSeekRalratecTile : HideSeekTile, InputGesture.TapListener
 
         _gemsCollected = 0;
 
-        // _actor is null-checked here, but the analytics call below dereferences it anyway.
+        // _actor is null-checked here; the reward pop and the analytics call both need it.
         if (_actor)
         {
             _actor.PopReward();
+            LocalyticsManager.TagHideAndSeek(_actor.Mood);
         }
-
-        LocalyticsManager.TagHideAndSeek(_actor.Mood);
         GameObject prefab = Resources.Load<GameObject>("Effects/GemDirtSplosion");
         GameObject dirtExplosion = GameObject.Instantiate(prefab);
         dirtExplosion.transform.SetParent(transform, false);
@@ -248,7 +247,8 @@ public class HideSeekRalratecTile : HideSeekTile, InputGesture.TapListener
             return;
         for (int i = 0; i < _gemList.Length; ++i)
         {
-            Destroy(_gemList[i]);
+            if (_gemList[i] != null)
+                Destroy(_gemList[i].gameObject);
         }
         _gemList = null;
     }
