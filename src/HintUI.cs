@@ -30,6 +30,7 @@ public class HintUI : MonoBehaviour
 	private Transform _hintAnchor;
 	private float _time;
 	private bool _active;
+	private Vector3 _baseScale;
 
 	public Transform Anchor { get { return _hintAnchor; } }
 
@@ -41,6 +42,7 @@ public class HintUI : MonoBehaviour
 	public void Init(RectTransform canvasRect, bool flipX = false)
 	{
 		_rectTrans = GetComponent<RectTransform>();
+		_baseScale = _rectTrans.localScale;
 		_canvasRect = canvasRect;
 		// Mirroring the cloud and the content offset lets the same prefab point the other way.
 		if(flipX)
@@ -177,6 +179,8 @@ public class HintUI : MonoBehaviour
 		if(!_active)
 			SFXManager.Instance.Play("SpeechBubble", "UI", 0.5f, null, true);
 
+		StopAllCoroutines();
+		_rectTrans.localScale = _baseScale;
 		_spriteImage.gameObject.SetActive(true);
 		_hintText.gameObject.SetActive(true);
 		_time = Time.realtimeSinceStartup;
@@ -225,7 +229,7 @@ public class HintUI : MonoBehaviour
 			yield return null;
 		}
 		
-		// The scale is not restored here; localScale stays at zero after hiding.
+		// The scale is not restored here; localScale stays at zero until Show restores it.
 		gameObject.SetActive(false);
 	}
 }
