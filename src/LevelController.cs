@@ -9,8 +9,8 @@ using System;
 public class LevelController : PureController
 {
 	/// <summary>
-	/// Only the last amount is kept, so overlapping effects each add the most recent value on
-	/// completion.
+	/// Amount being added; each effect restores its own value just before its completion adds
+	/// it.
 	/// </summary>
 	int _experience;
 
@@ -53,7 +53,7 @@ public class LevelController : PureController
 		                                                        UICanvasView.MainCanvas.worldCamera, out uiPosition);
 
 		// Experience is added only when the effect completes, which also destroys it.
-		tinkerbell.AddCompleteListener(OnTinkerbellComplete);
+		tinkerbell.AddCompleteListener(t => { _experience = experience; OnTinkerbellComplete(t); });
 		tinkerbell.Init(uiPosition, UIEffectsContainer.Instance.TopRight.localPosition);
 		tinkerbell.Play();
 
