@@ -181,7 +181,7 @@ public class LocalyticsManager : MonoBehaviour
         Dictionary<string, string> attributes = new Dictionary<string, string>();
         attributes["Days Since Install"] = GameContext.Instance.WorldModel.GetDaysSinceInstall().ToString();
 
-        TagEvent("Treasure From Little Dreamer", attributes);
+        TagEvent("Completed Onboarding", attributes);
     }
 
     public static void TagChickenPlantReward(string rewardType, string rewardId)
