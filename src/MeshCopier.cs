@@ -17,12 +17,13 @@ public class MeshCopier
 		for (int i = 0; i < vertices.Length; i++)
 		{
 			vertices[i] = rotation.MultiplyPoint(vertices[i]);
-			tangents[i] = rotation.MultiplyVector(tangents[i]);
+			tangents[i] = (Vector4)rotation.MultiplyVector(tangents[i]) + new Vector4(0f, 0f, 0f, tangents[i].w);
 			normals[i] = rotation.MultiplyVector(normals[i]);
 		}
 		copy.vertices = vertices;
 		copy.tangents = tangents;
 		copy.normals = normals;
+		copy.uv = mesh.uv;
 		copy.colors = mesh.colors;
 		copy.triangles = mesh.triangles;
 		copy.RecalculateBounds();
@@ -41,7 +42,7 @@ public class MeshCopier
 		for (int i = 0; i < vertices.Length; i++)
 		{
 			vertices[i] = transformation.MultiplyPoint(vertices[i]);
-			tangents[i] = transformation * tangents[i];
+			tangents[i] = (Vector4)transformation.MultiplyVector(tangents[i]) + new Vector4(0f, 0f, 0f, tangents[i].w);
 			// The cast gives the normal w = 0, so the translation is ignored and only the rotation
 			// applies.
 			normals[i] = transformation * (Vector4)normals[i];
