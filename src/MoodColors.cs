@@ -93,6 +93,7 @@ public class MoodColors : ViewBehaviour
 			_instance = FindObjectOfType<MoodColors>();
 		}
 
+		_instance.EnsureInitialized();
 		return _instance.colorTable[mood];
 	}
 
@@ -103,6 +104,7 @@ public class MoodColors : ViewBehaviour
 			_instance = FindObjectOfType<MoodColors>();
 		}
 
+		_instance.EnsureInitialized();
 		List<Color> returnColors = new List<Color>();
 
 		foreach (Color color in _instance.colorTable.Values)
@@ -123,6 +125,7 @@ public class MoodColors : ViewBehaviour
 		// Random.Range with ints excludes its max, so the last pair is never chosen. The loop then
 		// rerolls MixyMarvellous. It assumes the table index lines up with moodColorPairs order,
 		// and that at least one non-Mixy mood lies below the last index, or it never ends.
+		_instance.EnsureInitialized();
 		int colorIndex = Random.Range(0, _instance.colorTable.Count-1);
 		Mood mood = GetMoodByIndex(colorIndex);
 
@@ -142,6 +145,7 @@ public class MoodColors : ViewBehaviour
 			_instance = FindObjectOfType<MoodColors>();
 		}
 
+		_instance.EnsureInitialized();
 		return _instance.secondaryBrightColorTable[mood];
 	}
 
@@ -152,6 +156,7 @@ public class MoodColors : ViewBehaviour
 			_instance = FindObjectOfType<MoodColors>();
 		}
 
+		_instance.EnsureInitialized();
 		return _instance.secondaryDarkColorTable[mood];
 	}
 
@@ -238,6 +243,7 @@ public class MoodColors : ViewBehaviour
 			_instance = FindObjectOfType<MoodColors>();
 		}
 
+		_instance.EnsureInitialized();
 		return _instance.fruitColorTable[mood];
 	}
 
@@ -248,6 +254,7 @@ public class MoodColors : ViewBehaviour
 			_instance = FindObjectOfType<MoodColors>();
 		}
 
+		_instance.EnsureInitialized();
 		return _instance.ledColorTable[mood];
 	}
 
@@ -258,6 +265,7 @@ public class MoodColors : ViewBehaviour
 			_instance = FindObjectOfType<MoodColors>();
 		}
 		
+		_instance.EnsureInitialized();
 		return _instance.creepTextureTable[mood];
 	}
 
@@ -268,6 +276,7 @@ public class MoodColors : ViewBehaviour
 			_instance = FindObjectOfType<MoodColors>();
 		}
 		
+		_instance.EnsureInitialized();
 		return _instance.nameTable[mood];
 	}
 
