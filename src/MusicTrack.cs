@@ -20,6 +20,7 @@ public class MusicTrack : MonoBehaviour
     private float currentVolume;
 
     private bool _isPlaying = false;
+    private bool _finished = false;
 
     private EventDispatcher _dispatch;
     public EventDispatcher Dispatch
@@ -37,6 +38,7 @@ public class MusicTrack : MonoBehaviour
     public void Play()
 	{
 		_isPlaying = true;
+		_finished = false;
 		// Starts silent and fades in toward full volume.
 		currentVolume = 0;
 		targetVolume = 1.0f;
@@ -99,8 +101,9 @@ public class MusicTrack : MonoBehaviour
         }
 
         // A single-shot track starts fading out once its track is no longer playing.
-        if (!Track.isPlaying && _isPlaying && IsSingleShot)
+        if (!Track.isPlaying && !isPlayingStinger && _isPlaying && IsSingleShot)
         {
+            _finished = true;
             Stop();
         }
 
@@ -126,7 +129,7 @@ public class MusicTrack : MonoBehaviour
 
             Track.Stop();
             
-            if (IsSingleShot)
+            if (IsSingleShot && _finished)
             {
                 Dispatch.DispatchEvent("complete");
             }
