@@ -109,6 +109,9 @@ public class OutfitComponent : HudElement, IPointerDownHandler, IPointerUpHandle
         {
             for (int i = 0; i < dataList.Count; i++)
             {
+                if (dataList[i].model == null)
+                { continue; }
+
                 bool collected = GameContext.Instance.WorldModel.CollectedInventory.Collected.Contains(dataList[i].model.name);
                 bool equppied = _actor.OutfitID == dataList[i].model.name;
                 CreateOutfit(mood, dataList[i], collected, equppied);
@@ -125,6 +128,9 @@ public class OutfitComponent : HudElement, IPointerDownHandler, IPointerUpHandle
         {
             for (int i = 0; i < dataList.Count; i++)
             {
+                if (dataList[i].model == null)
+                { continue; }
+
                 bool collected = GameContext.Instance.WorldModel.CollectedInventory.Collected.Contains(dataList[i].model.name);
                 bool equppied = _actor.OutfitID == dataList[i].model.name;
                 CreateOutfit(mood, dataList[i], collected, equppied);
