@@ -439,7 +439,7 @@ public class Panel : MonoBehaviour
 			Debug.LogError("Panel: Cannot transition - " + nextPanel + " is missing!");
 		}
 
-		if (!string.IsNullOrEmpty(initialPanelName))
+		if (!string.IsNullOrEmpty(initialPanelName) && _childPanels.ContainsKey(initialPanelName))
 		{
 			// Removed so a later exit of the same child does not start this transition again.
 			_childPanels[initialPanelName]._transitionComplete.RemoveListener(TransitionToNextPanel);
