@@ -37,6 +37,8 @@ public class PanelTransitionAnimateScale : PanelTransitionBase
 	public override void PlayIn()
 	{
 		// Hidden through any delay; Transition shows it again on its first frame.
+		if (canvasGroup == null)
+			canvasGroup = GetComponent<CanvasGroup>();
 		canvasGroup.alpha = 0;
 		initialScale = outScale;
 		// For example, with the defaults the offset is (1,1)-(0.3,0.3) = (0.7,0.7), so the curve
