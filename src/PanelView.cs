@@ -14,7 +14,7 @@ public class PanelView : Panel
 
     private bool _currentlyTransitioning;
     /// <summary>
-    /// Parent walk limit; the loop below stops after one step regardless.
+    /// Parent walk limit for building the path from a panel up to this root.
     /// </summary>
     private int _maxHierachyDepth = 5;
     Dictionary<string, Panel> _panelHierachy = new Dictionary<string, Panel>();
@@ -125,9 +125,11 @@ public class PanelView : Panel
             {
                 foreach (KeyValuePair<string, Panel> child in parentPanel.GetChildPanels())
                 {
-                    // Dictionary Add throws if the same panel name appears twice anywhere below
-                    // the root.
-                    _panelHierachy.Add(child.Key, parentPanel);
+                    // A panel name already in the hierarchy keeps its first recorded parent.
+                    if (!_panelHierachy.ContainsKey(child.Key))
+                    {
+                        _panelHierachy.Add(child.Key, parentPanel);
+                    }
                     this.CheckChildForPanels(child.Value);
                 }
             }
@@ -136,7 +138,10 @@ public class PanelView : Panel
         {
             foreach (KeyValuePair<string, Panel> child in parentPanel.GetChildPanels())
             {
-                _panelHierachy.Add(child.Key, parentPanel);
+                if (!_panelHierachy.ContainsKey(child.Key))
+                {
+                    _panelHierachy.Add(child.Key, parentPanel);
+                }
                 this.CheckChildForPanels(child.Value);
             }
         }
@@ -187,7 +192,6 @@ public class PanelView : Panel
                         {
                             break;
                         }
-                        break;
                     }
                 }
             }
@@ -211,7 +215,7 @@ public class PanelView : Panel
                     
                     nameOfPanelToCheck = currentStack[i].name;
 
-                    if (_panelHierachy.TryGetValue(nameOfPanelToCheck, out parent) != this)
+                    if (_panelHierachy.TryGetValue(nameOfPanelToCheck, out parent) && parent != this)
                     {
                         // The new panels are set only after the old one finishes deactivating.
                         currentStack[i].TransitionComplete.AddListener(() =>
@@ -234,12 +238,12 @@ public class PanelView : Panel
         else
         {
 
-            // An unknown target falls back to the start panel; this recurses forever if the start
-            // panel is not in the hierarchy.
+            // An unknown target falls back to the start panel when the start panel is in the
+            // hierarchy.
             Panel startPanel;
             if (_panelHierachy.TryGetValue(this.startPanel.name, out startPanel))
             {
-                this.OnChangePanel(startPanel.name, savePanelInHistory);
+                this.OnChangePanel(this.startPanel.name, savePanelInHistory);
             }
         }
     }
@@ -250,7 +254,7 @@ public class PanelView : Panel
         // target.
         Panel previous = panelStack.Peek();
 
-        for (int i = 0; i < panelStack.Count; i++)
+        while (panelStack.Count > 1)
         {
             previous = panelStack.Pop();
             previous.SetPanel(panelStack.Peek().name, savePanelInHistory);
@@ -289,7 +293,6 @@ public class PanelView : Panel
             {
                 if (panelHistory.Count > 0)
                 {
-					currentTargetPanel = panelHistory.Peek();
                     HZViewEventBus.Instance.OnChangePanel.PublishIfValid(panelHistory.Pop(), false);
 
                     return true;
