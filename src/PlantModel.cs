@@ -59,9 +59,8 @@ public class PlantModel : TileModel, IParent, ITimeTracking
             StoredMinutes -= fruitTick;
             if (treeHp > sickThreshold) {
                 if (Fruits.Count < 3) {
-                    // The division comes before the subtraction here, so the weight is (hp - sick)
-                    // / happy, minus sick, then clamped to 0..1.
-                    float weight = UnityEngine.Mathf.Clamp01((treeHp - sickThreshold) / happyThreshold - sickThreshold) * GameContext.Instance.Constants.FruitSpawnChance;
+                    // The weight is (hp - sick) / (happy - sick), clamped to 0..1.
+                    float weight = UnityEngine.Mathf.Clamp01((treeHp - sickThreshold) / (happyThreshold - sickThreshold)) * GameContext.Instance.Constants.FruitSpawnChance;
                     if (UnityEngine.Random.value < weight) {
                         FruitController.Instance.SpawnFruitOnPlant(this);
                     }
