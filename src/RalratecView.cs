@@ -62,15 +62,14 @@ public class RalratecView : ViewBehaviour
 
         // find the tile that is closest to front of the pool
         Vector3 forward = tile.transform.TransformDirection(Vector3.forward);
-        // Starting at zero keeps only neighbours in front of the forward direction; if none is,
-        // closestTile stays null and SetParent below throws.
-        float largestCos = 0;
+        // Starting at the lowest value lets any neighbour be chosen, even when none lies in front
+        // of the forward direction.
+        float largestCos = float.MinValue;
         GroundTile closestTile = null;
         foreach (var t in ralratecTiles)
         {
-            // Dots forward with the neighbour's world position rather than its offset from this
-            // tile.
-            float cos = Vector3.Dot(forward, t.transform.position);
+            // Dots forward with the neighbour's offset from this tile.
+            float cos = Vector3.Dot(forward, t.transform.position - tile.transform.position);
             if (cos > largestCos)
             {
                 largestCos = cos;
