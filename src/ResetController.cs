@@ -135,7 +135,7 @@ public class ResetController
 		DateTime timeNow = DateTime.Now.ToUniversalTime();
 		
 		
-		DateTime resetTime = new DateTime (timeNow.Year, timeNow.Month, timeNow.Day, 3, 0, 0).ToUniversalTime ();
+		DateTime resetTime = new DateTime (timeNow.Year, timeNow.Month, timeNow.Day, 3, 0, 0, DateTimeKind.Utc).ToUniversalTime ();
 		if (resetTime < timeNow)
 			resetTime = resetTime.AddDays (1).ToUniversalTime ();
 		
