@@ -22,6 +22,7 @@ public class SaveController : ViewBehaviour
 	}
 	
 	private static SharpSerializer sharpBinarySerializer = new SharpSerializer(binary: true);
+	private static readonly object _serializerLock = new object();
 	
 	private static Thread _workingThread;
 	private static string _dataPath;
@@ -115,6 +116,8 @@ public class SaveController : ViewBehaviour
 	{
 		if(_context != null)
 		{
+			lock(_serializerLock)
+			{
 			_worldModel.PrepForSave();
 
 			sharpBinarySerializer.Serialize(_worldModel, SaveFilePath);
@@ -123,6 +126,7 @@ public class SaveController : ViewBehaviour
 			// time zone changes.
 			_saveTimes.MainSave = DateTime.Now.ToUniversalTime();
             sharpBinarySerializer.Serialize(_saveTimes, SaveTimePath);
+			}
             
 		}
 		else
@@ -215,8 +219,11 @@ public class SaveController : ViewBehaviour
 			
 			File.Move(TempFilePath, StableFilePath);
 			
+			lock(_serializerLock)
+			{
 			_saveTimes.BackSave = DateTime.Now.ToUniversalTime();
 			sharpBinarySerializer.Serialize(_saveTimes, SaveTimePath);
+			}
 		}
 		
 		_workingThread = null;
@@ -230,9 +237,12 @@ public class SaveController : ViewBehaviour
 		{
 			WorldModel worldModel = (WorldModel)data;
 
+			lock(_serializerLock)
+			{
 			worldModel.PrepForSave();
 		
 			sharpBinarySerializer.Serialize (worldModel, TempFilePath);
+			}
 			
 			// Exit Code - Success
 			code = ExitCodes.Success;
