@@ -23,7 +23,7 @@ public class SetWorldInputBlockerOnStateChange : ViewBehaviour
                 _viewBus.OnRemoveInputBlocker.PublishIfValid();
             }
             // if we're exiting this panel, block the input
-            else if (!hasBlocked) {
+            else if (!isTargetPanel && !hasBlocked) {
                 hasBlocked = true;
                 _viewBus.OnAddInputBlocker.PublishIfValid();
             }
