@@ -139,6 +139,9 @@ public class SnappyButton : MonoBehaviour
 			return;	
 		}
 
+		if(!_initialized){
+			Init();
+		}
 		if(tint){
 			TintImages(true);
 			TintText(true);
