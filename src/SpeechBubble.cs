@@ -74,12 +74,16 @@ public class SpeechBubble : MonoBehaviour
 	}
 
 	/// <summary>
-	/// If Show runs again before this wait ends, the elements are still deactivated once it
+	/// If Show runs again before this wait ends, the elements are left active once it
 	/// finishes.
 	/// </summary>
 	public IEnumerator DelayedDisable()
 	{
 		yield return new WaitForSeconds(_hideTime);
+		if (_showing)
+		{
+			yield break;
+		}
 		foreach (var element in _hideableElements)
 		{
 			element.gameObject.SetActive(false);
