@@ -34,13 +34,14 @@ public class Translator
     }
     
     /// <summary>
-    /// Rebuilds the parser and item list, so ParserItems registered earlier are dropped and not
+    /// Rebuilds the parser and keeps the item list, so ParserItems registered earlier are
     /// refreshed by the UpdateTexts call below.
     /// </summary>
     public void SetLanguage(SystemLanguage language)
     {
         mParser = new DataParser(mCSVFile);
-        mItems = new List<ParserItem>();
+        if (mItems == null)
+            mItems = new List<ParserItem>();
 
         InitSupportedLanguages();
 
