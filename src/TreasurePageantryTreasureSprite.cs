@@ -146,8 +146,9 @@ public class TreasurePageantryTreasureSprite : MonoBehaviour
 			ralratec.transform.SetParent(treasureIconImage.transform, false);
 			ralratec.transform.localPosition = ralratec.transform.localPosition + ralratec.transform.forward * 500 + ralratec.transform.up * -1200;
 			ralratec.transform.localScale = new Vector3(1000, 1000, 1000);
-			ralratec.RalratecModel = new RalratecModel(GameContext.Instance.WorldModel.SelectedMood.Value, null);
-			ralratec.SetMood(GameContext.Instance.WorldModel.SelectedMood.Value);
+			Mood mood = GameContext.Instance.WorldModel.SelectedMood ?? Mood.Other;
+			ralratec.RalratecModel = new RalratecModel(mood, null);
+			ralratec.SetMood(mood);
 			ralratec.CreateOutfit(collectiable.model);
 			SetLayer(ralratec.gameObject, gameObject.layer);
 	}
