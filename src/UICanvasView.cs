@@ -13,6 +13,11 @@ public class UICanvasView : MonoBehaviour
         HZViewEventBus.Instance.OnTreasureInstantiatedRequest.Subscribe(BroadcastCanvas);
     }
 
+    private void OnDestroy()
+    {
+        HZViewEventBus.Instance.OnTreasureInstantiatedRequest.Unsubscribe(BroadcastCanvas);
+    }
+
     private void Start()
     {
         MainCanvas = GetComponent<Canvas>();

@@ -11,6 +11,11 @@ public class WorldCameraView : MonoBehaviour
         HZViewEventBus.Instance.OnTreasureInstantiatedRequest.Subscribe(BroadcastWorldCamera);
     }
 
+    private void OnDestroy()
+    {
+        HZViewEventBus.Instance.OnTreasureInstantiatedRequest.Unsubscribe(BroadcastWorldCamera);
+    }
+
     private void Start()
     {
         HZViewEventBus.Instance.OnWorldCameraAvailable.PublishIfValid(GetComponent<Camera>());
