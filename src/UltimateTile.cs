@@ -30,6 +30,11 @@ public class UltimateTile : Tile, Selectable
 		HZPureEventBus.Instance.OnAdvanceMoodLevel.Subscribe(OnNewMoodLevel);
 	}
 
+	private void OnDestroy()
+	{
+		HZPureEventBus.Instance.OnAdvanceMoodLevel.Unsubscribe(OnNewMoodLevel);
+	}
+
 	public override void UpdateView()
 	{
 		if (UltimateModel == null) {
