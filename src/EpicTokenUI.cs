@@ -61,7 +61,7 @@ public class EpicTokenUI : ResourceUI
         
         UltimateTile ultTile = SelectableController.Instance.GetSelected<UltimateTile>();
 
-        if (ultTile == null)
+        if (ultTile == null || ultTile.UltimateInfo.IconPrefab == null)
         {
             return;
         }

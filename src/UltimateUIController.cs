@@ -211,7 +211,11 @@ public class UltimateUIController : MonoBehaviour
         // The model already counts the token just consumed, so the amount is shown one higher and
         // Pop counts it down. For example, with 5 required and 3 collected it shows x3, then x2.
         // The match is by prefab name, the same string later used as the content ID.
-        if(_tokenCollected && _selectedTile.UltimateInfo.IconPrefab.name == _collectedTokenid)
+        if(_selectedTile.UltimateInfo.IconPrefab == null)
+        {
+            // No token icon is set for this tile, so only the level piece is built.
+        }
+        else if(_tokenCollected && _selectedTile.UltimateInfo.IconPrefab.name == _collectedTokenid)
         {
             _tokenCollected = false;
             _collectedTokenid = null;
