@@ -107,7 +107,8 @@ public class VerticalNavagation : HudElement
     private void OnHideSeekReady()
     {
         SFXManager.Instance.Play("TreasureHuntEnabled", "TreasureHunt");
-        Refresh();
+        if(mShowing)
+            Refresh();
     }
 
     private bool IsHideSeekReady 
