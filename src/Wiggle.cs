@@ -19,8 +19,6 @@ public class Wiggle : MonoBehaviour
     {
         originalPosition = transform.localPosition;
 
-        // Random.value lies in 0 to 1 and is added to the sine, so the centre of the motion is
-        // shifted, not just its timing.
         rightShift = Random.value;
         upShift = Random.value;
     }
@@ -31,8 +29,8 @@ public class Wiggle : MonoBehaviour
         // line.
         transform.localPosition =
         originalPosition 
-        + Vector3.right * amount * (Mathf.Sin(Time.time * .8f * speed) + rightShift)
-        + Vector3.up * amount * (Mathf.Sin(Time.time * speed) + upShift)
+        + Vector3.right * amount * Mathf.Sin(Time.time * .8f * speed + rightShift)
+        + Vector3.up * amount * Mathf.Sin(Time.time * speed + upShift)
         ;
     }
 }

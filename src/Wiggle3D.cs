@@ -29,8 +29,8 @@ public class Wiggle3D : MonoBehaviour
         // into a simple loop.
         transform.localPosition =
             originalPosition
-            + Vector3.right * amount.x * (Mathf.Sin(Time.time * .8f * speed) + rightShift)
-            + Vector3.up * amount.y * (Mathf.Sin(Time.time * speed) + upShift)
-            + Vector3.forward * amount.z * (Mathf.Sin(Time.time * 1.1f * speed) + forwardShift);
+            + Vector3.right * amount.x * Mathf.Sin(Time.time * .8f * speed + rightShift)
+            + Vector3.up * amount.y * Mathf.Sin(Time.time * speed + upShift)
+            + Vector3.forward * amount.z * Mathf.Sin(Time.time * 1.1f * speed + forwardShift);
     }
 }
