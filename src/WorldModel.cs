@@ -134,14 +134,14 @@ public class WorldModel {
     }
 
     /// <summary>
-    /// When the time left is at least the full wait, the appearance time is moved to now minus the
-    /// wait, which gives a ratio of 0.
+    /// When the time left is at least the full wait, the appearance time is moved to now, which
+    /// gives a ratio of 0.
     /// </summary>
     public void EnsureLittleDreamerInBounds() {
         if (LittleDreamerWait > 0) {
             double ms = GetLittleDreamerTime().TotalMinutes;
             if (ms >= LittleDreamerWait) {
-                LastLittleDreamerAppearance = DateTime.Now.ToUniversalTime() - TimeSpan.FromMinutes((double)LittleDreamerWait);
+                LastLittleDreamerAppearance = DateTime.Now.ToUniversalTime();
             }
         }
     }
