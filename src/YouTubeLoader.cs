@@ -21,6 +21,7 @@ public class YouTubeLoader : MonoBehaviour
 	{
     	tween = new BasicTween(-750f,0f,0.75f,Ease.BackEaseOut,0);
 		isOpenning = true;
+		isClosing = false;
 		this.gameObject.SetActive(true);
 	}
 
