@@ -217,29 +217,49 @@ public class YoutubeManager : MonoBehaviour
 	}
 	
 	string _loadedVideo = null;
+	bool _videoRequestDone = false;
 	Thread _loadingThread;
+	Coroutine _waitForVideo;
 	
 	public void StartVideo(string videoId) 
 	{
 		LocalyticsManager.TagVideoView(videoId);
 		_loadedVideo = null;
+		_videoRequestDone = false;
 		
 		// RequestVideo runs on a worker thread. A result is kept only if this thread is still the
 		// current _loadingThread. Clearing or replacing that field drops stale results.
 		_loadingThread = new Thread(delegate () {
-			string url = _youTubeVideo.RequestVideo(videoId, (int)_videoQuality);
+			string url = null;
+			try
+			{
+				url = _youTubeVideo.RequestVideo(videoId, (int)_videoQuality);
+			}
+			catch (System.Exception e)
+			{
+				Debug.LogWarning("Warning: Video request error - Exception: " + e);
+			}
 			if (_loadingThread == Thread.CurrentThread)
+			{
 				_loadedVideo = url;
+				_videoRequestDone = true;
+			}
 		});
 		_loadingThread.Start();
 		
-		StartCoroutine(WaitForVideoLoad());
+		_waitForVideo = StartCoroutine(WaitForVideoLoad());
 	}
 	
 	public void CancelVideo() 
 	{
+		if (_waitForVideo != null)
+		{
+			StopCoroutine(_waitForVideo);
+			_waitForVideo = null;
+		}
 		_loadingThread = null;
 		_loadedVideo = null;
+		_videoRequestDone = false;
 		
 		if (_returnedFromVideoCallback != null)
 			_returnedFromVideoCallback();
@@ -247,9 +267,19 @@ public class YoutubeManager : MonoBehaviour
 	
 	IEnumerator WaitForVideoLoad() 
 	{
-		// Polls once per frame until the worker publishes a URL.
-		while (_loadedVideo == null) 
+		// Polls once per frame until the worker publishes a URL or finishes without one.
+		while (_loadedVideo == null && !_videoRequestDone) 
 			yield return new WaitForEndOfFrame();
+		
+		if (string.IsNullOrEmpty(_loadedVideo))
+		{
+			Debug.LogWarning("Warning: Error getting video string, returned null/empty");
+			_loadingThread = null;
+			_waitForVideo = null;
+			if (_returnedFromVideoCallback != null)
+				_returnedFromVideoCallback();
+			yield break;
+		}
 		
 		if (_pointOfNoReturn != null) 
 			_pointOfNoReturn();
