@@ -111,6 +111,10 @@ public class ZapparDialog : HanazukiDialog
     private void OnCameraStarted()
     {
         SFXManager.Instance.Play("ScanOpen", "Scan", 0.5f, null, true);
+        if (loopSFXID != string.Empty)
+        {
+            SFXManager.Instance.StopLoop(loopSFXID);
+        }
         loopSFXID = SFXManager.Instance.PlayLoop("ScanLoop", "Scan", null);
         Debug.Log("CAMERA STARTED");
         _lockedOn.SetActive(false);
