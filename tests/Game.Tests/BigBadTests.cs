@@ -100,6 +100,7 @@ namespace Game.Tests
             Tap(tree, 0.5f);
 
             Assert.Empty(Model.BigBads);
+            Assert.Equal(1, Model.TotalBigBadsKilled);
             TestGame.Seconds(1f);
             Assert.Equal(Vector3.zero, actor.transform.localScale);
             LootBoxModel loot = Assert.Single(Model.UnopenedLootBoxes);
@@ -141,6 +142,7 @@ namespace Game.Tests
                 Assert.Equal("ConnectBracelet", Current);
                 TestGame.Frames(120);
                 Assert.Empty(Model.BigBads);
+                Assert.Equal(1, Model.TotalBigBadsKilled);
                 EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("ContinueButton").gameObject);
                 TestGame.Seconds(2f);
             }
