@@ -125,6 +125,9 @@ namespace Game.Tests
 
             Assert.Contains("1000003", world.TreasureInventory.ScannedTreasureIds);
             Assert.Equal("TreasureRecieved", DialogManager.Current.Name);
+            // The scanner is left: its loop sound, started again at the error's dismiss, is not left playing.
+            TestGame.Seconds(1f);
+            Assert.DoesNotContain(SFXManager.Instance.GetComponentsInChildren<AudioSource>(true), a => a.name.StartsWith("ScanLoop(") && a.isPlaying);
         }
 
         [Fact]

@@ -175,6 +175,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVisitTimeAheadOfTheClockAtTheNextStartRestartsTheFullWait()
+        {
+            // The player leaves; the device's clock is then put back, so the saved last visit lies
+            // ahead of it by at least the whole wait.
+            StartInGame();
+            Model.LittleDreamerWait = 10f;
+            Model.LastLittleDreamerAppearance = System.DateTime.UtcNow.AddMinutes(5);
+            Engine.Quit();
+
+            TestGame.Start(TestGame.SaveDir, 30);
+            EventSystem.current.Click(Object.FindObjectOfType<SplashDialog>().PlayButton);
+            TestGame.Frames(60);
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+
+            Assert.False(LittleDreamerView.Instance.Showing);
+            Assert.InRange(Object.FindObjectOfType<LittleDreamerTimer>().FillImage.fillAmount, 0f, 0.05f);
+        }
+
+        [Fact]
         public void AGemFedToTheChickenPlantLaysAnEggThatBreaksIntoAnEpicToken()
         {
             StartInGame(gems: 1);
