@@ -139,6 +139,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFruitDraggedOntoARalratecOfAnotherMoodIsRefusedAndKept()
+        {
+            // The neighbouring garden's tree grown too; its Ralratec's first walk ends in view, past the selected one.
+            StartWithSelectedRalratec(fruit: 1, beforeTap: () =>
+                Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(Model.GetMoodGarden(Mood.FunnySunbeam).Tree, new TreasureModel { Id = "funnysunbeam-treasure", Mood = Mood.FunnySunbeam })));
+            Model.FruitInventory.Inventory.Add(new FruitModel(Mood.FunnySunbeam, null));
+            Assert.True(GameContext.Instance.ViewMapping.TryGetHemakViewFromMood(Mood.FunnySunbeam, out RalratecActor other));
+            for (int i = 0; i < 30 * 60 && State(other) != "Walk"; i++) TestGame.Frames(1);
+            for (int i = 0; i < 30 * 60 && State(other) != "Idle"; i++) TestGame.Frames(1);
+
+            DragFromTray(TrayFruit, Touch(other));
+
+            Assert.Equal(1, Model.FruitInventory.FruitCount(Mood.CheeriePie));
+            Assert.Equal(1, Model.FruitInventory.FruitCount(Mood.FunnySunbeam));
+        }
+
+        [Fact]
         public void AFruitThatFillsTheMeterEarnsTheDailyGem()
         {
             RalratecActor ralratec = StartWithSelectedRalratec(fruit: 3);
@@ -273,9 +290,16 @@ namespace Game.Tests
             Assert.Equal(held + 1, Model.FruitInventory.Inventory.Count);
             Assert.Equal(1, Model.TotalFruitPicked);
 
-            // Left two days, the tree sickens and the plant drops what still hangs on it.
-            for (int i = 0; i < 30 && plant.Fruits.Count == 0; i++)
+            // Under a tree at half health it grows fruit again, more slowly: the chance runs from nothing at the sick
+            // threshold to full at the happy one.
+            for (int i = 0; i < 60 && plant.Fruits.Count < onPlant; i++)
+            {
+                garden.Tree.HitPoints = 0.5f;
                 TimeKeeper.PassTime(TimeSpan.FromMinutes(11));
+            }
+            Assert.InRange(plant.Fruits.Count, onPlant, 3);
+
+            // Left two days, the tree sickens and the plant drops what still hangs on it.
             FruitModel fruit = plant.Fruits.First();
             TimeKeeper.PassTime(TimeSpan.FromDays(2));
             TestGame.Frames(1);
