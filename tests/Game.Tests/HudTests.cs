@@ -168,7 +168,17 @@ namespace Game.Tests
             Assert.True(icon.gameObject.activeSelf);
             Assert.Equal("CheeriePie_Level1", icon.GetComponent<MeshRenderer>().material.name);
 
-            // The dismiss button lets it go; the chicken plant tapped asks for its gem.
+            // The dismiss button lets it go, its bubble shrinking away; tapped again, it asks again at full size.
+            EventSystem.current.Tap(ScreenPoint((RectTransform)Hud<TreeDismissButton>().transform));
+            TestGame.Seconds(3f);
+            Assert.False(hint.gameObject.activeInHierarchy);
+            EventSystem.current.Tap(CareTests.Touch(ralratec));
+            TestGame.Seconds(3f);
+            Assert.Same(ralratec, CameraManager.Instance.LockedOnObject);
+            Assert.True(hint.gameObject.activeInHierarchy);
+            Assert.Equal(Vector3.one, hint.transform.localScale);
+
+            // Let go again; the chicken plant tapped asks for its gem.
             EventSystem.current.Tap(ScreenPoint((RectTransform)Hud<TreeDismissButton>().transform));
             TestGame.Seconds(3f);
             ChickenPlantTile plant = UnityEngine.Object.FindObjectOfType<ChickenPlantTile>();

@@ -115,6 +115,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATreasureDroppedOnATreeWhileTheMoodBurstsSparkleFliesAddsItsOwnExperienceBesideTheSparklesPoint()
+        {
+            // A player in the world, with a treasure for CheeriePie's tree, tunes the visitor's mood panel.
+            VisitorTests.StartInTheWorld();
+            Model.HasThirdTreasure = true;
+            Model.TreasureInventory.UnplantedTreasures.Add(new TreasureModel { Id = GameContext.Instance.ViewAssets.MoodTreasures[Mood.CheeriePie][0], Mood = Mood.CheeriePie });
+            VisitorTests.TapTheDueVisitor();
+            ConfirmMood(Mood.CheeriePie);
+            Assert.Equal("Game", DialogManager.Current.Name);
+
+            // The mood panel let go, a tap zooms to the tree's ground and one more locks on the tree.
+            Model.TryGetMoodGarden(Mood.CheeriePie, out MoodGardenModel garden);
+            Assert.True(GameContext.Instance.ViewMapping.TryGetTileView(garden.Tree, out TreeTile tree));
+            Vector2 AtTree() { return CareTests.ScreenPoint(tree.FocusTarget.position); }
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            Physics.Raycast(Camera.main.ScreenPointToRay(AtTree()), out RaycastHit ground);
+            for (int i = 0; i < 60 && !TestGame.Reaches(AtTree(), ground.transform); i++) TestGame.Frames(1);
+            EventSystem.current.Tap(AtTree());
+            for (int i = 0; i < 90 && (CameraManager.Instance.CurrentMode != CameraManager.Mode.ZoomedIn || CameraManager.Instance.Transitioning); i++) TestGame.Frames(1);
+            EventSystem.current.Tap(AtTree());
+            for (int i = 0; i < 90 && HeadsUpDisplay.Instance.CurrentMode != HeadsUpDisplay.Mode.Tree; i++) TestGame.Frames(1);
+            Assert.Same(tree, CameraManager.Instance.LockedOnObject);
+
+            // The burst's sparkle flies to the level meter; the treasure is dropped on the tree before it lands.
+            for (int i = 0; i < 90 && Object.FindObjectOfType<TinkerbellEffect>() == null; i++) TestGame.Frames(1);
+            Assert.NotNull(Object.FindObjectOfType<TinkerbellEffect>());
+            var item = (RectTransform)ItemsTray.Instance.Treasure.transform;
+            EventSystem.current.Drag(UIScreenPoint(item, item.TransformPoint(item.rect.center)), AtTree(), 10);
+            TestGame.Frames(1);
+            Assert.Equal(1, garden.Tree.Level);
+            Assert.NotNull(Object.FindObjectOfType<TinkerbellEffect>());
+            for (int i = 0; i < 90 && Object.FindObjectOfType<TinkerbellEffect>() != null; i++) TestGame.Frames(1);
+            Assert.Equal(1 + GameConstants.Instance.UpgradeTreeEXP, Model.ExperienceSystem.Progess);
+            Assert.Equal(0, Model.ExperienceSystem.Level);
+        }
+
+        [Fact]
         public void EpicTokensDroppedOnTheirPlotCountDownAndUnlockTheUltimate()
         {
             StartOnboarded();

@@ -29,7 +29,7 @@ namespace Game.Tests
         }
 
         /// <summary>Plays in the game; the mood panel's dismiss brings the camera down from the sky to the world.</summary>
-        static void StartInTheWorld()
+        internal static void StartInTheWorld()
         {
             StartInGame();
             EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
@@ -40,7 +40,7 @@ namespace Game.Tests
         /// The visitor's timer has run out: it flies in, and the player taps it at its place on the
         /// screen once its flight brings it into view; it opens its mood panel.
         /// </summary>
-        static void TapTheDueVisitor()
+        internal static void TapTheDueVisitor()
         {
             Model.LittleDreamerWait = 10f;
             Model.LastLittleDreamerAppearance = System.DateTime.UtcNow.AddMinutes(-11);
