@@ -61,7 +61,7 @@ public class EpicTokenUI : ResourceUI
         
         UltimateTile ultTile = SelectableController.Instance.GetSelected<UltimateTile>();
 
-        if (ultTile == null)
+        if (ultTile == null || ultTile.UltimateInfo.IconPrefab == null)
         {
             return;
         }
@@ -345,6 +345,12 @@ public class EpicTokenUI : ResourceUI
 
         //get icon from the ultimate tiles
         GameObject iconInstance = GetTokenIconFromString(tokenId);
+
+        if (iconInstance == null)
+        {
+            Debug.LogWarning("Warning: Unable to get icon from tokenID " + tokenId);
+            return;
+        }
 
         // The layer is copied to every child recursively so the whole icon renders with this UI's
         // camera layer.

@@ -29,7 +29,7 @@ namespace Game.Tests
         }
 
         /// <summary>Plays in the game; the mood panel's dismiss brings the camera down from the sky to the world.</summary>
-        static void StartInTheWorld()
+        internal static void StartInTheWorld()
         {
             StartInGame();
             EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
@@ -40,7 +40,7 @@ namespace Game.Tests
         /// The visitor's timer has run out: it flies in, and the player taps it at its place on the
         /// screen once its flight brings it into view; it opens its mood panel.
         /// </summary>
-        static void TapTheDueVisitor()
+        internal static void TapTheDueVisitor()
         {
             Model.LittleDreamerWait = 10f;
             Model.LastLittleDreamerAppearance = System.DateTime.UtcNow.AddMinutes(-11);
@@ -172,6 +172,26 @@ namespace Game.Tests
             LittleDreamerTimeRemainingPanel panel = timer.GetComponentInChildren<LittleDreamerTimeRemainingPanel>();
             Assert.True(panel.IsOpen);
             Assert.Equal("30 minutes", panel.TimeCount.text + " " + panel.TimeLabel.text);
+        }
+
+        [Fact]
+        public void AVisitTimeAheadOfTheClockAtTheNextStartRestartsTheFullWait()
+        {
+            // The player leaves; the device's clock is then put back, so the saved last visit lies
+            // ahead of it by at least the whole wait.
+            StartInGame();
+            Model.LittleDreamerWait = 10f;
+            Model.LastLittleDreamerAppearance = System.DateTime.UtcNow.AddMinutes(5);
+            Engine.Quit();
+
+            TestGame.Start(TestGame.SaveDir, 30);
+            EventSystem.current.Click(Object.FindObjectOfType<SplashDialog>().PlayButton);
+            TestGame.Frames(60);
+            EventSystem.current.Click(Object.FindObjectOfType<DismissMoodPanelOnClick>().gameObject);
+            TestGame.Seconds(3f);
+
+            Assert.False(LittleDreamerView.Instance.Showing);
+            Assert.InRange(Object.FindObjectOfType<LittleDreamerTimer>().FillImage.fillAmount, 0f, 0.05f);
         }
 
         [Fact]
