@@ -47,21 +47,21 @@ public class CameraManager : DragFallback
             var f = Vector3.Slerp(a.focus, b.focus, t);
 
             Quaternion o;
-            Vector3 btemp, anormal;
+            Vector3 aNormal, bNormal;
             // With both foci on the surface, orientation is carried along the surface: a's
             // orientation is first rotated onto b's normal, blended there, then rotated onto the
             // interpolated focus normal. This keeps the camera upright relative to the ground it
             // passes over.
             if (a.HasFocus() && b.HasFocus())
             {
-                anormal = a.normal;
-                btemp = b.normal;
+                aNormal = a.normal;
+                bNormal = b.normal;
 
-                var rotateOut = Quaternion.FromToRotation(anormal, btemp) * a.orientation;
+                var rotateOut = Quaternion.FromToRotation(aNormal, bNormal) * a.orientation;
                 var rotateIn = b.orientation;
                 var lerpedRotation = Quaternion.Slerp(rotateOut, rotateIn, t);
 
-                o = Quaternion.FromToRotation(btemp, f.normalized) * lerpedRotation;
+                o = Quaternion.FromToRotation(bNormal, f.normalized) * lerpedRotation;
             }
             else
             {

@@ -105,25 +105,25 @@ public class LittleDreamerTimeRemainingPanel :MonoBehaviour
 			// hours".
 			float value = Mathf.Round((float)days);
 			TimeCount.text = value.ToString();
-			TimeLabel.text = "day" + IsMultiple(value);
+			TimeLabel.text = "day" + PluralSuffix(value);
 		}
 		else if (days < 1 && hours >= 1)
 		{
 			float value = Mathf.Round((float)hours);
 			TimeCount.text = value.ToString();
-			TimeLabel.text = "hour" + IsMultiple(value);
+			TimeLabel.text = "hour" + PluralSuffix(value);
 		}
 		else if (minutes >= 1 && hours < 1)
 		{
 			float value = Mathf.Round((float)minutes);
 			TimeCount.text = value.ToString();
-			TimeLabel.text = "minute" + IsMultiple(value);
+			TimeLabel.text = "minute" + PluralSuffix(value);
 		}
 		else
 		{
 			float value = Mathf.Round((float)seconds);
 			TimeCount.text = value.ToString();
-			TimeLabel.text = "second" + IsMultiple(value);
+			TimeLabel.text = "second" + PluralSuffix(value);
 
 			// Under half a second the label would read "0 seconds", so the panel fades away
 			// instead.
@@ -134,7 +134,7 @@ public class LittleDreamerTimeRemainingPanel :MonoBehaviour
 		updateDelay = TIMER_UPDATE_INTERVAL;
 	}
 
-	private string IsMultiple(float value)
+	private string PluralSuffix(float value)
 	{
 		// Only a value in [1, 2) is singular; 0 reads as plural.
 		if (value < 2 && value >= 1)

@@ -48,15 +48,15 @@ public class MoodItem : MonoBehaviour
 
 		Container.transform.localScale = new Vector3(0f, 0f, 1f);
 		float delay = 0.05f * index;
-		AnimateScale colorer = Container.AddComponent<AnimateScale>();
-		colorer.delay = delay;
-		colorer.time = 0.35f;
-		colorer.easeMode = EaseMode.Out;
-		colorer.easeType = EaseType.OverAndBack;
-		colorer.start = new Vector3(0f, 0f, 1f);
-		colorer.end = new Vector3(1f, 1f, 1f);
-		colorer.initializeToStart = true;
-		colorer.playOnEnable = true;
+		AnimateScale scaleIn = Container.AddComponent<AnimateScale>();
+		scaleIn.delay = delay;
+		scaleIn.time = 0.35f;
+		scaleIn.easeMode = EaseMode.Out;
+		scaleIn.easeType = EaseType.OverAndBack;
+		scaleIn.start = new Vector3(0f, 0f, 1f);
+		scaleIn.end = new Vector3(1f, 1f, 1f);
+		scaleIn.initializeToStart = true;
+		scaleIn.playOnEnable = true;
 	}
 
 	public void Update() {

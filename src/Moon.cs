@@ -112,11 +112,11 @@ public class Moon : MonoBehaviour
 		for (int i = 0; i < referenceMesh.vertexCount; ++i)
 		{
 			float r = Random.value;
-			for (int idead = 0; idead < splatInfo.Length; ++idead)
+			for (int layer = 0; layer < splatInfo.Length; ++layer)
 			{
-				if (r < splatInfo[idead].density)
+				if (r < splatInfo[layer].density)
 				{
-					moonMeshBuilder.splat[idead][i] = 1;
+					moonMeshBuilder.splat[layer][i] = 1;
 					break;
 				}
 			}
