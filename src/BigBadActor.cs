@@ -51,7 +51,7 @@ public class BigBadActor : MonoBehaviour
 		GameContext.Instance.ViewBus.OnBigBadStartedSpawning.Publish(this);
 
 		SetTrigger("Spawn");
-		StartScaling(Materialize((float)GameContext.Instance.Constants.BigBadTimeToMaterialize));
+		StartScaling(Materialize(GameContext.Instance.Constants.BigBadTimeToMaterialize));
 	}
 
 	/// <summary>

@@ -202,10 +202,10 @@ public class TreasureUI : ResourceUI
         // to 500 and falls back to 0, so the icon follows an arc and its shadow returns on
         // landing.
         _treasureSlider.gameObject.AnimateUIPositionTo(new Vector2(0,0), _tossTime, EaseMode.InOut, EaseType.None, new Vector2(-1500,0));
-        _treasureHeightSlider.gameObject.AnimateUIPositionTo(new Vector2(0, 500), (float)(_tossTime / 2f), EaseMode.Out, EaseType.Quadratic, new Vector2(0, 0),0,
+        _treasureHeightSlider.gameObject.AnimateUIPositionTo(new Vector2(0, 500), _tossTime / 2f, EaseMode.Out, EaseType.Quadratic, new Vector2(0, 0),0,
 
             ()=>{
-                _treasureHeightSlider.gameObject.AnimateUIPositionTo(new Vector2(0, 0), (float)(_tossTime / 2f), EaseMode.In, EaseType.Quadratic, new Vector2(0, 500), 0,
+                _treasureHeightSlider.gameObject.AnimateUIPositionTo(new Vector2(0, 0), _tossTime / 2f, EaseMode.In, EaseType.Quadratic, new Vector2(0, 500), 0,
                     ()=> {
                         ShowShadow(true);
                     });

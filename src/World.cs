@@ -241,8 +241,7 @@ public class World : MonoBehaviour
         Mesh sphereMesh = Icosphere.GenerateMesh ( 8f, 0 );
         for ( int i = 0; i < sphereMesh.triangles.Length; i += 3 ) {
             Vector3 t = (sphereMesh.vertices[ sphereMesh.triangles[ i ] ] + sphereMesh.vertices[ sphereMesh.triangles[ i + 1 ] ] + sphereMesh.vertices[ sphereMesh.triangles[ i + 2 ] ]).normalized * 8f;
-            int closestGround = FindClosestGround ( t );
-            emptyTileIds.Add ( ( int )closestGround );
+            emptyTileIds.Add ( FindClosestGround ( t ) );
         }
         
         // start off with a super small bucket
