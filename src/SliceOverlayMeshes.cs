@@ -107,10 +107,9 @@ public class SliceOverlayMeshes {
         meshes[P(1, 1, 1), P(1, 1, 0)] = Copy(splat011, 240, MeshRaisedHeight);
         meshes[P(1, 1, 1), P(1, 1, 1)] = Copy(splat111, 000, MeshRaisedHeight);
 
-        // Every slot must be filled above, or this loop hits a null mesh. Both loops use 8 because
-        // HeightPermutations and SplatPermutations are both 8.
-        for(int h=0; h<8; h++) {
-            for(int s=0; s<8; s++) {
+        // Every slot must be filled above, or this loop hits a null mesh.
+        for(int h=0; h<HeightPermutations; h++) {
+            for(int s=0; s<SplatPermutations; s++) {
                 Mesh mesh = meshes[s,h];
                 mesh.colors = BarycentricCoordinate.ToBaryColors(mesh.vertices);
             }
