@@ -215,52 +215,6 @@ public class CameraManager : DragFallback
     }
 
     /// <summary>
-    /// Tests whether segment start-end meets the circle, via t in [0,1] for |start + t*d - center|
-    /// = radius. A segment lying fully inside the circle has roots outside [0,1] and returns false.
-    /// </summary>
-    static bool SectionIntersectCircle(Vector2 start, Vector2 end, Vector2 center, float radius)
-    {
-        var d = end - start;
-        var f = start - center;
-
-        var a = Vector2.Dot(d, d);
-        var b = 2f * Vector2.Dot(f, d);
-        var c = Vector2.Dot(f, f) - radius * radius;
-
-        float r1;
-        float r2;
-        if (!SolveQuadratic(a, b, c, out r1, out r2))
-        {
-            return false;
-        }
-
-        return (r1 >= 0f && r1 <= 1f) || (r2 >= 0f && r2 <= 1f);
-    }
-
-    static bool SolveQuadratic(float a, float b, float c, out float r1, out float r2)
-    {
-        // Degenerate segment (start equals end) falls back to the linear form; with b also zero
-        // this divides by zero.
-        if (a < float.Epsilon)
-        {
-            r1 = r2 = -c / b;
-            return true;
-        }
-
-        float d = b * b - 4f * a * c;
-        if (d < 0)
-        {
-            r1 = 0f;
-            r2 = 0f;
-            return false;
-        }
-
-        r1 = (-b + Mathf.Sqrt(d)) / (2f * a);
-        r2 = (-b - Mathf.Sqrt(d)) / (2f * a);
-        return true;
-    }
-
-    /// <summary>
     /// True when the point is farther from the camera than the world centre is, i.e. on the far
     /// side of the globe.
     /// </summary>
