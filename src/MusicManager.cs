@@ -70,12 +70,12 @@ public class MusicManager : MonoBehaviour
     {
         set
         {
+            _mute = value;
+
             if (value)
                 Volume = 0f;
             else
                 Volume = 0.6f;
-
-            _mute = value;
         }
 
         get
