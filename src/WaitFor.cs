@@ -58,11 +58,11 @@ public class WaitFor
                 {
                     if (eventItem._onComplete != null)
                     {
-                        eventItem._onComplete();
                         _events.RemoveAt(i);
                         // Step back so the item that shifted into slot i after RemoveAt is still
                         // checked.
                         i--;
+                        eventItem._onComplete();
                     }
                 }
             }
