@@ -25,6 +25,12 @@ public class ZapparScanController : MonoBehaviour
         HZViewEventBus.Instance.OnZapcodeCameraStop.Subscribe(StopCamera);
     }
     
+    void OnDestroy()
+    {
+        HZViewEventBus.Instance.OnZapcodeCameraStart.Unsubscribe(StartCamera);
+        HZViewEventBus.Instance.OnZapcodeCameraStop.Unsubscribe(StopCamera);
+    }
+    
     void StartCamera()
     {
         _zapcodeManager.StartCamera();
