@@ -39,6 +39,7 @@ public class TreasureUI : ResourceUI
     public void SetMood(Mood mood)
     {
         _mood = mood;
+        keepTreasureHidden = false;
         OnResourceAmountChanged(0, _worldModel.TreasureInventory.CountUnplantedTreasures(_mood));
         ShowNextAvailableTreasure();
     }
@@ -96,7 +97,9 @@ public class TreasureUI : ResourceUI
                     _inputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, activeTreasure) == false)
                 {
                     _viewBus.OnTriedToGrowTreeFromWrongTreasure.Publish();
+                    return false;
                 }
+                return garden != null;
             }
             else if (hitTile.TileModel is FruitModel)
             {
@@ -147,7 +150,7 @@ public class TreasureUI : ResourceUI
     private void ShowNextAvailableTreasure()
     {
         // After an empty result hides the holder, only a direct ShowTreasure call from an event
-        // shows it again.
+        // or a new mood shows it again.
         if (!this.keepTreasureHidden)
         {
             ShowTreasure(_worldModel.TreasureInventory.GetNextUnplantedTreasure(_mood));

@@ -359,5 +359,45 @@ namespace Game.Tests
             Assert.Equal(7 + Mathf.RoundToInt(GameContext.Instance.Constants.CreepPerTreeLevel.Evaluate(2)), garden.Tiles.Count);
             Assert.NotNull(tree.transform.Find("CreepGrowing_FX(Clone)"));
         }
+
+        [Fact]
+        public void ATreasureDroppedOnItsGardensGroundGrowsTheTreeAndAnotherMoodsTreeThenOffersItsOwn()
+        {
+            MoodGardenModel garden = StartPlaying();
+            Model.TreasureInventory.UnplantedTreasures.Add(new TreasureModel { Id = "1100011", Mood = Mood.CheeriePie });
+            string fury = GameContext.Instance.ViewAssets.MoodTreasures[Mood.FeistyFury][0];
+            Model.TreasureInventory.UnplantedTreasures.Add(new TreasureModel { Id = fury, Mood = Mood.FeistyFury });
+            Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = "cheeriepie-treasure", Mood = Mood.CheeriePie }));
+            TestGame.Seconds(3f);
+            Assert.True(GameContext.Instance.ViewMapping.TryGetTileView(garden.Tree, out TreeTile tree));
+            LookAt(tree.transform);
+            EventSystem.current.Tap(ScreenPoint(tree.FocusTarget.position));
+            TestGame.Seconds(3f);
+            Assert.Equal(HeadsUpDisplay.Mode.Tree, HeadsUpDisplay.Instance.CurrentMode);
+
+            // Onto a ground tile of the garden beside the tree: the tree eats it and the icon is at rest at once.
+            GroundModel beside = garden.Tiles.First(t => t != garden.Tree.Parent);
+            Assert.True(GameContext.Instance.ViewMapping.TryGetTileView(beside, out GroundTile ground));
+            RectTransform icon = (RectTransform)ItemsTray.Instance.Treasure.transform.Find("DragIcon");
+            DragFromTray(ItemsTray.Instance.Treasure, ScreenPoint(ground.transform.position));
+            Assert.Equal(2, garden.Tree.Level);
+            Assert.Equal(Vector2.zero, icon.anchoredPosition);
+
+            // The prompt is tapped away and the treasure's constellation closed; then the FeistyFury tree is tapped.
+            TestGame.Seconds(1f);
+            Assert.Equal("GlobalPrompt", DialogManager.Current.Name);
+            EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("PromptContainer/OkButton").gameObject);
+            for (int i = 0; i < 600 && DialogManager.Current.Name != "ConstellationPanel"; i++) TestGame.Frames(1);
+            TestGame.Seconds(5f);
+            EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<ConstellationPanel>().CloseButton.gameObject);
+            TestGame.Seconds(2f);
+            Assert.True(GameContext.Instance.ViewMapping.TryGetTileView(Model.GetMoodGarden(Mood.FeistyFury).Tree, out TreeTile other));
+            LookAt(other.transform);
+            EventSystem.current.Tap(ScreenPoint(other.FocusTarget.position));
+            TestGame.Seconds(3f);
+            Assert.Same(other, CameraManager.Instance.LockedOnObject);
+            Assert.Equal(HeadsUpDisplay.Mode.Tree, HeadsUpDisplay.Instance.CurrentMode);
+            Assert.True(ItemsTray.Instance.Treasure.treasure.gameObject.activeSelf);
+        }
     }
 }
