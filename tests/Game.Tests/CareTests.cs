@@ -370,9 +370,7 @@ namespace Game.Tests
             Assert.True(GameContext.Instance.InputBus.OnGrowTreeFromTreasure.PublishIfValid(garden.Tree, new TreasureModel { Id = "cheeriepie-treasure", Mood = Mood.CheeriePie }));
             TestGame.Seconds(3f);
             Assert.True(GameContext.Instance.ViewMapping.TryGetTileView(garden.Tree, out TreeTile tree));
-            LookAt(tree.transform);
-            EventSystem.current.Tap(ScreenPoint(tree.FocusTarget.position));
-            TestGame.Seconds(3f);
+            HudTests.LookAndTap(tree, tree.FocusTarget.position);
             Assert.Equal(HeadsUpDisplay.Mode.Tree, HeadsUpDisplay.Instance.CurrentMode);
 
             // Onto a ground tile of the garden beside the tree: the tree eats it and the icon is at rest at once.
@@ -383,18 +381,10 @@ namespace Game.Tests
             Assert.Equal(2, garden.Tree.Level);
             Assert.Equal(Vector2.zero, icon.anchoredPosition);
 
-            // The prompt is tapped away and the treasure's constellation closed; then the FeistyFury tree is tapped.
-            TestGame.Seconds(1f);
-            Assert.Equal("GlobalPrompt", DialogManager.Current.Name);
-            EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("PromptContainer/OkButton").gameObject);
-            for (int i = 0; i < 600 && DialogManager.Current.Name != "ConstellationPanel"; i++) TestGame.Frames(1);
-            TestGame.Seconds(5f);
-            EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<ConstellationPanel>().CloseButton.gameObject);
-            TestGame.Seconds(2f);
+            // Then the FeistyFury tree is tapped.
+            HudTests.TapAwayPromptAndConstellation();
             Assert.True(GameContext.Instance.ViewMapping.TryGetTileView(Model.GetMoodGarden(Mood.FeistyFury).Tree, out TreeTile other));
-            LookAt(other.transform);
-            EventSystem.current.Tap(ScreenPoint(other.FocusTarget.position));
-            TestGame.Seconds(3f);
+            HudTests.LookAndTap(other, other.FocusTarget.position);
             Assert.Same(other, CameraManager.Instance.LockedOnObject);
             Assert.Equal(HeadsUpDisplay.Mode.Tree, HeadsUpDisplay.Instance.CurrentMode);
             Assert.True(ItemsTray.Instance.Treasure.treasure.gameObject.activeSelf);

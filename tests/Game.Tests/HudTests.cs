@@ -49,12 +49,24 @@ namespace Game.Tests
         }
 
         /// <summary>The player turns the world to the tile and taps the point of it where it shows.</summary>
-        static void LookAndTap(Component tile, Vector3 at)
+        internal static void LookAndTap(Component tile, Vector3 at)
         {
             CameraManager.Instance.ZoomIn(tile.transform);
             TestGame.Seconds(2.5f);
             EventSystem.current.Tap(ScreenPoint(at));
             TestGame.Seconds(3f);
+        }
+
+        /// <summary>The tree's prompt is tapped away; the treasure's constellation comes and is closed.</summary>
+        internal static void TapAwayPromptAndConstellation()
+        {
+            TestGame.Seconds(1f);
+            Assert.Equal("GlobalPrompt", Current);
+            EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("PromptContainer/OkButton").gameObject);
+            for (int i = 0; i < 600 && Current != "ConstellationPanel"; i++) TestGame.Frames(1);
+            TestGame.Seconds(5f);
+            EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<ConstellationPanel>().CloseButton.gameObject);
+            TestGame.Seconds(2f);
         }
 
         static void Drag(Component from, Vector2 to)
@@ -90,14 +102,7 @@ namespace Game.Tests
                 Assert.True(meter.gameObject.activeSelf);
                 Assert.True(filler.fillAmount > before, "fill " + filler.fillAmount);
 
-                // The prompt is tapped away; the treasure's constellation comes and is closed.
-                TestGame.Seconds(1f);
-                Assert.Equal("GlobalPrompt", Current);
-                EventSystem.current.Click(DialogManager.Current.Dialog.transform.Find("PromptContainer/OkButton").gameObject);
-                for (int i = 0; i < 600 && Current != "ConstellationPanel"; i++) TestGame.Frames(1);
-                TestGame.Seconds(5f);
-                EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<ConstellationPanel>().CloseButton.gameObject);
-                TestGame.Seconds(2f);
+                TapAwayPromptAndConstellation();
                 Assert.Equal("Game", Current);
                 Assert.True(meter.gameObject.activeSelf);
                 Assert.Equal(drop == 1 ? "1" : "2", Text(meter, "Level"));
